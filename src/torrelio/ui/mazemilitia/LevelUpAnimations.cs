@@ -1,0 +1,98 @@
+using Ixnenor.MazeMilitia.Gameplaycode;
+using UnityEngine;
+
+namespace torrelio.ui.mazemilitia
+{
+	/// <summary>
+	/// Shows the image shrinking from imageLargeSize to 1, then after glowAnimationStart seconds a
+	/// clone that grows to cloneMaxScale while fading out and is then destroyed.
+	/// </summary>
+	public class LevelUpAnimations : MonoBehaviour
+	{
+		public float alphaZeroToOne = 0.04f;
+
+		public float imageScaleTime = 0.125f;
+
+		public LeanTweenType tweenType = LeanTweenType.easeInOutBack;
+
+		private RectTransform Duplicateimage;
+
+		[Header("Original Image Animation Variable")]
+		public RectTransform image;
+
+		public float imageLargeSize;
+
+		public float scriptStart;
+
+		public float cloneScallingTime;
+
+		public float cloneMaxScale;
+
+		[Header("Clone Glow Fade Effect Variables")]
+		public bool glowAnimationEnable = true;
+
+		public float glowAnimationStart = 1.5f;
+
+		public float cloneDefualtAlpha = 1f;
+
+		/// <summary>
+		/// Waits scriptStart seconds before the animation begins.
+		/// </summary>
+		private void OnEnable()
+		{
+			this.InvokeAction(StartAnimations, scriptStart);
+		}
+
+		private void OnDisable()
+		{
+			((Component)image).gameObject.SetActive(false);
+		}
+
+		private void StartAnimations()
+		{
+			((Component)image).transform.localScale = Vector3.one * imageLargeSize;
+			((Component)image).gameObject.SetActive(true);
+			// The scale tween starts from the alpha tween's start callback, so both run at the
+			// same time.
+			LeanTween.alpha(image, 1f, alphaZeroToOne).setOnStart((System.Action)delegate
+			{
+				LeanTween.scale(((Component)image).gameObject, Vector3.one, imageScaleTime).setEase(tweenType).setOnComplete((System.Action)delegate
+				{
+					if (glowAnimationEnable)
+					{
+						this.InvokeAction(AnimationStart, glowAnimationStart);
+					}
+				});
+			});
+		}
+
+		/// <summary>
+		/// Expects AnimationStart to have run once; the last clone reference may already be
+		/// destroyed by then.
+		/// </summary>
+		public void RepeatAnimation()
+		{
+			LeanTween.alpha(((Component)Duplicateimage).GetComponent<RectTransform>(), 1f, 0.01f);
+			AnimationStart();
+		}
+
+		public void AnimationStart()
+		{
+			// The clone goes first among the siblings so it draws behind the original image.
+			Duplicateimage = Object.Instantiate<RectTransform>(image, this.gameObject.transform);
+			((Component)Duplicateimage).transform.SetAsFirstSibling();
+			LeanTween.alpha(Duplicateimage, cloneDefualtAlpha, 0.01f);
+			((Component)Duplicateimage).gameObject.SetActive(false);
+			((Component)Duplicateimage).transform.localScale = Vector3.one;
+			((Component)Duplicateimage).gameObject.SetActive(true);
+			LeanTween.scale(((Component)Duplicateimage).gameObject, Vector3.one * cloneMaxScale, cloneScallingTime).setEase(tweenType).setOnStart((System.Action)delegate
+			{
+				LeanTween.alpha(Duplicateimage, 0f, cloneScallingTime);
+			})
+				.setOnComplete((System.Action)delegate
+			{
+				Object.Destroy(((Component)Duplicateimage).gameObject);
+			});
+		}
+	}
+}
