@@ -9,9 +9,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// Holds the match settings received from the host; the first instance becomes the singleton
     /// and later ones are not registered.
     /// </summary>
-    public class DataManager : MonoBehaviour
+    public class MatchDataManager : MonoBehaviour
     {
-        public static DataManager Instance;
+        public static MatchDataManager Instance;
         public GameStartData gameStartData = new GameStartData();
         public BroadcastData broadcastData = new BroadcastData();
 

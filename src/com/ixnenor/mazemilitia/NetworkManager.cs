@@ -487,11 +487,11 @@ namespace com.ixnenor.mazemilitia
             if (IsQuickJoin)
             {
                 // Quick join overrides the round time with the remote value before it is stored.
-                Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.RoundTime = UpdateChecker.Instance.QuickPlayRoundTime;
+                Ixnenor.MazeMilitia.Gameplaycode.MatchDataManager.Instance.gameStartData.RoundTime = UpdateChecker.Instance.QuickPlayRoundTime;
             }
-            DebugHelper.Log("Setting Round time from NetworkManager when setting property : " + Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.RoundTime);
+            DebugHelper.Log("Setting Round time from NetworkManager when setting property : " + Ixnenor.MazeMilitia.Gameplaycode.MatchDataManager.Instance.gameStartData.RoundTime);
             // Round time is stored in seconds. For example, 5 minutes gives 300.
-            hastable.Add("RT", Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.RoundTime * 60);
+            hastable.Add("RT", Ixnenor.MazeMilitia.Gameplaycode.MatchDataManager.Instance.gameStartData.RoundTime * 60);
             hastable.Add("RP", 0);
             hastable.Add("IGS", false);
             hastable.Add("MPR", false);
@@ -499,7 +499,7 @@ namespace com.ixnenor.mazemilitia
             {
                 hastable.Add("maze", GameManager.Instance.Mazename);
             }
-            hastable.Add("GSD", Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.SerializeGameStartData());
+            hastable.Add("GSD", Ixnenor.MazeMilitia.Gameplaycode.MatchDataManager.Instance.gameStartData.SerializeGameStartData());
             return hastable;
         }
 
@@ -954,7 +954,7 @@ namespace com.ixnenor.mazemilitia
                 if (hash.ContainsKey("GSD"))
                 {
                     DebugHelper.Log("GameData set from room properties change...");
-                    hash["GSD"] = Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.SerializeGameStartData();
+                    hash["GSD"] = Ixnenor.MazeMilitia.Gameplaycode.MatchDataManager.Instance.gameStartData.SerializeGameStartData();
                     PhotonNetwork.room.SetCustomProperties(hash);
                 }
             }

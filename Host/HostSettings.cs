@@ -1,0 +1,30 @@
+// The host's settings, from arguments (--name value) or environment variables (MM_NAME).
+using System;
+
+namespace MazeMilitia.Host
+{
+    public sealed class HostSettings
+    {
+        /// The data folder: save files, PlayerPrefs and the service stand-ins' stores.
+        public string DataFolder = "save";
+        /// Whether the network is reachable.
+        public bool Network = true;
+
+        public static HostSettings From(string[] args)
+        {
+            var s = new HostSettings();
+            s.DataFolder = Get(args, "data") ?? s.DataFolder;
+            string network = Get(args, "network");
+            if (network != null) s.Network = network != "off" && network != "0" && network != "false";
+            return s;
+        }
+
+        static string Get(string[] args, string name)
+        {
+            for (int i = 0; i + 1 < args.Length; i++)
+                if (args[i] == "--" + name) return args[i + 1];
+            string env = Environment.GetEnvironmentVariable("MM_" + name.ToUpperInvariant());
+            return string.IsNullOrEmpty(env) ? null : env;
+        }
+    }
+}

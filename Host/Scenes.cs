@@ -1,0 +1,47 @@
+// The host's scene and prefab list: for each scene the game loads, the root scripts it starts, and the few
+// values the scene's author set in the editor that a job needs (ARCHITECTURE.md, "Scenes and prefabs").
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using torrelio.ui.mazemilitia;
+
+namespace MazeMilitia.Host
+{
+    public static class Scenes
+    {
+        public static void Register()
+        {
+            SceneManager.Scenes.Clear();
+            Resources.Prefabs.Clear();
+
+            // The first scene: logo, language box on first launch, loading screen, network time.
+            Add("Logo", new SceneDefinition(typeof(ScreenFader), typeof(LogoVideoPlayer), typeof(LogoReveal),
+                typeof(SelectLanguageBox), typeof(LoadingPanel), typeof(InternetTime), typeof(DownloadObbExample))
+            {
+                Setup = b =>
+                {
+                    var logo = b.Get<LogoVideoPlayer>();
+                    logo.languageSelectionBox = b.Get<SelectLanguageBox>().gameObject;
+                    logo.internetTime = b.Get<InternetTime>().gameObject;
+                    logo.languageSelectionBox.SetActive(false);
+                    logo.internetTime.SetActive(false);
+                    b.Get<LoadingPanel>().gameObject.SetActive(false);
+                    b.Get<ScreenFader>().fadeImage.gameObject.SetActive(false);
+                    // The language box lists one button per language.
+                    var box = b.Get<SelectLanguageBox>();
+                    foreach (string language in new[] { "English", "Spanish", "French", "German", "Portuguese", "Russian" })
+                    {
+                        var button = new GameObject(language, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
+                        button.transform.SetParent(box.content, false);
+                        button.onClick.AddListener(() => box.LanguageButtonClick(button));
+                    }
+                }
+            });
+            Add("Mainmenu", new SceneDefinition());
+        }
+
+        static void Add(string name, SceneDefinition definition)
+        {
+            SceneManager.Scenes.Add(new System.Collections.Generic.KeyValuePair<string, SceneDefinition>(name, definition));
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class SelectLanguageBox
+{
+	public Color selectedLaguageColor = Color.green;
+	public Color otherLanguageColor = Color.white;
+}

@@ -1,0 +1,80 @@
+using MovementEffects;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Ixnenor.MazeMilitia.Gameplaycode;
+
+namespace torrelio.ui.mazemilitia
+{
+    /// <summary>
+    /// A full-screen black image faded in and out over the UI, in game time. It lives across
+    /// scenes so a fade can cover a scene change.
+    /// </summary>
+    public class ScreenFader : MonoBehaviour
+    {
+        public static ScreenFader Instance;
+
+        [Header("References")]
+        public Image fadeImage;
+
+        private CoroutineHandle _fadeHandle;
+
+        void Awake()
+        {
+            Utility.InitializeSingleton(ref Instance, this, true);
+            SetAlpha(0f);
+        }
+
+        /// <summary>
+        /// Fades to black, runs onFadedIn while the screen is covered, then fades back.
+        /// </summary>
+        public void StartFadeInOut(float fadeInTime, float fadeOutTime, Action onStart, Action onFadedIn)
+        {
+            FadeIn(fadeInTime, onStart, () =>
+            {
+                if (onFadedIn != null)
+                    onFadedIn();
+                Fadeout(fadeOutTime);
+            });
+        }
+
+        public void FadeIn(float time, Action onStart, Action onComplete)
+        {
+            Timing.KillCoroutines(_fadeHandle);
+            _fadeHandle = Timing.RunCoroutine(Fade(0f, 1f, time, onStart, onComplete));
+        }
+
+        public void Fadeout(float time, Action onComplete = null)
+        {
+            Timing.KillCoroutines(_fadeHandle);
+            _fadeHandle = Timing.RunCoroutine(Fade(fadeImage.color.a, 0f, time, null, onComplete));
+        }
+
+        IEnumerator<float> Fade(float from, float to, float time, Action onStart, Action onComplete)
+        {
+            fadeImage.gameObject.SetActive(true);
+            if (onStart != null)
+                onStart();
+            float elapsed = 0f;
+            while (elapsed < time)
+            {
+                SetAlpha(Mathf.Lerp(from, to, elapsed / time));
+                yield return 0f;
+                elapsed += Time.deltaTime;
+            }
+            SetAlpha(to);
+            // The image stops blocking the UI once it is clear.
+            fadeImage.gameObject.SetActive(to > 0f);
+            if (onComplete != null)
+                onComplete();
+        }
+
+        private void SetAlpha(float alpha)
+        {
+            Color c = fadeImage.color;
+            c.a = alpha;
+            fadeImage.color = c;
+        }
+    }
+}

@@ -1,0 +1,66 @@
+// Stand-in for Prototype.NetworkLobby (Unity's network lobby sample as the game edited it: the LAN lobby manager).
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Prototype.NetworkLobby
+{
+    public class LobbyManager : NetworkLobbyManager
+    {
+        public static LobbyManager s_Singleton;
+
+        /// Seconds the lobby hook waits for every game player before it names them anyway (set in the editor).
+        public int timeOutForInitializationMessage = 5;
+        public LobbyPlayerList lobbyPlayerList = new LobbyPlayerList();
+
+        dynamic discoveryRef;
+        LobbyHook lobbyHooks;
+
+        /// The game's MyNetworkDiscovery, which lives in the game's own assembly, so it is typed dynamic here. Unset,
+        /// it is the one on this object, or else the scene's.
+        public dynamic discovery
+        {
+            get
+            {
+                if (discoveryRef is Object o && o) return discoveryRef;
+                return discoveryRef = GetComponentsInChildren<MonoBehaviour>(true).Concat(FindObjectsOfType<MonoBehaviour>())
+                    .FirstOrDefault(m => m.GetType().Name == "MyNetworkDiscovery");
+            }
+            set { discoveryRef = value; }
+        }
+
+        void Start()
+        {
+            s_Singleton = this;
+            lobbyHooks = GetComponent<LobbyHook>();
+            // The sample keeps the hook and the discovery on this object, which outlives the lobby scene; found on
+            // objects of their own, they are kept alive with it.
+            if (lobbyHooks == null && (lobbyHooks = FindObjectOfType<LobbyHook>()) != null && dontDestroyOnLoad) DontDestroyOnLoad(lobbyHooks.gameObject);
+            if (discovery is Component d && d.transform.root != transform.root && dontDestroyOnLoad) DontDestroyOnLoad(d.gameObject);
+        }
+
+        LobbyHook Hook { get { return lobbyHooks != null ? lobbyHooks : (lobbyHooks = FindObjectOfType<LobbyHook>()); } }
+
+        /// Without the sample's lobby player prefab (an editor setting), each player gets a plain LobbyPlayer.
+        public override GameObject OnLobbyServerCreateLobbyPlayer(NetworkConnection conn, short playerControllerId)
+        {
+            if (lobbyPlayerPrefab != null) return null;
+            var go = new GameObject("LobbyPlayer");
+            go.AddComponent<NetworkIdentity>();
+            go.AddComponent<LobbyPlayer>();
+            return go;
+        }
+
+        public override void OnLobbyServerPlayersReady()
+        {
+            if (Hook != null) Hook.totalReadyplayer = lobbySlots.Count(p => p != null && p.readyToBegin);
+            base.OnLobbyServerPlayersReady();
+        }
+
+        public override bool OnLobbyServerSceneLoadedForPlayer(GameObject lobbyPlayer, GameObject gamePlayer)
+        {
+            if (Hook != null) Hook.OnLobbyServerSceneLoadedForPlayer(this, lobbyPlayer, gamePlayer);
+            return true;
+        }
+    }
+}

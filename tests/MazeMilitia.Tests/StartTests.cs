@@ -1,0 +1,71 @@
+using System.Linq;
+using Ixnenor.MazeMilitia.Gameplaycode;
+using UnityEngine;
+using Xunit;
+
+namespace MazeMilitia.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void FirstLaunchShowsTheLanguageBoxThenLoadsTheMainMenu()
+        {
+            var game = new GameRun();
+            string first = game.Run("wait 2", "screen");
+            Assert.Contains("panel SelectLanguageBox", first);
+            Assert.DoesNotContain("panel LoadingPanel", first);
+
+            string after = game.Run("press SelectLanguageBox.OnOkButtonClicked", "wait 0.7", "screen");
+            Assert.Contains("panel LoadingPanel", after);
+            Assert.DoesNotContain("panel SelectLanguageBox", after);
+            game.Run("wait 3");
+            Assert.Equal("Mainmenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(1, PlayerPrefs.GetInt("languageSelected"));
+        }
+
+        [Fact]
+        public void LaterLaunchSkipsTheLanguageBox()
+        {
+            var game = new GameRun();
+            game.Run("wait 2", "press SelectLanguageBox.OnOkButtonClicked", "wait 3");
+
+            var again = game.Restart();
+            string screen = again.Run("wait 1.2", "screen");
+            Assert.DoesNotContain("panel SelectLanguageBox", screen);
+            Assert.Contains("panel LoadingPanel", screen);
+            again.Run("wait 2");
+            Assert.Equal("Mainmenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void NoNetworkLeavesTheTimeUnknownAndStillLoads()
+        {
+            var game = new GameRun(network: false);
+            game.Run("wait 2", "press SelectLanguageBox.OnOkButtonClicked", "wait 3");
+            Assert.Equal(System.DateTime.MinValue, InternetTime.CurrentUtcTime);
+            Assert.Equal("Mainmenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
+    }
+
+    public class StringCompressorTests
+    {
+        [Fact]
+        public void ZipRoundTripsLatinText()
+        {
+            string text = "kills:12,deaths:3;ñ" + new string('a', 500);
+            string zipped = StringCompressor.Zip(text);
+            Assert.True(zipped.Length < text.Length);
+            Assert.Equal(text, StringCompressor.UnZip(zipped));
+        }
+
+        [Fact]
+        public void CompressStringRoundTripsUnicodeWithItsLengthPrefix()
+        {
+            string text = "Militia ✓ 漢字 " + new string('x', 300);
+            string packed = StringCompressor.CompressString(text);
+            byte[] raw = System.Convert.FromBase64String(packed);
+            Assert.Equal(System.Text.Encoding.UTF8.GetByteCount(text), System.BitConverter.ToInt32(raw, 0));
+            Assert.Equal(text, StringCompressor.DecompressString(packed));
+        }
+    }
+}
