@@ -28,6 +28,8 @@ namespace MazeMilitia.Host
             Application.DataFolder = settings.DataFolder;
             Application.NetworkReachable = settings.Network;
             Application.OnQuit = () => Quit = true;
+            Facebook.Unity.FB.LocalUser = settings.FbUser;
+            Heyzap.HeyzapAds.AdsAvailable = settings.Ads;
             Scenes.Register();
             SceneManager.Load(0, LoadSceneMode.Single);
         }

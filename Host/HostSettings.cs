@@ -9,6 +9,10 @@ namespace MazeMilitia.Host
         public string DataFolder = "save";
         /// Whether the network is reachable.
         public bool Network = true;
+        /// The local Facebook user a login signs in as, "id:Name"; none: a login is cancelled.
+        public string FbUser;
+        /// Whether the ad stand-in has ads to show.
+        public bool Ads;
 
         public static HostSettings From(string[] args)
         {
@@ -16,6 +20,8 @@ namespace MazeMilitia.Host
             s.DataFolder = Get(args, "data") ?? s.DataFolder;
             string network = Get(args, "network");
             if (network != null) s.Network = network != "off" && network != "0" && network != "false";
+            s.FbUser = Get(args, "fb-user");
+            s.Ads = Get(args, "ads") == "1";
             return s;
         }
 
@@ -23,7 +29,7 @@ namespace MazeMilitia.Host
         {
             for (int i = 0; i + 1 < args.Length; i++)
                 if (args[i] == "--" + name) return args[i + 1];
-            string env = Environment.GetEnvironmentVariable("MM_" + name.ToUpperInvariant());
+            string env = Environment.GetEnvironmentVariable("MM_" + name.Replace("-", "_").ToUpperInvariant());
             return string.IsNullOrEmpty(env) ? null : env;
         }
     }

@@ -42,7 +42,7 @@ public static class PhotonNetwork
     {
         rooms.Clear(); instantiated.Clear(); queue.Clear(); PhotonView.views.Clear();
         state = ClientState.PeerCreated; connectedFlag = inLobby = false;
-        session++; nextViewSub = 0; unreachableSince = -1f; current = null;
+        session++; nextViewSub = serializeFrame = 0; unreachableSince = -1f; current = null;
         local = new PhotonPlayer(true, -1, "");
         gameVersion = ""; autoJoinLobby = true;
         sendRateOnSerialize = 10; lobby = TypedLobby.Default; AuthValues = null;

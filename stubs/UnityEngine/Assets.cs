@@ -18,6 +18,12 @@ namespace UnityEngine
         public Object asset { get { return loaded; } }
     }
 
+    public interface ISerializationCallbackReceiver
+    {
+        void OnBeforeSerialize();
+        void OnAfterDeserialize();
+    }
+
     public class ScriptableObject : Object
     {
         public static ScriptableObject CreateInstance(Type type) { var o = (ScriptableObject)Activator.CreateInstance(type, true); Messages.Invoke(o, "OnEnable"); return o; }
@@ -30,7 +36,7 @@ namespace UnityEngine
         public string text { get; internal set; } = "";
         public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, ETC_RGB4 = 34 }
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp }
     public class Texture : Object
@@ -45,6 +51,7 @@ namespace UnityEngine
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height) { }
         public static Texture2D whiteTexture { get { return new Texture2D(4, 4) { name = "whiteTexture" }; } }
         public static Texture2D blackTexture { get { return new Texture2D(4, 4) { name = "blackTexture" }; } }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
@@ -52,6 +59,25 @@ namespace UnityEngine
         public Color GetPixel(int x, int y) { return Color.clear; }
         public void Apply() { }
         public byte[] EncodeToPNG() { return new byte[0]; }
+        // Lays the textures side by side in one row (scaled down as a whole to fit maximumAtlasSize); this texture takes
+        // the atlas size and each rect is its texture's place in 0..1 atlas coordinates.
+        public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize, bool makeNoLongerReadable)
+        {
+            int n = textures.Length;
+            float w = 0f, h = 0f;
+            for (int i = 0; i < n; i++) { w += (textures[i] != null ? textures[i].width : 0) + (i > 0 ? padding : 0); h = Math.Max(h, textures[i] != null ? textures[i].height : 0); }
+            var rects = new Rect[n];
+            float x = 0f;
+            for (int i = 0; i < n; i++)
+            {
+                float tw = textures[i] != null ? textures[i].width : 0, th = textures[i] != null ? textures[i].height : 0;
+                rects[i] = new Rect(w > 0f ? x / w : 0f, 0f, w > 0f ? tw / w : 0f, h > 0f ? th / h : 0f);
+                x += tw + padding;
+            }
+            float scale = Math.Min(1f, maximumAtlasSize / Math.Max(Math.Max(w, h), 1f));
+            width = Math.Max(1, (int)(w * scale)); height = Math.Max(1, (int)(h * scale));
+            return rects;
+        }
     }
     public class RenderTexture : Texture
     {
@@ -98,6 +124,9 @@ namespace UnityEngine
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
+        public Vector3[] normals { get; set; } = new Vector3[0];
+        public Vector4[] tangents { get; set; } = new Vector4[0];
+        public int vertexCount { get { return vertices != null ? vertices.Length : 0; } }
         public Vector2[] uv { get; set; } = new Vector2[0];
         public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];

@@ -26,6 +26,13 @@ namespace UnityEngine
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : prefab.GetComponent(type);
             }
             string file = DataFile(path);
+            if (type == typeof(Object) && file != null)
+            {
+                // An untyped load gets the asset stored there: the ScriptableObject named after the file, else its text.
+                string assetName = Path.GetFileName(path);
+                type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+                    .FirstOrDefault(t => t.Name == assetName && typeof(ScriptableObject).IsAssignableFrom(t)) ?? typeof(TextAsset);
+            }
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 if (file == null) return null;

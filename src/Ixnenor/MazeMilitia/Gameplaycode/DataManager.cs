@@ -26,7 +26,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         {
             // The maze name is pushed to the game manager and map selection UI before the settings
             // are copied.
-            com.ixnenor.mazemilitia.GameManager.Instance.Mazename = receivedGameStartData.MazeName;
+            GameManager.Instance.Mazename = receivedGameStartData.MazeName;
 
             com.ixnenor.mazemilitia.UIManager.Instance.online_GameDataSetPanel.MapSelectButtons(receivedGameStartData.MazeName, true);
             MainMenuManager.Instance.UnloadResourceImage(com.ixnenor.mazemilitia.UIManager.Instance.online_GameDataSetPanel.SelectedMapImage);

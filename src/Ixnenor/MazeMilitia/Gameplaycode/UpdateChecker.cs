@@ -10,6 +10,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 {
     public class UpdateChecker : MonoBehaviour
     {
+        public enum PlayerCustomizationCategory { Body, head, pant, gillie }
         public System.Collections.Generic.Dictionary<string, object> defaults = new System.Collections.Generic.Dictionary<string, object>();
         public static UpdateChecker Instance;
         public bool remoteValueInitiliazed = false;

@@ -34,7 +34,7 @@ namespace torrelio.ui.mazemilitia
         {
             // Only these four images are released here; the diamond image loaded in OnEnable is
             // not passed.
-            MainMenuManager.Instance.UnloadResourceImages(mk18, cashgold, okbutton, propack);
+            MainMenuManager.Instance.UnloadResourceImages(new[] { mk18, cashgold, okbutton, propack });
         }
         void showm4CarbineText()
         {

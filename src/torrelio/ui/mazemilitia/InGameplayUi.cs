@@ -986,7 +986,7 @@ namespace torrelio.ui.mazemilitia
             {
                 if (UpdateChecker.Instance.AdOnRoundSet)
                 {
-                    HeyzapAdManager.Instance.ViewInterstitialAd(placementTag: "2xNotClaimed");
+                    HeyzapAdManager.Instance.ViewInterstitialAd(tag: "2xNotClaimed");
                 }
 
                 exitFromDidNotClaim = false;

@@ -194,12 +194,12 @@ namespace torrelio.ui.mazemilitia
 		/// </summary>
 		public void On2XCalimPressed(){
 			HeyzapAdManager.Instance.ViewRewardBasedVideo (
-				onFinished: () => {
+				oncomplete: () => {
 					After2xClaim();
 					OnClickClaimButton();
 
 					Analytics.LogEvent("Dbonus_LU");
-				},onNotAvail: () => {
+				},videoNotAvailableAction: () => {
 					MainMenuManager.Instance.videoNotAvailablePopup.OpenVideoNotAvailablePopup(()=>{
 						After2xClaim();
 						OnClickClaimButton();

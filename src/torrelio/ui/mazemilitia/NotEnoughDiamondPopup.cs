@@ -161,7 +161,7 @@ namespace torrelio.ui.mazemilitia
             // Restores the heading and left-side buttons when leaving the 2x panel.
             MainMenuManager.Instance.twoXBonusPanel.onBackButtonAction = ()=>
             {
-                MainMenuManager.Instance.mainMenuHeading.On2XClaimHeadding();
+                MainMenuManager.Instance.mainMenuHeading.On2XClaimHeadding(true);
                 MainMenuManager.Instance.mainMenuHeading.RefreshLeftSideButtons();
             };
         }

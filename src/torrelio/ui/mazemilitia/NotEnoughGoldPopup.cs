@@ -90,7 +90,7 @@ namespace torrelio.ui.mazemilitia
             // Restores the heading and left-side buttons when the 2x panel's back button is used.
             MainMenuManager.Instance.twoXBonusPanel.onBackButtonAction = ()=>
             {
-                MainMenuManager.Instance.mainMenuHeading.On2XClaimHeadding();
+                MainMenuManager.Instance.mainMenuHeading.On2XClaimHeadding(true);
                 MainMenuManager.Instance.mainMenuHeading.RefreshLeftSideButtons();
             };
         }

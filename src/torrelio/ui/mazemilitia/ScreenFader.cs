@@ -27,15 +27,16 @@ namespace torrelio.ui.mazemilitia
         }
 
         /// <summary>
-        /// Fades to black, runs onFadedIn while the screen is covered, then fades back.
+        /// Fades to black, runs onFadedIn while the screen is covered, then fades back and runs
+        /// onFadedOut.
         /// </summary>
-        public void StartFadeInOut(float fadeInTime, float fadeOutTime, Action onStart, Action onFadedIn)
+        public void StartFadeInOut(float fadeInTime, float fadeOutTime, Action onStart, Action onFadedIn, Action onFadedOut = null)
         {
             FadeIn(fadeInTime, onStart, () =>
             {
                 if (onFadedIn != null)
                     onFadedIn();
-                Fadeout(fadeOutTime);
+                Fadeout(fadeOutTime, onFadedOut);
             });
         }
 

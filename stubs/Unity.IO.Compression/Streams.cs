@@ -3,20 +3,11 @@ using System.IO;
 
 namespace Unity.IO.Compression
 {
-    /// Reads or writes gzip data (RFC 1952) through System.IO.Compression.GZipStream. Disposing it ends the
-    /// compressed data and closes the underlying stream unless leaveOpen was set.
-    public class GZipStream : Stream
+    /// Hands every call on to the System.IO.Compression stream it wraps.
+    public abstract class WrappedStream : Stream
     {
-        readonly System.IO.Compression.GZipStream inner;
-
-        public GZipStream(Stream stream, CompressionMode mode) : this(stream, mode, false)
-        {
-        }
-
-        public GZipStream(Stream stream, CompressionMode mode, bool leaveOpen)
-        {
-            inner = new System.IO.Compression.GZipStream(stream, (System.IO.Compression.CompressionMode)mode, leaveOpen);
-        }
+        readonly Stream inner;
+        protected WrappedStream(Stream inner) { this.inner = inner; }
 
         public override bool CanRead { get { return inner.CanRead; } }
         public override bool CanWrite { get { return inner.CanWrite; } }
@@ -28,11 +19,26 @@ namespace Unity.IO.Compression
         public override void Write(byte[] buffer, int offset, int count) { inner.Write(buffer, offset, count); }
         public override long Seek(long offset, SeekOrigin origin) { throw new System.NotSupportedException(); }
         public override void SetLength(long value) { throw new System.NotSupportedException(); }
-
         protected override void Dispose(bool disposing)
         {
             if (disposing) inner.Dispose();
             base.Dispose(disposing);
         }
+    }
+
+    /// Gzip data (RFC 1952). Disposing it ends the data and closes the stream unless leaveOpen was set.
+    public class GZipStream : WrappedStream
+    {
+        public GZipStream(Stream stream, CompressionMode mode) : this(stream, mode, false) { }
+        public GZipStream(Stream stream, CompressionMode mode, bool leaveOpen)
+            : base(new System.IO.Compression.GZipStream(stream, (System.IO.Compression.CompressionMode)mode, leaveOpen)) { }
+    }
+
+    /// Raw deflate data (RFC 1951).
+    public class DeflateStream : WrappedStream
+    {
+        public DeflateStream(Stream stream, CompressionMode mode) : this(stream, mode, false) { }
+        public DeflateStream(Stream stream, CompressionMode mode, bool leaveOpen)
+            : base(new System.IO.Compression.DeflateStream(stream, (System.IO.Compression.CompressionMode)mode, leaveOpen)) { }
     }
 }

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace com.clans.UI
+{
+    /// <summary>
+    /// The clan-war sub-panel of the clan window (ClanPanel.ChangeClanPanels).
+    /// </summary>
+    public class MyClanWarPanel : MonoBehaviour
+    {
+    }
+}
