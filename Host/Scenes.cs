@@ -3,6 +3,9 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using torrelio.ui.mazemilitia;
+using Ixnenor.MazeMilitia.Gameplaycode;
+using Ixnenor.MazeMilitia.Database;
+using com.ixnenor.mazemilitia;
 
 namespace MazeMilitia.Host
 {
@@ -36,7 +39,21 @@ namespace MazeMilitia.Host
                     }
                 }
             });
-            Add("Mainmenu", new SceneDefinition());
+            // The main menu: its managers; every panel and popup they reference is made by the scene builder, closed.
+            Add("Mainmenu", new SceneDefinition(typeof(AWSManager), typeof(SendToDB), typeof(DataManager), typeof(UpdateChecker),
+                typeof(AudioManager), typeof(HeyzapAdManager), typeof(IAPurchaser), typeof(MyFB), typeof(PhotonLauncher),
+                typeof(NetworkManager), typeof(PrefabManager), typeof(AtlasManager), typeof(SpriteManager), typeof(PopupSequencer),
+                typeof(TimerConnection), typeof(TimerUpgrader), typeof(MissionsManager), typeof(ScreenFader),
+                typeof(StartScreenUIManager), typeof(StartGameUI), typeof(MainMenuManager))
+            {
+                Setup = b =>
+                {
+                    var menu = b.Get<MainMenuManager>();
+                    EditorValues.Objects(menu, "mainmenuPanels", "LeftPanel", "Dashboard", "RightPanel");
+                    EditorValues.Child(menu.battleTutorial, "BattleButton", typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
+                    EditorValues.Objects(menu.mainMenuHeading, "AllMainmenuText", "Cash", "Gold", "Level", "Diamond");
+                }
+            });
         }
 
         static void Add(string name, SceneDefinition definition)

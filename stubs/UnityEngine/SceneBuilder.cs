@@ -113,7 +113,7 @@ namespace UnityEngine
                     bool game = IsGameComponent(t);
                     if (game && Find(t) is Component existing) return existing;
                     bool active = !game || !typeof(MonoBehaviour).IsAssignableFrom(t) || t.Assembly == typeof(Object).Assembly
-                        || definition == null || definition.ActiveTypes.Any(a => a.IsAssignableFrom(t));
+                        || definition == null || definition.ActiveTypes.Concat(definition.Roots).Any(a => a.IsAssignableFrom(t));
                     return Child(owner, fieldName, t, active);
                 }
                 if (t.IsAbstract || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
