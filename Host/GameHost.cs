@@ -74,7 +74,9 @@ namespace MazeMilitia.Host
             int dot = words[0].LastIndexOf('.');
             string typeName = words[0].Substring(0, dot), method = words[0].Substring(dot + 1);
             string[] args = words.Length > 1 ? words[1].Split(' ') : new string[0];
-            Component target = ActiveComponents().FirstOrDefault(c => c.GetType().Name == typeName && (!(c is Behaviour b) || b.enabled));
+            // As a scene button's On Click, the target may be on an inactive object; an active one is preferred.
+            Component target = ActiveComponents().FirstOrDefault(c => c.GetType().Name == typeName && (!(c is Behaviour b) || b.enabled))
+                ?? EngineLoop.Roots().SelectMany(g => g.GetComponentsInChildren<Component>(true)).FirstOrDefault(c => c.GetType().Name == typeName);
             if (target == null) { output.WriteLine("no active " + typeName); return; }
             MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);

@@ -9,7 +9,7 @@ using com.ixnenor.mazemilitia;
 
 namespace MazeMilitia.Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void Register()
         {
@@ -49,12 +49,25 @@ namespace MazeMilitia.Host
                 Setup = b =>
                 {
                     var menu = b.Get<MainMenuManager>();
+                    // The daily gift calendar sits in its own popup panel.
+                    var dailyGiftPanel = EditorValues.Child(menu.dailyGiftController.transform.parent.gameObject, "DailyGiftPanel");
+                    dailyGiftPanel.SetActive(false);
+                    menu.dailyGiftController.transform.SetParent(dailyGiftPanel.transform, false);
+                    menu.dailyGiftController.gameObject.SetActive(true);
                     EditorValues.Objects(menu, "mainmenuPanels", "LeftPanel", "Dashboard", "RightPanel");
                     EditorValues.Child(menu.battleTutorial, "BattleButton", typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
                     EditorValues.Objects(menu.mainMenuHeading, "AllMainmenuText", "Cash", "Gold", "Level", "Diamond");
+                    MenuPanels(b);
+                    MenuShop(b);
+                    MenuPopups(b);
                 }
             });
         }
+
+        // The editor-set values of the menu's panels, by area (Host/Menu/*.cs).
+        static partial void MenuPanels(SceneBuilder b);
+        static partial void MenuShop(SceneBuilder b);
+        static partial void MenuPopups(SceneBuilder b);
 
         static void Add(string name, SceneDefinition definition)
         {

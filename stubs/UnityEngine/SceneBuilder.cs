@@ -22,6 +22,8 @@ namespace UnityEngine
     public sealed class SceneBuilder
     {
         readonly List<GameObject> built = new List<GameObject>();
+        readonly List<GameObject> roots = new List<GameObject>();
+        bool prefab;
         readonly SceneDefinition definition;
         readonly bool register;
 
@@ -45,8 +47,8 @@ namespace UnityEngine
         /// Builds a scene's roots, one object a script; a prefab (single) is one object holding all its scripts.
         internal static List<GameObject> Build(SceneDefinition def, bool register, bool single = false)
         {
-            var b = new SceneBuilder(def, register);
-            var roots = new List<GameObject>();
+            var b = new SceneBuilder(def, register) { prefab = single };
+            var roots = b.roots;
             foreach (Type t in def.Roots)
             {
                 if (b.Find(t) is Component existing) { continue; }
@@ -114,7 +116,9 @@ namespace UnityEngine
                     if (game && Find(t) is Component existing) return existing;
                     bool active = !game || !typeof(MonoBehaviour).IsAssignableFrom(t) || t.Assembly == typeof(Object).Assembly
                         || definition == null || definition.ActiveTypes.Concat(definition.Roots).Any(a => a.IsAssignableFrom(t));
-                    return Child(owner, fieldName, t, active);
+                    // In a scene, a panel or manager of the game's own is an object under the scene's Canvas, beside the
+                    // one that references it (a panel must not close with the script that opens it); in a prefab, a part.
+                    return game && !prefab ? Root(fieldName, t, active) : Child(owner, fieldName, t, active);
                 }
                 if (t.IsAbstract || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
                 if (typeof(ScriptableObject).IsAssignableFrom(t)) return ScriptableObject.CreateInstance(t);
@@ -129,6 +133,21 @@ namespace UnityEngine
                 return o;
             }
             return null;
+        }
+
+        GameObject canvas;
+
+        /// A panel or manager of the game's own gets an object under the scene's Canvas.
+        Component Root(string fieldName, Type t, bool active)
+        {
+            if (canvas == null)
+            {
+                canvas = new GameObject("Canvas", false);
+                canvas.AddComponentInternal(typeof(Canvas));
+                built.Add(canvas);
+                roots.Add(canvas);
+            }
+            return Child(canvas.GetComponent<Canvas>(), fieldName, t, active);
         }
 
         Component Child(Component owner, string fieldName, Type t, bool active)

@@ -103,6 +103,8 @@ namespace torrelio.ui.mazemilitia
         public void EnableInUi()
         {
             gameObject.SetActive(true);
+            // The back button closes this screen first; the opener's own handler then runs.
+            MainMenuManager.Instance.SetBackButtonPressEvent(DisableInUi);
             if (string.IsNullOrEmpty(_gunName))
             {
                 _gunName = DataManager.Instance.Gamedata.equipedPrimaryGunName;
