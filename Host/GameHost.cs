@@ -47,6 +47,7 @@ namespace MazeMilitia.Host
                     case "wait": EngineLoop.RunSeconds(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                     case "press": Press(rest); break;
                     case "type": TypeText(rest); break;
+                    case "click": Click(rest); break;
                     case "axis": SetAxis(rest); break;
                     case "screen": Screen(); break;
                     case "network": Application.NetworkReachable = rest != "off"; break;
@@ -78,12 +79,14 @@ namespace MazeMilitia.Host
             Component target = ActiveComponents().FirstOrDefault(c => c.GetType().Name == typeName && (!(c is Behaviour b) || b.enabled))
                 ?? EngineLoop.Roots().SelectMany(g => g.GetComponentsInChildren<Component>(true)).FirstOrDefault(c => c.GetType().Name == typeName);
             if (target == null) { output.WriteLine("no active " + typeName); return; }
+            // Parameters with default values may be left out, as a button's On Click leaves them.
             MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+                .Where(x => x.Name == method && x.GetParameters().Length >= args.Length && x.GetParameters().Count(p => !p.HasDefaultValue) <= args.Length)
+                .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
             if (m == null) { output.WriteLine("no method " + method + " with " + args.Length + " arguments on " + typeName); return; }
             ParameterInfo[] ps = m.GetParameters();
             var values = new object[ps.Length];
-            for (int i = 0; i < ps.Length; i++) values[i] = Convert(args[i], ps[i].ParameterType);
+            for (int i = 0; i < ps.Length; i++) values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
             output.WriteLine("pressed " + typeName + "." + method);
             m.Invoke(target, values);
         }
@@ -97,6 +100,15 @@ namespace MazeMilitia.Host
             GameObject go = EngineLoop.Roots().SelectMany(g => g.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject).FirstOrDefault(g => g.name == text);
             if (go == null) throw new ArgumentException("no object named " + text);
             return type == typeof(GameObject) ? (object)go : go.GetComponent(type);
+        }
+
+        /// Clicks an active, interactable button by its object name, running what its On Click was given.
+        void Click(string name)
+        {
+            var button = ActiveComponents().OfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == name && b.interactable);
+            if (button == null) { output.WriteLine("no button " + name); return; }
+            output.WriteLine("clicked " + name);
+            button.onClick.Invoke();
         }
 
         void TypeText(string rest)

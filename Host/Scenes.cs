@@ -44,7 +44,7 @@ namespace MazeMilitia.Host
                 typeof(AudioManager), typeof(HeyzapAdManager), typeof(IAPurchaser), typeof(MyFB), typeof(PhotonLauncher),
                 typeof(NetworkManager), typeof(PrefabManager), typeof(AtlasManager), typeof(SpriteManager), typeof(PopupSequencer),
                 typeof(TimerConnection), typeof(TimerUpgrader), typeof(MissionsManager), typeof(ScreenFader),
-                typeof(StartScreenUIManager), typeof(StartGameUI), typeof(MainMenuManager))
+                typeof(StartScreenUIManager), typeof(StartGameUI), typeof(MainMenuManager), typeof(UIManager))
             {
                 Setup = b =>
                 {
@@ -57,6 +57,7 @@ namespace MazeMilitia.Host
                     EditorValues.Objects(menu, "mainmenuPanels", "LeftPanel", "Dashboard", "RightPanel");
                     EditorValues.Child(menu.battleTutorial, "BattleButton", typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
                     EditorValues.Objects(menu.mainMenuHeading, "AllMainmenuText", "Cash", "Gold", "Level", "Diamond");
+                    EditorValues.Child(menu.enternamePopup.gameObject, "Panel").transform.SetAsFirstSibling();
                     MenuPanels(b);
                     MenuShop(b);
                     MenuPopups(b);

@@ -138,7 +138,7 @@ namespace UnityEngine
         /// Clears the whole world: used by the host at start and by tests between runs.
         public static void Reset()
         {
-            foreach (GameObject go in gameObjects.ToArray()) go.destroyed = true;
+            foreach (GameObject go in gameObjects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
             gameObjects.Clear(); tracked.Clear(); trackedSet.Clear(); delayed.Clear(); pendingDestroy.Clear(); Exceptions.Clear();
             Frame = 0;
             Time.ResetClock();

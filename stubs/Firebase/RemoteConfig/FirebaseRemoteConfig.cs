@@ -19,9 +19,10 @@ namespace Firebase.RemoteConfig
         internal ConfigValue(string text, bool absent) { this.text = text; this.absent = absent; }
 
         public string StringValue { get { return text ?? ""; } }
-        /// As in Firebase: a static (absent) value reads as 0 or false; text that is no number throws FormatException.
-        public long LongValue { get { return absent ? 0 : Convert.ToInt64(StringValue.Trim(), CultureInfo.InvariantCulture); } }
-        public double DoubleValue { get { return absent ? 0 : Convert.ToDouble(StringValue.Trim(), CultureInfo.InvariantCulture); } }
+        /// As in Firebase's C# API: a static (absent) value is "", which reads as false; as a number it throws FormatException,
+        /// like any text that is no number.
+        public long LongValue { get { return Convert.ToInt64(StringValue.Trim(), CultureInfo.InvariantCulture); } }
+        public double DoubleValue { get { return Convert.ToDouble(StringValue.Trim(), CultureInfo.InvariantCulture); } }
         public bool BooleanValue
         {
             get
@@ -49,12 +50,13 @@ namespace Firebase.RemoteConfig
     {
         static readonly object gate = new object();
         static readonly Dictionary<string, string> defaults = new Dictionary<string, string>();
-        static Dictionary<string, string> fetched, active = new Dictionary<string, string>();
+        /// The values GetValue answers; null until the session's first read.
+        static Dictionary<string, string> fetched, active;
         static ConfigInfo info = new ConfigInfo();
 
         static FirebaseRemoteConfig()
         {
-            EngineLoop.OnReset += () => { lock (gate) { defaults.Clear(); fetched = null; active = new Dictionary<string, string>(); info = new ConfigInfo(); } };
+            EngineLoop.OnReset += () => { lock (gate) { defaults.Clear(); fetched = null; active = null; info = new ConfigInfo(); } };
         }
 
         /// The file the fetch reads: a JSON object of key to value.
@@ -75,6 +77,8 @@ namespace Firebase.RemoteConfig
         {
             lock (gate)
             {
+                // Firebase keeps the values activated in an earlier session on the device: a session starts with them.
+                if (active == null) active = ReadRemoteFile();
                 if (active.TryGetValue(key, out string remote)) return new ConfigValue(remote, false);
                 if (defaults.TryGetValue(key, out string local)) return new ConfigValue(local, false);
                 return new ConfigValue("", true);
@@ -84,10 +88,7 @@ namespace Firebase.RemoteConfig
         /// Reads the remote values (remoteconfig.json, or none) into the fetched set; the task has completed successfully when returned.
         public static Task FetchAsync(TimeSpan cacheExpiration)
         {
-            var values = new Dictionary<string, string>();
-            if (File.Exists(RemoteFile))
-                foreach (var p in JObject.Parse(File.ReadAllText(RemoteFile)).Properties())
-                    values[p.Name] = p.Value.Type == JTokenType.String ? (string)p.Value : Text(p.Value.ToObject<object>());
+            var values = ReadRemoteFile();
             lock (gate)
             {
                 fetched = values;
@@ -106,6 +107,15 @@ namespace Firebase.RemoteConfig
                 fetched = null;
                 return true;
             }
+        }
+
+        static Dictionary<string, string> ReadRemoteFile()
+        {
+            var values = new Dictionary<string, string>();
+            if (File.Exists(RemoteFile))
+                foreach (var p in JObject.Parse(File.ReadAllText(RemoteFile)).Properties())
+                    values[p.Name] = p.Value.Type == JTokenType.String ? (string)p.Value : Text(p.Value.ToObject<object>());
+            return values;
         }
 
         static string Text(object value)
