@@ -61,6 +61,12 @@ namespace MazeMilitia.Host
                     MenuPanels(b);
                     MenuShop(b);
                     MenuPopups(b);
+                    MenuGifts(b);
+                    MenuCratesAndWeapons(b);
+                    MenuStoreAndAds(b);
+                    MenuMissions(b);
+                    MenuPlayer(b);
+                    MenuSettingsAndHud(b);
                 }
             });
         }
@@ -69,6 +75,12 @@ namespace MazeMilitia.Host
         static partial void MenuPanels(SceneBuilder b);
         static partial void MenuShop(SceneBuilder b);
         static partial void MenuPopups(SceneBuilder b);
+        static partial void MenuGifts(SceneBuilder b);
+        static partial void MenuCratesAndWeapons(SceneBuilder b);
+        static partial void MenuStoreAndAds(SceneBuilder b);
+        static partial void MenuMissions(SceneBuilder b);
+        static partial void MenuPlayer(SceneBuilder b);
+        static partial void MenuSettingsAndHud(SceneBuilder b);
 
         static void Add(string name, SceneDefinition definition)
         {
