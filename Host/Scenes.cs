@@ -44,7 +44,7 @@ namespace MazeMilitia.Host
                 typeof(AudioManager), typeof(HeyzapAdManager), typeof(IAPurchaser), typeof(MyFB), typeof(PhotonLauncher),
                 typeof(NetworkManager), typeof(PrefabManager), typeof(AtlasManager), typeof(SpriteManager), typeof(PopupSequencer),
                 typeof(TimerConnection), typeof(TimerUpgrader), typeof(MissionsManager), typeof(ScreenFader),
-                typeof(StartScreenUIManager), typeof(StartGameUI), typeof(MainMenuManager), typeof(UIManager))
+                typeof(StartScreenUIManager), typeof(StartGameUI), typeof(MainMenuManager), typeof(UIManager), typeof(MatchDataManager), typeof(MainMenuRecommendItem))
             {
                 Setup = b =>
                 {
@@ -58,6 +58,8 @@ namespace MazeMilitia.Host
                     EditorValues.Child(menu.battleTutorial, "BattleButton", typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
                     EditorValues.Objects(menu.mainMenuHeading, "AllMainmenuText", "Cash", "Gold", "Level", "Diamond");
                     EditorValues.Child(menu.enternamePopup.gameObject, "Panel").transform.SetAsFirstSibling();
+                    // The localization parameters' object is live in the scene: texts ask it for their {[PARAM]} values.
+                    menu.globalLocalizationParam.gameObject.SetActive(true);
                     MenuPanels(b);
                     MenuShop(b);
                     MenuPopups(b);

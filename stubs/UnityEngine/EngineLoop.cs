@@ -120,7 +120,7 @@ namespace UnityEngine
                 IEnumerator top = c.stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
-                catch (Exception e) { ReportException(e); more = false; c.stack.Clear(); }
+                catch (Exception e) { ReportException(e); c.stack.Clear(); break; }
                 if (c.done) return;
                 if (!more) { c.stack.Pop(); continue; }
                 object y = top.Current;

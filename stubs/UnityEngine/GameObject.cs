@@ -61,7 +61,8 @@ namespace UnityEngine
 
         internal void Activate()
         {
-            if (!registered) return;
+            // An object made while its scene is being built wakes with the scene, not before it.
+            for (Transform t = transform; t != null; t = t.parentInternal) if (!t.gameObject.registered) return;
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed && activeInHierarchy) mb.OnBecameActive();
             foreach (Transform child in transform.children.ToArray())

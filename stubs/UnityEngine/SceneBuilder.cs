@@ -49,13 +49,15 @@ namespace UnityEngine
         {
             var b = new SceneBuilder(def, register) { prefab = single };
             var roots = b.roots;
+            // Every listed script gets its object first, so a field that references one finds it; then the fields are filled.
+            var listed = new List<Component>();
             foreach (Type t in def.Roots)
             {
-                if (b.Find(t) is Component existing) { continue; }
                 GameObject go = single && roots.Count > 0 ? roots[0] : new GameObject(t.Name, false);
                 if (!roots.Contains(go)) { roots.Add(go); b.built.Add(go); }
-                b.Attach(go, t);
+                listed.Add(go.AddComponentInternal(t));
             }
+            foreach (Component c in listed) b.Fill(c, c.GetType(), c, 0, true);
             def.Setup?.Invoke(b);
             if (register) foreach (GameObject go in roots) go.RegisterTree();
             return roots;

@@ -14,10 +14,10 @@ namespace MazeMilitia.Tests
         readonly StringWriter output = new StringWriter();
         GameHost host;
 
-        public GameRun(string dataFolder = null, bool network = true, string fbUser = null)
+        public GameRun(string dataFolder = null, bool network = true, string fbUser = null, bool ads = false)
         {
             DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "mm-test-" + Guid.NewGuid().ToString("N"));
-            host = new GameHost(new HostSettings { DataFolder = DataFolder, Network = network, FbUser = fbUser }, output);
+            host = new GameHost(new HostSettings { DataFolder = DataFolder, Network = network, FbUser = fbUser, Ads = ads }, output);
             host.Start();
         }
 

@@ -48,7 +48,8 @@ namespace MazeMilitia.Tests
         {
             var game = ReturningPlayer("{\"rateAfter\":1}");
 
-            string first = game.Run("wait 3", "screen");
+            // The calendar opens first for this player (day 0 unclaimed); the queue waits for it to close.
+            string first = game.Run("wait 3", "press DailyGiftController.OnCloseButtonClicked", "wait 1", "screen");
             Assert.Contains("panel LevelupgradePopup", first);
             Assert.DoesNotContain("panel RateUsPopup", first);
             Assert.Contains("RateUsPopup", MainMenuManager.Instance.popupSequencers.popups);

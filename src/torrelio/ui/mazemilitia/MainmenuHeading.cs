@@ -49,11 +49,14 @@ namespace torrelio.ui.mazemilitia
             MainMenuManager.Instance.LoadSprite(NewMedalImage, "LevelMedals/" + DataManager.Instance.Gamedata.Level);
             AllMainmenuText[2].text = "" + DataManager.Instance.Gamedata.Level;
             SetTextInUI(DataManager.Instance.Gamedata.playerProfile.playerName);
+            // The cash, gold and diamond texts follow their changes while the heading shows.
+            DataManager.Instance.Gamedata.propertyValueChanged += ValueChanged;
         }
 
         private void OnDisable()
         {
             MainMenuManager.Instance.UnloadResourceImage(NewMedalImage);
+            DataManager.Instance.Gamedata.propertyValueChanged -= ValueChanged;
         }
 
         public void RefreshLeftSideButtons()
