@@ -48,6 +48,8 @@ namespace MazeMilitia.Host
                     case "press": Press(rest); break;
                     case "type": TypeText(rest); break;
                     case "click": Click(rest); break;
+                    case "slide": Slide(rest); break;
+                    case "select": Select(rest); break;
                     case "axis": SetAxis(rest); break;
                     case "screen": Screen(); break;
                     case "network": Application.NetworkReachable = rest != "off"; break;
@@ -109,6 +111,24 @@ namespace MazeMilitia.Host
             if (button == null) { output.WriteLine("no button " + name); return; }
             output.WriteLine("clicked " + name);
             button.onClick.Invoke();
+        }
+
+        /// Moves an active slider to a value, as the player dragging it.
+        void Slide(string rest)
+        {
+            string[] words = rest.Split(' ');
+            var slider = ActiveComponents().OfType<UnityEngine.UI.Slider>().FirstOrDefault(x => x.name == words[0]);
+            if (slider == null) { output.WriteLine("no slider " + words[0]); return; }
+            slider.value = float.Parse(words[1], CultureInfo.InvariantCulture);
+        }
+
+        /// Picks an option of an active dropdown by its index, as the player choosing it.
+        void Select(string rest)
+        {
+            string[] words = rest.Split(' ');
+            var dropdown = ActiveComponents().OfType<UnityEngine.UI.Dropdown>().FirstOrDefault(x => x.name == words[0]);
+            if (dropdown == null) { output.WriteLine("no dropdown " + words[0]); return; }
+            dropdown.value = int.Parse(words[1]);
         }
 
         void TypeText(string rest)

@@ -71,6 +71,9 @@ namespace MazeMilitia.Host
                     MenuSettingsAndHud(b);
                 }
             });
+            MatchScenes();
+            OnlineScenes();
+            LanScenes();
         }
 
         // The editor-set values of the menu's panels, by area (Host/Menu/*.cs).
@@ -78,6 +81,12 @@ namespace MazeMilitia.Host
         static partial void MenuShop(SceneBuilder b);
         static partial void MenuPopups(SceneBuilder b);
         static partial void MenuGifts(SceneBuilder b);
+        // The match scenes and prefabs (Host/Match/*.cs): the scenes and the player prefab; the HUD's editor values
+        // (called from each match scene's Setup); the online and LAN scenes and their editor values.
+        static partial void MatchScenes();
+        static partial void MatchHud(SceneBuilder b);
+        static partial void OnlineScenes();
+        static partial void LanScenes();
         static partial void MenuCratesAndWeapons(SceneBuilder b);
         static partial void MenuStoreAndAds(SceneBuilder b);
         static partial void MenuMissions(SceneBuilder b);

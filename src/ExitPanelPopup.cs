@@ -86,8 +86,8 @@ public class ExitPanelPopup : MonoBehaviour
         int hour = 0;
         if (dayDropDown.value == 0)
         {
-            // Today it uses the slot number, not hours remaining.
-            hour = hourDropDown.value + 1;
+            // Today it is the hours left until the slot, e.g. at 11 with index 20: 21 - 11 = 10 hours.
+            hour = hourDropDown.value + 1 - currenTime.Hour;
         }
         else
         {
