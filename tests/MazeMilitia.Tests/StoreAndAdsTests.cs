@@ -40,12 +40,13 @@ namespace MazeMilitia.Tests
             Assert.False(store.cashRect.gameObject.activeSelf);
 
             Data.Cash = 5000;
+            int before = Data.Diamond;
             string diamonds = game.Run("click diamondButton", "click Diamond2", "wait 1", "screen");
             Assert.Equal(1600, Data.Cash);
-            Assert.Equal(2, Data.Diamond);
+            Assert.Equal(before + 2, Data.Diamond);
             Assert.Contains("watchedReward1Diamond/diamondYouReceived: 2 DIAMONDS", diamonds);
             Assert.Contains("panel NotEnoughCashPopup", game.Run("click Diamond2", "screen"));
-            Assert.Equal(2, Data.Diamond);
+            Assert.Equal(before + 2, Data.Diamond);
         }
 
         [Fact]

@@ -296,7 +296,12 @@ namespace torrelio.ui.mazemilitia
                 ApplyCloudData();
             }
             if (loginSync)
+            {
                 HideLoginLoadingScreen();
+                // The first cloud login of this device earns its one-time diamond reward, shown in the menu.
+                if (DataManager.Instance != null && MainMenuManager.Instance != null)
+                    DataManager.Instance.LoginReward();
+            }
             for (int i = 0; i < callbacks.Count; i++)
                 callbacks[i](true);
         }

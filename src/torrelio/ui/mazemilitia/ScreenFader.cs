@@ -19,6 +19,9 @@ namespace torrelio.ui.mazemilitia
         public Image fadeImage;
 
         private CoroutineHandle _fadeHandle;
+        // What the running fade runs when it ends, with the callbacks of the fades it replaced, so a fade started
+        // over another (say from the other's callback) loses none of them.
+        private Action _onFadeEnd;
 
         void Awake()
         {
@@ -43,16 +46,18 @@ namespace torrelio.ui.mazemilitia
         public void FadeIn(float time, Action onStart, Action onComplete)
         {
             Timing.KillCoroutines(_fadeHandle);
-            _fadeHandle = Timing.RunCoroutine(Fade(0f, 1f, time, onStart, onComplete));
+            _onFadeEnd += onComplete;
+            _fadeHandle = Timing.RunCoroutine(Fade(0f, 1f, time, onStart));
         }
 
         public void Fadeout(float time, Action onComplete = null)
         {
             Timing.KillCoroutines(_fadeHandle);
-            _fadeHandle = Timing.RunCoroutine(Fade(fadeImage.color.a, 0f, time, null, onComplete));
+            _onFadeEnd += onComplete;
+            _fadeHandle = Timing.RunCoroutine(Fade(fadeImage.color.a, 0f, time, null));
         }
 
-        IEnumerator<float> Fade(float from, float to, float time, Action onStart, Action onComplete)
+        IEnumerator<float> Fade(float from, float to, float time, Action onStart)
         {
             fadeImage.gameObject.SetActive(true);
             if (onStart != null)
@@ -67,6 +72,8 @@ namespace torrelio.ui.mazemilitia
             SetAlpha(to);
             // The image stops blocking the UI once it is clear.
             fadeImage.gameObject.SetActive(to > 0f);
+            Action onComplete = _onFadeEnd;
+            _onFadeEnd = null;
             if (onComplete != null)
                 onComplete();
         }
