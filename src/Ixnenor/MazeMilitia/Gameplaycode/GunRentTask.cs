@@ -13,6 +13,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public override void Initialize(int index, float requiredValue, TaskCompletionRules rule, string requiredGun = null, int inRounds = -1)
         {
             _gunName = requiredGun;
+            TaskIndex = index;
             if (!string.IsNullOrEmpty(requiredGun) &&
                 (DataManager.Instance.Gamedata.Unlockgun.Contains(requiredGun) ||
                  DataManager.Instance.Gamedata.RentgunsList.Contains(requiredGun)))

@@ -12,6 +12,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public override void Initialize(int index, float requiredValue, TaskCompletionRules rule, string requiredGun = null, int inRounds = -1)
         {
             _gunName = requiredGun;
+            TaskIndex = index;
             // A gun listed in RentgunsList does not count here, even if it is also in Unlockgun.
             if (!string.IsNullOrEmpty(requiredGun) && DataManager.Instance.Gamedata.Unlockgun.Contains(requiredGun) && !DataManager.Instance.Gamedata.RentgunsList.Contains(requiredGun))
             {

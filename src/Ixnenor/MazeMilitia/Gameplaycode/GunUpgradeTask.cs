@@ -14,6 +14,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public override void Initialize(int index, float requiredValue, TaskCompletionRules rule, string requiredGun = null, int inRounds = -1)
         {
             _gunName = requiredGun;
+            TaskIndex = index;
             completionRule = rule;
             _requiredUpgradeLevel = (int) requiredValue;
             // Contains guards the indexer. A gun already at or above the level completes during
