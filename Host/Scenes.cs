@@ -55,7 +55,6 @@ namespace MazeMilitia.Host
                     menu.dailyGiftController.transform.SetParent(dailyGiftPanel.transform, false);
                     menu.dailyGiftController.gameObject.SetActive(true);
                     EditorValues.Objects(menu, "mainmenuPanels", "LeftPanel", "Dashboard", "RightPanel");
-                    EditorValues.Child(menu.battleTutorial, "BattleButton", typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
                     EditorValues.Objects(menu.mainMenuHeading, "AllMainmenuText", "Cash", "Gold", "Level", "Diamond");
                     EditorValues.Child(menu.enternamePopup.gameObject, "Panel").transform.SetAsFirstSibling();
                     // The localization parameters' object is live in the scene: texts ask it for their {[PARAM]} values.

@@ -2,6 +2,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
 
 namespace Prototype.NetworkLobby
 {
@@ -49,6 +50,23 @@ namespace Prototype.NetworkLobby
             go.AddComponent<NetworkIdentity>();
             go.AddComponent<LobbyPlayer>();
             return go;
+        }
+
+        /// The game's play scenes load over the main menu, whose in-match UI they use, as the game's own scene loads do.
+        protected override void LoadNetworkScene(string sceneName)
+        {
+            SceneManager.LoadScene(sceneName, LoadSceneMode.Additive);
+        }
+
+        /// The game's edit of the sample's scene change: in the play scene the menu closes its lobby list
+        /// (MainMenuManager.PlayerIsInGamePlayScene, in the game's own assembly, so reached by name here).
+        public override void OnLobbyClientSceneChanged(NetworkConnection conn)
+        {
+            if (networkSceneName != playScene) return;
+            System.Type menuType = System.AppDomain.CurrentDomain.GetAssemblies()
+                .Select(a => a.GetType("torrelio.ui.mazemilitia.MainMenuManager")).FirstOrDefault(t => t != null);
+            dynamic menu = menuType?.GetField("Instance").GetValue(null);
+            if (menu is Object o && o) menu.PlayerIsInGamePlayScene();
         }
 
         public override void OnLobbyServerPlayersReady()

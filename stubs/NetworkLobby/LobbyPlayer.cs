@@ -6,5 +6,12 @@ namespace Prototype.NetworkLobby
     public class LobbyPlayer : NetworkLobbyPlayer
     {
         [SyncVar] public string playerName = "";
+
+        /// The sample names a local player that has no name yet after its place in the lobby.
+        public override void OnStartLocalPlayer()
+        {
+            base.OnStartLocalPlayer();
+            if (playerName == "") playerName = "Player" + (slot + 1);
+        }
     }
 }

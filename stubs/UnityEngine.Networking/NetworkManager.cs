@@ -112,8 +112,11 @@ namespace UnityEngine.Networking
             NetworkServer.SetAllClientsNotReady();
             networkSceneName = newSceneName;
             if (!sceneHooked) { sceneHooked = true; SceneManager.sceneLoaded += SceneLoaded; }
-            SceneManager.LoadScene(newSceneName);
+            LoadNetworkScene(newSceneName);
         }
+
+        /// How a scene change loads the new scene: UNET's replaces the open scenes.
+        protected virtual void LoadNetworkScene(string sceneName) { SceneManager.LoadScene(sceneName); }
 
         static void SceneLoaded(Scene scene, LoadSceneMode mode)
         {

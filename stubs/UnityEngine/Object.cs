@@ -118,6 +118,10 @@ namespace UnityEngine
             foreach (FieldInfo f in InstanceFields(src.GetType()))
             {
                 if (f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(MonoBehaviour)) continue;
+                // Unity serializes no field of a plain class that is not [Serializable]: the copy keeps its own new one.
+                Type ft = f.FieldType;
+                if (ft.IsClass && !ft.IsAbstract && !ft.IsSerializable && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft)
+                    && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(IEnumerable).IsAssignableFrom(ft) && f.GetValue(dst) != null) continue;
                 f.SetValue(dst, CopyValue(f.GetValue(src), map, SceneBuilder.IsSerialized(f)));
             }
         }

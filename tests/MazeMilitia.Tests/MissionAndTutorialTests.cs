@@ -125,8 +125,15 @@ namespace MazeMilitia.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("firstTime"));
             Assert.True(com.ixnenor.mazemilitia.NetworkManager.Instance.IsQuickJoin);
 
+            // The tutorial match loads; leaving it (the menu's back action) reloads the menu.
+            game.Run("wait 12");
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("TutorialScene").isLoaded);
+            game.Run("press MainMenuManager.BackButtonPressed", "wait 8");
             // Back from the match, the first-day bonus starts the weapon tutorial; the level-up paid the gold.
             game.Run("press MainMenuManager.OnCloseAdFreePopupButton", "wait 1", "click ClaimButton", "wait 4", "click OkBonusButton", "wait 1");
+            // The reloaded menu laid the battle overlay again; with the battle played it only closes.
+            game.Run("click BattleButton", "wait 1");
+            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("TutorialScene").isLoaded);
             Data.Gold += 400;
             Assert.Contains("panel GunSelectScripts", game.Run("click WeaponButton", "wait 1", "screen"));
             Assert.Contains("no button BackButton", game.Run("click BackButton"));

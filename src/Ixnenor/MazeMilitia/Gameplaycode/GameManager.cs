@@ -108,6 +108,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
                 if (!_isMatchStarted && !_hasLeftRoom)
                 {
+                    // The loading screen stays up until the local player is ready.
+                    if (MainMenuManager.Instance)
+                    {
+                        Timing.RunCoroutine(MainMenuManager.Instance.DisableLoadingPanel(1f));
+                    }
                     _isMatchStarted = true;
                     secondsRemainingInRound = RoundTimeInSeconds;
                     StartRound();
@@ -563,6 +568,22 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         #endregion Maze
 
+        /// <summary>
+        /// Online, leaving Photon takes the player back to the menu (its disconnect reloads it);
+        /// offline the menu is loaded again in place of the match.
+        /// </summary>
+        private void LeaveMatch()
+        {
+            if (PhotonNetwork.connected)
+            {
+                com.ixnenor.mazemilitia.NetworkManager.Instance.DisconnectPhoton();
+            }
+            else
+            {
+                Utility.LoadScene("Mainmenu", false);
+            }
+        }
+
         private void OnMissionTaskCompleted(MissionTask task)
         {
             InGamePlayUi inGameUi = InGameUi;
@@ -589,6 +610,17 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private void Start()
         {
+            // The match takes the menu's place: its heading and dashboard go, the HUD comes.
+            if (MainMenuManager.Instance)
+            {
+                MainMenuManager.Instance.EnableMainUiObjects(false);
+                // Leaving the match (the pause menu's exit, the scoreboard's leave) is the menu's
+                // back action; the LAN lobby sets its own before the match.
+                if (!MainMenuManager.Instance.isInLanMultiPlayer)
+                {
+                    MainMenuManager.Instance.SetBackButtonPressEvent(LeaveMatch, true);
+                }
+            }
             SetUpMaze();
             if (MissionsManager.Instance)
             {

@@ -41,11 +41,17 @@ namespace com.ixnenor.mazemilitia
             {
                 return;
             }
-            GameManager.Instance.Mazename = _selectedMaze;
+            // The match's GameManager comes with the maze's scene; the scene's own maze is used.
+            if (GameManager.Instance)
+            {
+                GameManager.Instance.Mazename = _selectedMaze;
+            }
             MatchDataManager.Instance.gameStartData.MazeName = _selectedMaze;
 
             LobbyManager lobbyManager = LobbyManager.s_Singleton;
             lobbyManager.playScene = _selectedMaze;
+            // The lobby spawns the player prefab with its LAN scripts.
+            lobbyManager.gamePlayerPrefab = PrefabManager.Instance.GetLanPlayerPrefab().gameObject;
             MyNetworkDiscovery discovery = lobbyManager.discovery;
             discovery.broadcastData = MatchDataManager.Instance.gameStartData.SerializeGameStartData();
             discovery.StartBroadcasting();

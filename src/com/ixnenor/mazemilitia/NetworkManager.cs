@@ -547,6 +547,8 @@ namespace com.ixnenor.mazemilitia
                 mazeName[0] = Char.ToUpper(mazeName[0]);
                 mazeToChoose = new string(mazeName) + "Maze";
                 GameManager.Instance.Mazename = mazeToChoose;
+                // The room's start data ("GSD") carries the maze to every player, this one included.
+                Ixnenor.MazeMilitia.Gameplaycode.MatchDataManager.Instance.gameStartData.MazeName = mazeToChoose;
                 DebugHelper.Log("maze Choosen for Game play is : " + mazeToChoose);
                 // Only updates the room properties if a room with "GSD" is already joined.
                 SetRoomProperties();

@@ -1,0 +1,187 @@
+// The match scenes the game loads offline (the tutorial battle) and the prefabs a match takes from Resources: the
+// player prefab PrefabManager rewires for offline, AI, online and LAN play, its guns' models and pickups, and the
+// mazes by name. Only what the jobs need of what the scenes' and prefabs' author set in the editor.
+using System;
+using UnityEngine;
+using torrelio.ui.mazemilitia;
+using Ixnenor.MazeMilitia.Gameplaycode;
+
+namespace MazeMilitia.Host
+{
+    public static partial class Scenes
+    {
+        /// The scripts every match scene starts with, the maze's own added by the caller; the menu's managers (save,
+        /// audio, PrefabManager, the HUD) stay loaded in the Mainmenu scene under it.
+        internal static readonly Type[] MatchRoots =
+        {
+            typeof(GameManager), typeof(GameModeManager), typeof(MazeManager), typeof(CameraManager), typeof(GunPrefabManager),
+            typeof(GunPickupManager), typeof(PathologicalGames.SpawnPool)
+        };
+
+        /// A match scene: the common scripts, the scene's own, and its Setup after the common editor values.
+        internal static SceneDefinition MatchScene(Action<SceneBuilder> setup, params Type[] own)
+        {
+            var roots = new Type[MatchRoots.Length + own.Length];
+            MatchRoots.CopyTo(roots, 0);
+            own.CopyTo(roots, MatchRoots.Length);
+            return new SceneDefinition(roots)
+            {
+                Setup = b =>
+                {
+                    b.Get<PathologicalGames.SpawnPool>().poolName = "Bullet";
+                    setup?.Invoke(b);
+                    MatchHud(b);
+                }
+            };
+        }
+
+        static partial void MatchScenes()
+        {
+            // The tutorial battle: its maze is built into the scene, with three spawn points (the player's and the two
+            // targets') and the gate.
+            Add("TutorialScene", MatchScene(b =>
+            {
+                MazeLayout(b.Get<Maze>(), "TutorialMaze", 3);
+            }, typeof(Maze), typeof(TutorialManager), typeof(TutorialGamePlay)));
+
+            Resources.Prefabs["PlayerPrefab"] = new SceneDefinition(typeof(PlayerManager), typeof(PlayerHealth), typeof(PlayerId),
+                typeof(PropackEffector), typeof(PlayerConfig), typeof(GamePlayEventSync), typeof(EventRegister), typeof(TransformSync),
+                typeof(PlayerInjector), typeof(PlayerAnimationController), typeof(PlayerBoneColliderManager), typeof(PlayerHighlighter),
+                typeof(PlayerViewManager), typeof(RagdollController), typeof(LaserBeam), typeof(playercontroller), typeof(WeaponManager),
+                typeof(weaponselector), typeof(WeaponsInputTrigger), typeof(CapsuleCollider), typeof(CharacterController), typeof(PlayerRotation))
+            {
+                // The look's pitch turns with the player's camera pivot.
+                ActiveTypes = new[] { typeof(PlayerVerticalRotation) },
+                Setup = PlayerPrefab
+            };
+            // Each gun the player holds: its model (GunPrefabInstantiator) and the pickup it drops (GunPickupManager).
+            foreach (string gun in HeldGuns)
+            {
+                bool magazine = gun != "357Magnum";
+                Resources.Prefabs[gun + "Prefab"] = new SceneDefinition(typeof(GunData), typeof(Animation))
+                {
+                    Setup = b => GunModel(b, magazine)
+                };
+                Resources.Prefabs["Guns/" + gun] = new SceneDefinition(typeof(WeaponForPickUp), typeof(SphereCollider));
+            }
+        }
+
+        /// A maze's spawn points, one metre above the floor and eight apart along its length, and its gate at the far end.
+        static void MazeLayout(Maze maze, string name, int spawnPoints)
+        {
+            maze.mazeName = name;
+            maze.spawnPointsParent = EditorValues.Child(maze.gameObject, "SpawnPoints").transform;
+            for (int i = 0; i < spawnPoints; i++)
+            {
+                EditorValues.Child(maze.spawnPointsParent.gameObject, "SpawnPoint" + (i + 1)).transform.localPosition = new Vector3(0, 0, i * 8);
+            }
+            maze.gate = EditorValues.Child(maze.gameObject, "Gate").transform;
+            maze.gate.localPosition = new Vector3(0, 0, spawnPoints * 8 + 8);
+        }
+
+        /// What the player prefab's author set: the body and head colliders, and a revolver in hand (clip 6, 4 in
+        /// reserve, 400 damage a shot) whose gun model GunPrefabInstantiator takes from Resources.
+        static void PlayerPrefab(SceneBuilder b)
+        {
+            var player = b.Get<PlayerManager>();
+            var weaponManager = b.Get<WeaponManager>();
+            UnityEngine.Object.DestroyImmediate(weaponManager.currentWeapon.gameObject);
+            weaponManager.currentWeapon = null;
+            var body = b.Get<CapsuleCollider>();
+            body.center = new Vector3(0, 1, 0); body.height = 2; body.radius = 0.5f;
+            // The joystick walks the player's own character controller.
+            var walker = b.Get<playercontroller>();
+            UnityEngine.Object.DestroyImmediate(walker.controller.gameObject);
+            walker.controller = b.Get<CharacterController>();
+            walker.controller.center = body.center; walker.controller.height = body.height; walker.controller.radius = body.radius;
+            var head = new GameObject("Head", typeof(SphereCollider), typeof(Rigidbody)) { tag = "Head" };
+            head.transform.SetParent(player.transform, false);
+            head.transform.localPosition = new Vector3(0, 1.8f, 0);
+            head.GetComponent<SphereCollider>().radius = 0.2f;
+            b.Get<PlayerBoneColliderManager>().boneColliders.Add(head.GetComponent<SphereCollider>());
+            b.Get<RagdollController>().bodies.Add(head.GetComponent<Rigidbody>());
+
+            // The equipped primary and secondary of a new player, and the revolver.
+            var p26 = Gun<machinegunThirdPerson>(b, "P26", 1, new Vector3(0, 0.6f, 0));
+            p26.weaponfirer = p26.GetComponent<raycastfire>();
+            p26.clipSize = 30; p26.currentammo = 30; p26.ammo = 120; p26.range = 100; p26.damage = 100;
+            p26.recoilCamera = p26.muzzle = p26.shellPos = p26.transform;
+            p26.shell = Shell(p26.gameObject);
+            p26.gunClipTransform = EditorValues.Child(p26.gameObject, "HandClip").transform;
+            p26.inventory = b.Get<weaponselector>(); p26.playercontrol = b.Get<playercontroller>();
+            p26.thirdPersonAnimationController = b.Get<ThirdPersonAnimationController>();
+            p26.fireAnim = new AnimationClip { name = "fire" };
+            p26.reloadAnim = new AnimationClip { name = "reload" };
+            p26.reload2Anim = new AnimationClip { name = "reload2" };
+
+            var glock = Gun<machinegunThirdPerson>(b, "Glock19", 24, new Vector3(0, 0.6f, 0));
+            glock.weaponfirer = glock.GetComponent<raycastfire>();
+            glock.clipSize = 15; glock.currentammo = 15; glock.ammo = 85; glock.range = 60; glock.damage = 150;
+            glock.recoilCamera = glock.muzzle = glock.shellPos = glock.transform;
+            glock.shell = Shell(glock.gameObject);
+            glock.gunClipTransform = EditorValues.Child(glock.gameObject, "HandClip").transform;
+            glock.inventory = b.Get<weaponselector>(); glock.playercontrol = b.Get<playercontroller>();
+            glock.thirdPersonAnimationController = b.Get<ThirdPersonAnimationController>();
+            glock.fireAnim = new AnimationClip { name = "fire" };
+            glock.reloadAnim = new AnimationClip { name = "reload" };
+            glock.reload2Anim = new AnimationClip { name = "reload2" };
+
+            var revolver = Gun<revolverThirdPerson>(b, "357Magnum", 27, new Vector3(0, 0.6f, 0));
+            revolver.weaponfirer = revolver.GetComponent<raycastfire>();
+            revolver.recoilCamera = revolver.muzzle = revolver.shellPos = revolver.transform;
+            revolver.shell = Shell(revolver.gameObject);
+            revolver.inventory = b.Get<weaponselector>();
+            revolver.playercontrol = b.Get<playercontroller>();
+            revolver.thirdPersonAnimationController = b.Get<ThirdPersonAnimationController>();
+            revolver.clipSize = 6; revolver.currentammo = 6; revolver.ammo = 4; revolver.range = 100; revolver.damage = 400;
+            revolver.fireAnim = new AnimationClip { name = "fire" };
+            revolver.toreloadAnim = new AnimationClip { name = "toreload" };
+            revolver.reloadonceAnim = new AnimationClip { name = "reloadonce" };
+            revolver.reloadlastAnim = new AnimationClip { name = "reloadlast" };
+            revolver.readyAnim = new AnimationClip { name = "ready" };
+            revolver.hideAnim = new AnimationClip { name = "hide" };
+            b.Get<PlayerInjector>().raycastfirer = new[] { p26.weaponfirer, glock.weaponfirer, revolver.weaponfirer };
+        }
+
+        static readonly string[] HeldGuns = { "P26", "Glock19", "357Magnum" };
+
+        /// A gun the player holds: a hidden child with its common properties, its script, its ray and its model.
+        static T Gun<T>(SceneBuilder b, string name, int id, Vector3 position) where T : Component
+        {
+            var player = b.Get<PlayerManager>();
+            var weapon = new GameObject(name);
+            weapon.SetActive(false);
+            weapon.transform.SetParent(player.transform, false);
+            weapon.transform.localPosition = position;
+            var common = weapon.AddComponent<WeaponCommonProperties>();
+            common.weaponName = name; common.weaponId = (byte)id; common.weaponType = WeaponType.Range;
+            // The model comes in before the gun script wakes, which takes its parts.
+            var model = weapon.AddComponent<GunPrefabInstantiator>();
+            model.characterType = CharacterType.ThirdPerson; model.parent = player.transform; model.weaponCommonProperties = common;
+            var script = weapon.AddComponent<T>();
+            weapon.AddComponent<raycastfire>();
+            weapon.AddComponent<camerarotate>();
+            return script;
+        }
+
+        /// A gun model's parts as its weapon script takes them: the animation; for a gun with a magazine, the clip in
+        /// the gun, the eight bullets and the magazine the hand takes out.
+        static void GunModel(SceneBuilder b, bool magazine)
+        {
+            var data = b.Get<GunData>();
+            data.gunReferences.Add(b.Get<Animation>());
+            if (!magazine) return;
+            data.gunReferences.Add(EditorValues.Child(data.gameObject, "Clip").transform);
+            for (int i = 1; i <= 8; i++) data.gunReferences.Add(EditorValues.Child(data.gameObject, "Bullet" + i).transform);
+            data.gunReferences.Add(EditorValues.Child(data.gameObject, "Magazine").transform);
+        }
+
+        static GameObject Shell(GameObject weapon)
+        {
+            var shell = new GameObject("Shell");
+            shell.SetActive(false);
+            shell.transform.SetParent(weapon.transform, false);
+            return shell;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// The online (Photon) scenes: each maze's "<Maze>Online" match scene, loaded over the main menu when a room's match
+// starts. It is a match scene as the offline ones are (Host/Match/MatchScenes.cs), with its maze built in, and the
+// script that spawns the local player into the room through Photon.
+using System;
+using Ixnenor.MazeMilitia.Gameplaycode;
+
+namespace MazeMilitia.Host
+{
+    public static partial class Scenes
+    {
+        static partial void OnlineScenes()
+        {
+            // One scene a maze, named as the menu names them: MazeType's names read "OneMaze", "TwoMaze" ...
+            foreach (MazeType maze in Enum.GetValues(typeof(MazeType)))
+            {
+                string name = maze + "Maze";
+                Add(name + "Online", MatchScene(b => MazeLayout(b.Get<Maze>(), name, 5), typeof(Maze), typeof(PhotonPlayerInstantiation)));
+            }
+        }
+    }
+}

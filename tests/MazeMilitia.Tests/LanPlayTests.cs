@@ -1,0 +1,118 @@
+using System.Linq;
+using Ixnenor.MazeMilitia.Gameplaycode;
+using Prototype.NetworkLobby;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace MazeMilitia.Tests
+{
+    /// LAN play through the UNET stand-in: the lobby scene over the menu, hosting and finding a game, the lobby's
+    /// ready-up and the match the host plays in.
+    public class LanPlayTests
+    {
+        static GameRun InLanLobby()
+        {
+            var game = new GameRun();
+            game.Run("wait 2", "press SelectLanguageBox.OnOkButtonClicked", "wait 6", "press MainMenuManager.OnLANMultiplayerButtonPressed", "wait 4");
+            return game;
+        }
+
+        static GameRun Hosting()
+        {
+            var game = InLanLobby();
+            game.Run("press LanCreateJoinPanel.OnHostButtonClicked", "press LanModeSelectPanel.OnGameModeButtonClicked DeathMatch",
+                "click OneMaze", "press LanGameDataSetPanel.OnHostGameButtonClicked", "wait 3");
+            return game;
+        }
+
+        [Fact]
+        public void LanButtonLoadsTheLobbySceneAndOpensTheCreateJoinPanel()
+        {
+            var game = InLanLobby();
+            string screen = game.Run("screen");
+            Assert.True(SceneManager.GetSceneByName("LobbyScene").isLoaded);
+            Assert.Contains("panel LanCreateJoinPanel", screen);
+            Assert.DoesNotContain("panel LoadingPanel", screen);
+            Assert.True(torrelio.ui.mazemilitia.MainMenuManager.Instance.isInLanMultiPlayer);
+        }
+
+        [Fact]
+        public void HostingBroadcastsTheMatchSettingsAndListsTheHostInTheLobby()
+        {
+            var game = Hosting();
+            MyNetworkDiscovery discovery = LobbyManager.s_Singleton.discovery;
+            Assert.True(discovery.isAsServer && discovery.running);
+            Assert.True(NetworkTransport.IsBroadcastDiscoveryRunning());
+            Assert.StartsWith("OneMaze|", discovery.broadcastData);
+            Assert.True(NetworkServer.active);
+            string screen = game.Run("screen");
+            Assert.Contains("panel LanPlayerListPanel", screen);
+            Assert.Contains("LanPlayerRow(Clone)/playerNameText: Player1", screen);
+            Assert.Contains("LanPlayerRow(Clone)/readyButton/State: Not Ready", screen);
+        }
+
+        [Fact]
+        public void JoinPanelListsAGameAnotherDeviceBroadcasts()
+        {
+            var game = InLanLobby();
+            string found = null;
+            MyNetworkDiscovery discovery = LobbyManager.s_Singleton.discovery;
+            discovery.onServerDetected += (address, data) => found = address + " " + data;
+            game.Run("press LanCreateJoinPanel.OnJoinButtonClicked", "wait 2");
+            Assert.True(discovery.isAsClient);
+
+            // Another device on the network hosts a game on the same port, key and version.
+            var other = new GameObject("OtherDevice").AddComponent<NetworkDiscovery>();
+            other.broadcastData = "OneMaze|0|5|1|5|0|5|1";
+            other.Initialize();
+            Assert.True(other.StartAsServer());
+            string screen = game.Run("wait 2", "screen");
+            Assert.Equal("127.0.0.1 OneMaze|0|5|1|5|0|5|1", found);
+            Assert.Contains("panel LanJoinGamePanel", screen);
+            Assert.Contains("gameListContent/LanGameRow(Clone)/Address: 127.0.0.1", screen);
+        }
+
+        [Fact]
+        public void ReadyStartsTheMatchAndTheLobbyHookNamesThePlayer()
+        {
+            var game = Hosting();
+            game.Run("click readyButton", "wait 4");
+            Assert.True(SceneManager.GetSceneByName("OneMaze").isLoaded);
+            Assert.True(SceneManager.GetSceneByName("Mainmenu").isLoaded);
+            PlayerManager player = Object.FindObjectsOfType<PlayerManager>().Single();
+            Assert.True(player.GetComponent<NetworkIdentity>().isLocalPlayer);
+            Assert.Equal("Player1", player.playerId.PlayerName);
+            Assert.DoesNotContain("panel LanPlayerListPanel", game.Run("screen"));
+        }
+
+        [Fact]
+        public void InTheMatchTheTwinsCarryTheTransformAndTheProPackThroughUnet()
+        {
+            var game = Hosting();
+            game.Run("click readyButton", "wait 15");
+            PlayerManager player = GameManager.Instance.LocalPlayer;
+            Assert.NotNull(player);
+            Assert.True(player.IsLocalPlayer());
+            Assert.Same(player, GameManager.Instance.playerList["Player1" + player.playerId.Id]);
+
+            // The sync commands reach the server, which sends their events to every copy.
+            var sync = player.GetComponent<TransformSyncUnet>();
+            Vector3 sent = Vector3.zero;
+            sync.EventTSyncCompressed += (pos, yRot) => sent = pos;
+            sync.EventTSync += (pos, rot) => sent = pos;
+            sync.EventTSyncCompressed360 += (pos, xRot, yRot) => sent = pos;
+            player.transform.position = new Vector3(2, 0, 5);
+            game.Run("wait 1");
+            Assert.Equal(new Vector3(2, 0, 5), sent);
+
+            var propack = player.GetComponent<PropackEffectorUnet>();
+            propack.SendPropackStatus(true);
+            Assert.True(propack.Network_isPropackEnabled);
+            game.Run("wait 1");
+            // None of the LAN scripts threw (the menu's other parts are not this test's).
+            Assert.DoesNotContain(EngineLoop.Exceptions, e => new[] { "Unet", "Lobby", "Discovery", "Networking" }.Any(e.ToString().Contains));
+        }
+    }
+}
