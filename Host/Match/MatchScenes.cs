@@ -62,8 +62,25 @@ namespace MazeMilitia.Host
                 {
                     Setup = b => GunModel(b, magazine)
                 };
-                Resources.Prefabs["Guns/" + gun] = new SceneDefinition(typeof(WeaponForPickUp), typeof(SphereCollider));
+                // The pickup's sphere is a trigger a player walks into.
+                Resources.Prefabs["Guns/" + gun] = new SceneDefinition(typeof(WeaponForPickUp), typeof(SphereCollider))
+                {
+                    Setup = b => { var sphere = b.Get<SphereCollider>(); sphere.isTrigger = true; sphere.radius = 1; }
+                };
             }
+            // The frag grenade a gun's thrower lobs from the "Bullet" pool, and the blast it (or a C4) sets off.
+            Resources.Prefabs["Weapons/Explosion"] = new SceneDefinition(typeof(explosionForce));
+            Resources.Prefabs["Weapons/FragGrenade"] = new SceneDefinition(typeof(rocket), typeof(Rigidbody), typeof(SphereCollider))
+            {
+                Setup = b =>
+                {
+                    var grenade = b.Get<rocket>();
+                    grenade.myRigidbody = b.Get<Rigidbody>();
+                    grenade.speed = 0; grenade.waitTime = 3;
+                    b.Get<SphereCollider>().radius = 0.1f;
+                    grenade.explosion = Resources.Load<GameObject>("Weapons/Explosion");
+                }
+            };
         }
 
         /// A maze's spawn points, one metre above the floor and eight apart along its length, and its gate at the far end.
@@ -100,6 +117,17 @@ namespace MazeMilitia.Host
             head.GetComponent<SphereCollider>().radius = 0.2f;
             b.Get<PlayerBoneColliderManager>().boneColliders.Add(head.GetComponent<SphereCollider>());
             b.Get<RagdollController>().bodies.Add(head.GetComponent<Rigidbody>());
+            // A hit's arrow on the HUD, pointing to the shooter: the pool copies the hidden pivot, its child the picture.
+            GameObject arrow = player.playerUiManager.damageHud.referenceImage;
+            EditorValues.Child(arrow, "Arrow", typeof(UnityEngine.UI.Image));
+            arrow.SetActive(false);
+            // The weapon detector: a trigger round the player that finds the guns dropped on the floor.
+            PlayerCollisionResponse detector = b.Get<PlayerInjector>().playerCollisionResponse;
+            detector.transform.SetParent(player.transform, false);
+            detector.gameObject.SetActive(true);
+            var reach = detector.gameObject.AddComponent<SphereCollider>();
+            reach.isTrigger = true; reach.center = body.center; reach.radius = 0.5f;
+            player.playerCollisionResponse = detector;
 
             // The equipped primary and secondary of a new player, and the revolver.
             var p26 = Gun<machinegunThirdPerson>(b, "P26", 1, new Vector3(0, 0.6f, 0));
@@ -140,6 +168,9 @@ namespace MazeMilitia.Host
             revolver.reloadlastAnim = new AnimationClip { name = "reloadlast" };
             revolver.readyAnim = new AnimationClip { name = "ready" };
             revolver.hideAnim = new AnimationClip { name = "hide" };
+            p26.grenadethrower = GrenadeThrower(p26.gameObject);
+            glock.grenadethrower = GrenadeThrower(glock.gameObject);
+            revolver.grenadethrower = GrenadeThrower(revolver.gameObject);
             b.Get<PlayerInjector>().raycastfirer = new[] { p26.weaponfirer, glock.weaponfirer, revolver.weaponfirer };
         }
 
@@ -174,6 +205,18 @@ namespace MazeMilitia.Host
             data.gunReferences.Add(EditorValues.Child(data.gameObject, "Clip").transform);
             for (int i = 1; i <= 8; i++) data.gunReferences.Add(EditorValues.Child(data.gameObject, "Bullet" + i).transform);
             data.gunReferences.Add(EditorValues.Child(data.gameObject, "Magazine").transform);
+        }
+
+        /// The hand that throws a frag grenade from in front of the gun; shown only while it throws.
+        static throwgrenade GrenadeThrower(GameObject weapon)
+        {
+            var hand = new GameObject("GrenadeThrower");
+            hand.SetActive(false);
+            hand.transform.SetParent(weapon.transform, false);
+            hand.transform.localPosition = new Vector3(0, 0.4f, 1.2f);
+            var thrower = hand.AddComponent<throwgrenade>();
+            thrower.grenade = Resources.Load<GameObject>("Weapons/FragGrenade").transform;
+            return thrower;
         }
 
         static GameObject Shell(GameObject weapon)

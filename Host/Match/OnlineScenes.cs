@@ -2,6 +2,8 @@
 // starts. It is a match scene as the offline ones are (Host/Match/MatchScenes.cs), with its maze built in, and the
 // script that spawns the local player into the room through Photon.
 using System;
+using System.Linq;
+using UnityEngine;
 using Ixnenor.MazeMilitia.Gameplaycode;
 
 namespace MazeMilitia.Host
@@ -14,7 +16,10 @@ namespace MazeMilitia.Host
             foreach (MazeType maze in Enum.GetValues(typeof(MazeType)))
             {
                 string name = maze + "Maze";
-                Add(name + "Online", MatchScene(b => MazeLayout(b.Get<Maze>(), name, 5), typeof(Maze), typeof(PhotonPlayerInstantiation)));
+                SceneDefinition scene = MatchScene(b => MazeLayout(b.Get<Maze>(), name, 5), typeof(Maze), typeof(PhotonPlayerInstantiation));
+                // The online session's GameManager (made by PhotonLauncher) runs the match: the scene lists none.
+                scene.Roots = scene.Roots.Where(t => t != typeof(GameManager)).ToArray();
+                Add(name + "Online", scene);
             }
         }
     }

@@ -114,5 +114,25 @@ namespace MazeMilitia.Tests
             // None of the LAN scripts threw (the menu's other parts are not this test's).
             Assert.DoesNotContain(EngineLoop.Exceptions, e => new[] { "Unet", "Lobby", "Discovery", "Networking" }.Any(e.ToString().Contains));
         }
+            [Fact]
+        public void TheLanRoundRunsToTheScoreboardListingTheNameTheIdentityTwinCarried()
+        {
+            var game = Hosting();
+            game.Run("click readyButton", "wait 25");
+            PlayerManager player = GameManager.Instance.LocalPlayer;
+            int left = GameManager.Instance.secondsRemainingInRound;
+            game.Run("wait 3");
+            Assert.InRange(GameManager.Instance.secondsRemainingInRound, left - 4, left - 2);
+
+            // The name goes through the identity twin's command and comes back to the player.
+            player.GetComponent<PlayerIdUnet>().SendPlayerNameClientMethod("Rex");
+            game.Run("wait 1");
+            Assert.Equal("Rex", player.playerId.PlayerName);
+
+            string board = game.Run("wait " + (left + 5), "screen");
+            Assert.Contains("panel ScoreboardPanel", board);
+            Assert.Contains("ScoreboardPlayer(Clone)/playerNameText: Rex", board);
+            Assert.Contains("ScoreboardPlayer(Clone)/rankText: 1", board);
+        }
     }
 }

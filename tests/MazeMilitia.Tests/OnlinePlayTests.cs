@@ -3,6 +3,7 @@ using com.ixnenor.mazemilitia;
 using Ixnenor.MazeMilitia.Gameplaycode;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 using Xunit;
 
 namespace MazeMilitia.Tests
@@ -10,14 +11,11 @@ namespace MazeMilitia.Tests
     /// Online play through the Photon stand-in, from the main menu as the player reaches it.
     public class OnlinePlayTests
     {
-        /// The main menu of a new player. The online lobby's code (NetworkManager, the online panels, the match data)
-        /// names the maze and the room type through a GameManager while still in the menu; the Mainmenu scene does not
-        /// hold one (see the report), so the online session's is put beside the menu here.
+        /// The main menu of a new player; the online session (PhotonLauncher.Connect) makes its own GameManager.
         static GameRun AtMainMenuOnline()
         {
             var game = new GameRun();
             game.Run("wait 2", "press SelectLanguageBox.OnOkButtonClicked", "wait 6");
-            new GameObject("GameManager").AddComponent<GameManager>();
             return game;
         }
 
@@ -39,6 +37,90 @@ namespace MazeMilitia.Tests
             // The local player, spawned through Photon with its twins.
             Assert.Contains("panel PhotonPlayerInstantiation", screen);
             Assert.Contains("panel PlayerManagerPhoton at Player", screen);
+        }
+    
+
+        /// A Facebook player (online lobby play needs the read permissions) connected to the online lobby from the menu.
+        static GameRun InOnlineLobby()
+        {
+            var game = new GameRun(fbUser: "11:Ann");
+            game.Run("wait 2", "press SelectLanguageBox.OnOkButtonClicked", "wait 6", "press MainmenuHeading.OnProfileSelectButtonPressed",
+                "wait 1", "click FacebookConnectButton", "wait 6", "press MainMenuManager.BackButtonPressed", "wait 1",
+                "press MainMenuManager.OnMultiplayerButtonPressed", "wait 4");
+            return game;
+        }
+
+        [Fact]
+        public void APrivateRoomIsHiddenCarriesTheMatchSettingsAndShowsItsNameForInvites()
+        {
+            var game = InOnlineLobby();
+            // The online session's GameManager lives beside the menu; the menu is not switched to the HUD.
+            Assert.True(GameManager.Instance.isOnlineSession);
+            Assert.Contains("panel MainmenuHeading", game.Run("screen"));
+
+            string screen = game.Run("press OnlineCreateJoinPanel.OnCreateButtonClicked", "press OnlineModeSelectPanel.OnGameModeButtonClicked DeathMatch",
+                "wait 1", "press OnlineGameDataSetPanel.OnMapButtonClicked TwoMaze", "press OnlineGameDataSetPanel.OnRoundTimeButtonClicked 3",
+                "press OnlineGameDataSetPanel.OnCreatePrivateRoomButtonClicked", "wait 3", "screen");
+
+            Room room = PhotonNetwork.room;
+            Assert.False(room.IsVisible);
+            Assert.EndsWith("Pr_1DeathMatch", room.Name);
+            Assert.True(PhotonNetwork.isMasterClient);
+            Assert.Equal("DeathMatch", room.CustomProperties["gm"]);
+            Assert.StartsWith("TwoMaze|", (string)room.CustomProperties["GSD"]);
+            Assert.Equal(3, MatchDataManager.Instance.gameStartData.RoundTime);
+            // Alone in it, the master is shown the room's name to invite friends with.
+            Assert.Contains("online_InviteFriendListPanel/roomNameText: " + room.Name, screen);
+        }
+
+        [Fact]
+        public void JoiningAnInvitedRoomByNameListsItsPlayersAndItsMasterAndTakesItsMaze()
+        {
+            var game = InOnlineLobby();
+            PhotonNetwork.TestServer.AddRoom("BobsRoomPr_1DeathMatch", new Hashtable { { "gm", "DeathMatch" }, { "maze", "ThreeMaze" } }, 5, 1,
+                TypedLobby.Default);
+
+            string screen = game.Run("press OnlineCreateJoinPanel.OnJoinButtonClicked", "type roomNameInputField BobsRoomPr_1DeathMatch",
+                "press OnlineJoinGamePanel.OnJoinRoomButtonClicked", "wait 2", "screen");
+
+            Assert.Equal("BobsRoomPr_1DeathMatch", PhotonNetwork.room.Name);
+            Assert.False(PhotonNetwork.isMasterClient);
+            Assert.Equal("ThreeMaze", GameManager.Instance.Mazename);
+            Assert.Contains("panel OnlinePlayerListPanel", screen);
+            Assert.Contains("masterClientText: Player1", screen);
+            Assert.Contains(": ANN", screen);
+        }
+
+        [Fact]
+        public void AFullRoomCannotBeJoinedAndEndsTheOnlineSession()
+        {
+            var game = InOnlineLobby();
+            PhotonNetwork.TestServer.AddRoom("FullRoomPr_1DeathMatch", new Hashtable { { "gm", "DeathMatch" } }, 2, 2, TypedLobby.Default);
+
+            string screen = game.Run("press OnlineCreateJoinPanel.OnJoinButtonClicked", "type roomNameInputField FullRoomPr_1DeathMatch",
+                "press OnlineJoinGamePanel.OnJoinRoomButtonClicked", "wait 0.04", "screen");
+            Assert.Contains("roomFull", screen);
+
+            // The join failure then ends the session: its disconnect loads the menu again, which drops that popup.
+            game.Run("wait 4");
+            Assert.False(PhotonNetwork.connected);
+            Assert.Null(PhotonNetwork.room);
+        }
+
+        [Fact]
+        public void ANetworkCutOfTenSecondsInAMatchTakesThePlayerBackToTheMenuAndEndsTheSession()
+        {
+            var game = AtMainMenuOnline();
+            game.Run("press MainMenuManager.OnQuickPlayButtonClicked", "wait 6");
+            Assert.True(GameManager.Instance.isOnlineSession);
+
+            string screen = game.Run("network off", "wait 12", "screen");
+
+            Assert.False(PhotonNetwork.connected);
+            Assert.Contains("panel MainmenuHeading", screen);
+            Assert.DoesNotContain("PhotonPlayerInstantiation", screen);
+            // The session's GameManager went with it: the menu saves again.
+            Assert.False(GameManager.Instance);
         }
     }
 }

@@ -67,6 +67,14 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// </summary>
         public Action<bool> winMission;
 
+        /// <summary>
+        /// Set by the online session that made this manager (PhotonLauncher.Connect). It lives
+        /// across the session's scene loads, its match part starts with each room's maze scene,
+        /// and it goes with the session's menu (a disconnect loads the menu again).
+        /// </summary>
+        [NonSerialized]
+        public bool isOnlineSession;
+
         private PlayerManager _localPlayer;
         private readonly GameStartData _defaultSettings = new GameStartData();
         private CoroutineHandle _roundHandle;
@@ -545,14 +553,14 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// A maze built into the match scene is used as it is; otherwise the maze named Mazename
         /// is spawned from Resources.
         /// </summary>
-        private void SetUpMaze()
+        private void SetUpMaze(UnityEngine.SceneManagement.Scene matchScene)
         {
             if (MazeManager.Instance == null)
             {
                 return;
             }
 
-            Maze sceneMaze = FindObjectsOfType<Maze>().FirstOrDefault(maze => maze.gameObject.scene == gameObject.scene);
+            Maze sceneMaze = FindObjectsOfType<Maze>().FirstOrDefault(maze => maze.gameObject.scene == matchScene);
             if (sceneMaze != null)
             {
                 MazeManager.Instance.SetCurrentMaze(sceneMaze);
@@ -570,7 +578,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         /// <summary>
         /// Online, leaving Photon takes the player back to the menu (its disconnect reloads it);
-        /// offline the menu is loaded again in place of the match.
+        /// offline the menu is loaded again in place of the match, in LAN once the lobby has
+        /// stopped broadcasting and hosting (or its client has disconnected).
         /// </summary>
         private void LeaveMatch()
         {
@@ -580,6 +589,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             }
             else
             {
+                if (MainMenuManager.Instance && MainMenuManager.Instance.isInLanMultiPlayer && Prototype.NetworkLobby.LobbyManager.s_Singleton)
+                {
+                    Prototype.NetworkLobby.LobbyManager.s_Singleton.discovery.StopBroadcastOrReceiving();
+                    Prototype.NetworkLobby.LobbyManager.s_Singleton.StopHost();
+                }
                 Utility.LoadScene("Mainmenu", false);
             }
         }
@@ -610,18 +624,63 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private void Start()
         {
+            if (isOnlineSession)
+            {
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSessionSceneLoaded;
+                UnityEngine.SceneManagement.SceneManager.sceneUnloaded += OnSessionSceneUnloaded;
+                return;
+            }
+            StartMatch(gameObject.scene);
+        }
+
+        /// <summary>
+        /// A room's match scene, with its maze, was loaded: a new match starts in it.
+        /// </summary>
+        private void OnSessionSceneLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+        {
+            if (!FindObjectsOfType<Maze>().Any(maze => maze.gameObject.scene == scene))
+            {
+                return;
+            }
+            StopRound();
+            _localPlayer = null;
+            playerList.Clear();
+            _isMatchStarted = _isRoundLimitReached = _hasLeftRoom = _isMazeReady = _isGateNotified = false;
+            _roundsPlayed = 0;
+            _respawnIndex = -1;
+            StartMatch(scene);
+        }
+
+        /// <summary>
+        /// The menu went (the session's disconnect loads it again): the session's manager goes.
+        /// </summary>
+        private void OnSessionSceneUnloaded(UnityEngine.SceneManagement.Scene scene)
+        {
+            if (scene.name == "Mainmenu")
+            {
+                if (Instance == this)
+                {
+                    Instance = null;
+                }
+                Destroy(gameObject);
+            }
+        }
+
+        private void StartMatch(UnityEngine.SceneManagement.Scene matchScene)
+        {
+            if (MissionsManager.Instance)
+            {
+                MissionsManager.Instance.missionTaskCompleted -= OnMissionTaskCompleted;
+            }
             // The match takes the menu's place: its heading and dashboard go, the HUD comes.
             if (MainMenuManager.Instance)
             {
                 MainMenuManager.Instance.EnableMainUiObjects(false);
                 // Leaving the match (the pause menu's exit, the scoreboard's leave) is the menu's
-                // back action; the LAN lobby sets its own before the match.
-                if (!MainMenuManager.Instance.isInLanMultiPlayer)
-                {
-                    MainMenuManager.Instance.SetBackButtonPressEvent(LeaveMatch, true);
-                }
+                // back action; in LAN it follows the one the lobby set before the match.
+                MainMenuManager.Instance.SetBackButtonPressEvent(LeaveMatch, !MainMenuManager.Instance.isInLanMultiPlayer);
             }
-            SetUpMaze();
+            SetUpMaze(matchScene);
             if (MissionsManager.Instance)
             {
                 MissionsManager.Instance.missionTaskCompleted += OnMissionTaskCompleted;
@@ -630,6 +689,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private void OnDestroy()
         {
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSessionSceneLoaded;
+            UnityEngine.SceneManagement.SceneManager.sceneUnloaded -= OnSessionSceneUnloaded;
             Timing.KillCoroutines(_roundHandle);
             if (MissionsManager.Instance)
             {

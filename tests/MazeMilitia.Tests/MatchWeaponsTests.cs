@@ -1,0 +1,54 @@
+using System.Linq;
+using Ixnenor.MazeMilitia.Gameplaycode;
+using torrelio.ui.mazemilitia;
+using UnityEngine;
+using Xunit;
+
+namespace MazeMilitia.Tests
+{
+    /// The weapons a player holds in the tutorial battle besides the gun's fire and reload: aiming and the frag
+    /// grenade.
+    public class MatchWeaponsTests
+    {
+        /// A new player starts the battle from the menu and waits out the freeze time with the HUD up.
+        static GameRun StartBattle()
+        {
+            var game = new GameRun();
+            game.Run("wait 2", "press SelectLanguageBox.OnOkButtonClicked", "wait 6", "click BattleButton", "wait 20");
+            return game;
+        }
+
+        static PlayerManager Local { get { return GameManager.Instance.LocalPlayer; } }
+
+        [Fact]
+        public void TheAimButtonTakesTheAimThroughTheFirstPersonCameraAndAgainLowersIt()
+        {
+            var game = StartBattle();
+            game.Run("press InGamePlayUi.OnChangeCameraViewButtonClicked", "wait 1");
+            CameraMode chosen = CameraManager.Instance.cameraMode;
+            Assert.NotEqual(CameraMode.FPS, chosen);
+
+            Assert.Contains("clicked aimButton", game.Run("click aimButton", "wait 1"));
+            Assert.Equal(CameraMode.FPS, CameraManager.Instance.cameraMode);
+            game.Run("click aimButton", "wait 1");
+            Assert.Equal(chosen, CameraManager.Instance.cameraMode);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheGrenadeButtonThrowsAGrenadeAndCountsItOff()
+        {
+            var game = StartBattle();
+            var inventory = Local.GetComponent<weaponselector>();
+            Assert.Equal(5, inventory.grenade);
+            Assert.Contains("fragGranadeText: 5", game.Run("screen"));
+
+            string screen = game.Run("click FragGrenadeButton", "wait 0.2", "screen");
+            Assert.Equal(4, inventory.grenade);
+            Assert.Contains("FragGrenadeButton/fragGranadeText: 4", screen);
+            // The grenade flies from the player's hand, credited to its thrower.
+            Assert.Contains(Object.FindObjectsOfType<rocket>(), g => g.owner == Local.gameObject && g.gameObject.activeInHierarchy);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    }
+}
