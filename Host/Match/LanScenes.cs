@@ -35,7 +35,7 @@ namespace MazeMilitia.Host
             // A LAN match plays in the maze's own scene: the match scene with the maze built in.
             foreach (string maze in LanMazes.Where(m => !SceneManager.Scenes.Any(s => s.Key == m)))
             {
-                Add(maze, MatchScene(b => MazeLayout(b.Get<Maze>(), maze, 4), typeof(Maze)));
+                Add(maze, MatchScene(b => { MazeLayout(b.Get<Maze>(), maze, 4); MazeEnemies(b); }, typeof(Maze), typeof(EnemyManager)));
             }
 
             // The rows the LAN panels list: a found game (a button showing the host's address) and a lobby player (its

@@ -70,6 +70,7 @@ namespace MazeMilitia.Host
             }
             // The frag grenade a gun's thrower lobs from the "Bullet" pool, and the blast it (or a C4) sets off.
             Resources.Prefabs["Weapons/Explosion"] = new SceneDefinition(typeof(explosionForce));
+            RemoteBombPrefab();
             Resources.Prefabs["Weapons/FragGrenade"] = new SceneDefinition(typeof(rocket), typeof(Rigidbody), typeof(SphereCollider))
             {
                 Setup = b =>
@@ -92,7 +93,13 @@ namespace MazeMilitia.Host
             {
                 EditorValues.Child(maze.spawnPointsParent.gameObject, "SpawnPoint" + (i + 1)).transform.localPosition = new Vector3(0, 0, i * 8);
             }
-            maze.gate = EditorValues.Child(maze.gameObject, "Gate").transform;
+            // The gate's trigger, tagged "Gate", wins the round for the player who walks into it once allowed.
+            GameObject gate = EditorValues.Child(maze.gameObject, "Gate", typeof(GateController), typeof(BoxCollider));
+            gate.tag = "Gate";
+            var way = gate.GetComponent<BoxCollider>();
+            way.isTrigger = true; way.center = new Vector3(0, 1, 0); way.size = new Vector3(4, 2, 1);
+            gate.GetComponent<GateController>().door = EditorValues.Child(gate, "Door");
+            maze.gate = gate.transform;
             maze.gate.localPosition = new Vector3(0, 0, spawnPoints * 8 + 8);
         }
 
@@ -116,6 +123,14 @@ namespace MazeMilitia.Host
             head.transform.localPosition = new Vector3(0, 1.8f, 0);
             head.GetComponent<SphereCollider>().radius = 0.2f;
             b.Get<PlayerBoneColliderManager>().boneColliders.Add(head.GetComponent<SphereCollider>());
+            // The outfits the model carries, shown when worn: a new player's and the one with a perk.
+            var config = b.Get<PlayerConfig>();
+            foreach (var (id, outfit) in new[] { (5, "StandardOutfit"), (1, "MilitiaPrivate") })
+            {
+                var renderer = EditorValues.Child(player.gameObject, outfit, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+                renderer.gameObject.SetActive(false);
+                config.bodyItems.Add(new PlayerItem { itemId = id, item = renderer });
+            }
             b.Get<RagdollController>().bodies.Add(head.GetComponent<Rigidbody>());
             // A hit's arrow on the HUD, pointing to the shooter: the pool copies the hidden pivot, its child the picture.
             GameObject arrow = player.playerUiManager.damageHud.referenceImage;
@@ -172,6 +187,7 @@ namespace MazeMilitia.Host
             glock.grenadethrower = GrenadeThrower(glock.gameObject);
             revolver.grenadethrower = GrenadeThrower(revolver.gameObject);
             b.Get<PlayerInjector>().raycastfirer = new[] { p26.weaponfirer, glock.weaponfirer, revolver.weaponfirer };
+            RemoteC4(b);
         }
 
         static readonly string[] HeldGuns = { "P26", "Glock19", "357Magnum" };

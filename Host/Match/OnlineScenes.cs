@@ -4,6 +4,9 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using torrelio.ui.mazemilitia;
 using Ixnenor.MazeMilitia.Gameplaycode;
 
 namespace MazeMilitia.Host
@@ -16,10 +19,32 @@ namespace MazeMilitia.Host
             foreach (MazeType maze in Enum.GetValues(typeof(MazeType)))
             {
                 string name = maze + "Maze";
-                SceneDefinition scene = MatchScene(b => MazeLayout(b.Get<Maze>(), name, 5), typeof(Maze), typeof(PhotonPlayerInstantiation));
+                SceneDefinition scene = MatchScene(b => { MazeLayout(b.Get<Maze>(), name, 5); MazeEnemies(b); }, typeof(Maze), typeof(PhotonPlayerInstantiation),
+                    typeof(EnemyManager));
                 // The online session's GameManager (made by PhotonLauncher) runs the match: the scene lists none.
                 scene.Roots = scene.Roots.Where(t => t != typeof(GameManager)).ToArray();
                 Add(name + "Online", scene);
+            }
+
+            // The room chat lives in the main menu, over the HUD and the respawn screen.
+            SceneDefinition menuScene = SceneManager.Scenes.First(s => s.Key == "Mainmenu").Value;
+            Action<SceneBuilder> menuSetup = menuScene.Setup;
+            menuScene.Setup = b => { menuSetup?.Invoke(b); MenuChat(b); };
+        }
+
+        /// The chat panel's editor values: the HUD's and the respawn screen's chat buttons open it, its send button sends
+        /// the typed message; its message prefabs are templates, kept closed.
+        static void MenuChat(SceneBuilder b)
+        {
+            var menu = b.Get<MainMenuManager>();
+            ChatPanel chat = menu.chatPanel;
+            menu.inGamePlayui.chatButton.onClick.AddListener(() => chat.gameObject.SetActive(true));
+            menu.inGameRespawn.chatButton.onClick.AddListener(() => chat.gameObject.SetActive(true));
+            var send = EditorValues.Child(chat.gameObject, "SendButton", typeof(Image), typeof(Button)).GetComponent<Button>();
+            send.onClick.AddListener(chat.SendMessageButtonClicked);
+            foreach (GameObject prefab in new[] { chat.commanMessagePrefab, chat.broadcastMessagePrefab, chat.myBroadcastMessagePrefab, chat.myMessagePrefab })
+            {
+                prefab.SetActive(false);
             }
         }
     }

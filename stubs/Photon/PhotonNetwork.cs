@@ -450,6 +450,13 @@ public static class PhotonNetwork
             if (r == current) Later(() => Send("OnPhotonPlayerConnected", p));
             return p;
         }
+
+        /// A player of that room raises an event to everyone in it; if this client is in it, it hears it on the next frame.
+        public static void RaiseEvent(string roomName, int senderId, byte eventCode, object eventContent)
+        {
+            Room r = rooms.FirstOrDefault(x => x.Name == roomName);
+            if (r != null && r == current) Later(() => OnEventCall?.Invoke(eventCode, eventContent, senderId));
+        }
     }
 }
 

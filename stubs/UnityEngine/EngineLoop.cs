@@ -142,6 +142,8 @@ namespace UnityEngine
             gameObjects.Clear(); tracked.Clear(); trackedSet.Clear(); delayed.Clear(); pendingDestroy.Clear(); Exceptions.Clear();
             Frame = 0;
             Time.ResetClock();
+            // Each run starts from the same random sequence, as it starts from the same clock.
+            Random.InitState(1);
             SceneManagement.SceneManager.Reset();
             Resources.Reset();
             PlayerPrefs.Forget();

@@ -99,6 +99,7 @@ namespace MazeMilitia.Tests
         public void CrateGiftAndReminderNotificationsAreScheduledAndTheCratesCancelled()
         {
             var game = ToMenu(new GameRun());
+            Assert.True(Scheduled(12) && Scheduled(6));
             game.Run("press MainMenuManager.OnCloseAdFreePopupButton", "wait 1", "click ClaimButton", "wait 4", "click OkBonusButton", "wait 1");
             Assert.True(Scheduled(8));
             PlayerPrefs.SetInt("Tutorial", 1);

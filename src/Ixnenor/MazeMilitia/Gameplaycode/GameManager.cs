@@ -677,8 +677,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 MainMenuManager.Instance.EnableMainUiObjects(false);
                 // Leaving the match (the pause menu's exit, the scoreboard's leave) is the menu's
-                // back action; in LAN it follows the one the lobby set before the match.
-                MainMenuManager.Instance.SetBackButtonPressEvent(LeaveMatch, !MainMenuManager.Instance.isInLanMultiPlayer);
+                // back action; it replaces the lobby's EnableInUi, whose OnEnable would clear
+                // isInLanMultiPlayer before LeaveMatch stops the LAN host (the menu reloads anyway).
+                MainMenuManager.Instance.SetBackButtonPressEvent(LeaveMatch, true);
             }
             SetUpMaze(matchScene);
             if (MissionsManager.Instance)

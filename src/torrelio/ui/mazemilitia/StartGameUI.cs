@@ -32,6 +32,8 @@ namespace torrelio.ui.mazemilitia
                 UpdateChecker.Instance.GetRemoteData();
             }
             UpdateChecker.Instance.CheckForUpdatedVersion();
+            // Every start moves the come-back reminders on: they count from the last time played.
+            LNBase.ScheduleNonPlayingNotification();
         }
 
         /// <summary>
