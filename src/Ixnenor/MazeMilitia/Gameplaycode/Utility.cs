@@ -17,11 +17,24 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// <summary>
         /// Loads a scene by name. By default it is added beside the open scenes, so the main menu
         /// (with the in-game UI) stays loaded under a lobby or tutorial scene; with additive false
-        /// it replaces them all, as when going back to "Mainmenu". As in Unity, the load happens
-        /// at the start of the next frame.
+        /// it replaces them all, as when going back to "Mainmenu". An added scene becomes the
+        /// active one (the match scene is what callers read as the active scene). As in Unity, the
+        /// load happens at the start of the next frame.
         /// </summary>
         public static void LoadScene(string sceneName, bool additive = true)
         {
+            if (additive)
+            {
+                System.Action<Scene, LoadSceneMode> activate = null;
+                activate = (scene, mode) =>
+                {
+                    if (scene.name != sceneName)
+                        return;
+                    SceneManager.sceneLoaded -= activate;
+                    SceneManager.SetActiveScene(scene);
+                };
+                SceneManager.sceneLoaded += activate;
+            }
             SceneManager.LoadScene(sceneName, additive ? LoadSceneMode.Additive : LoadSceneMode.Single);
         }
 
