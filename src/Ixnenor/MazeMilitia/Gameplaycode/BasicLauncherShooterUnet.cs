@@ -7,7 +7,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// The LAN twin of the launcher, added by PrefabManager: the owner's bullet position and
     /// direction, fire info and hits reach the other copies of the player.
     /// </summary>
-    public class BasicLauncherShooterUnet : NetworkBehaviour, IBasicLauncherShooterParticipant, IPlayerParticipant
+    public class BasicLauncherShooterUnet : UnetTwin, IBasicLauncherShooterParticipant, IPlayerParticipant
     {
         private bool _isLocalPlayer;
 
@@ -115,16 +115,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         #endregion
 
         #region ASSET GENERATED CODE
-
-        private NetworkWriter NewMessage(short msgType, int hash)
-        {
-            NetworkWriter networkWriter = new NetworkWriter();
-            networkWriter.Write((short)0);
-            networkWriter.Write(msgType);
-            networkWriter.WritePackedUInt32((uint)hash);
-            networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-            return networkWriter;
-        }
 
         protected static void InvokeCmdCmdBulletDirectionAndPosition(NetworkBehaviour obj, NetworkReader reader)
         {

@@ -7,7 +7,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// The LAN twin of GamePlayEventSync, added by PrefabManager: the owner's event counts (survivor,
     /// revenge, kill streaks ...) reach the other copies of the player.
     /// </summary>
-    public class GamePlayEventSyncUnet : NetworkBehaviour, IGamePlayEventSyncParticipant, IPlayerParticipant
+    public class GamePlayEventSyncUnet : UnetTwin, IGamePlayEventSyncParticipant, IPlayerParticipant
     {
         private bool _isLocalPlayer;
 
@@ -69,16 +69,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         #endregion
 
         #region ASSET GENERATED CODE
-
-        private NetworkWriter NewMessage(short msgType, int hash)
-        {
-            NetworkWriter networkWriter = new NetworkWriter();
-            networkWriter.Write((short)0);
-            networkWriter.Write(msgType);
-            networkWriter.WritePackedUInt32((uint)hash);
-            networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-            return networkWriter;
-        }
 
         protected static void InvokeCmdCmdGameEventCount(NetworkBehaviour obj, NetworkReader reader)
         {

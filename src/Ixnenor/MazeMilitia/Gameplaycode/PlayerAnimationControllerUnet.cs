@@ -7,7 +7,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// The LAN twin of PlayerAnimationController, added by PrefabManager: the owner's movement blend
     /// values and animation triggers reach the other copies of the player.
     /// </summary>
-    public class PlayerAnimationControllerUnet : NetworkBehaviour, IPlayerAnimationControllerParticipant, IPlayerParticipant
+    public class PlayerAnimationControllerUnet : UnetTwin, IPlayerAnimationControllerParticipant, IPlayerParticipant
     {
         private bool _isLocalPlayer;
 
@@ -92,16 +92,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         #endregion
 
         #region ASSET GENERATED CODE
-
-        private NetworkWriter NewMessage(short msgType, int hash)
-        {
-            NetworkWriter networkWriter = new NetworkWriter();
-            networkWriter.Write((short)0);
-            networkWriter.Write(msgType);
-            networkWriter.WritePackedUInt32((uint)hash);
-            networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-            return networkWriter;
-        }
 
         protected static void InvokeCmdCmdAnimationParameters(NetworkBehaviour obj, NetworkReader reader)
         {

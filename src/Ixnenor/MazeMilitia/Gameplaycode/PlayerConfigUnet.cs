@@ -7,7 +7,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// The LAN twin of PlayerConfig, added by PrefabManager: the owner's avatar id and equipped items
     /// ("id,id,...:texture") reach the other copies of the player.
     /// </summary>
-    public class PlayerConfigUnet : NetworkBehaviour, IPlayerConfigParticipant
+    public class PlayerConfigUnet : UnetTwin, IPlayerConfigParticipant
     {
         private bool _isLocalPlayer;
 
@@ -92,16 +92,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         #endregion
 
         #region ASSET GENERATED CODE
-
-        private NetworkWriter NewMessage(short msgType, int hash)
-        {
-            NetworkWriter networkWriter = new NetworkWriter();
-            networkWriter.Write((short)0);
-            networkWriter.Write(msgType);
-            networkWriter.WritePackedUInt32((uint)hash);
-            networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-            return networkWriter;
-        }
 
         protected static void InvokeCmdCmdAvatarId(NetworkBehaviour obj, NetworkReader reader)
         {

@@ -7,7 +7,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// The LAN twin of PlayerHealth, added by PrefabManager: the owner's health (the 0-100 percentage,
     /// as a byte), kevlar and last shooter reach the other copies of the player.
     /// </summary>
-    public class PlayerHealthUnet : NetworkBehaviour, IPlayerHealthParticipant
+    public class PlayerHealthUnet : UnetTwin, IPlayerHealthParticipant
     {
         private bool _isLocalPlayer;
 
@@ -115,16 +115,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         #endregion
 
         #region ASSET GENERATED CODE
-
-        private NetworkWriter NewMessage(short msgType, int hash)
-        {
-            NetworkWriter networkWriter = new NetworkWriter();
-            networkWriter.Write((short)0);
-            networkWriter.Write(msgType);
-            networkWriter.WritePackedUInt32((uint)hash);
-            networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-            return networkWriter;
-        }
 
         protected static void InvokeCmdCmdHealthData(NetworkBehaviour obj, NetworkReader reader)
         {

@@ -8,7 +8,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// hook) and every copy receives them, the owner's too: the owner initialises on its first name.
     /// The owner's Facebook id reaches the other copies. The player's id is its network id.
     /// </summary>
-    public class PlayerIdUnet : NetworkBehaviour, IPlayerIdParticipant
+    public class PlayerIdUnet : UnetTwin, IPlayerIdParticipant
     {
         private bool _isLocalPlayer;
 
@@ -195,16 +195,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         #endregion
 
         #region ASSET GENERATED CODE
-
-        private NetworkWriter NewMessage(short msgType, int hash)
-        {
-            NetworkWriter networkWriter = new NetworkWriter();
-            networkWriter.Write((short)0);
-            networkWriter.Write(msgType);
-            networkWriter.WritePackedUInt32((uint)hash);
-            networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-            return networkWriter;
-        }
 
         protected static void InvokeCmdCmdPlayerName(NetworkBehaviour obj, NetworkReader reader)
         {

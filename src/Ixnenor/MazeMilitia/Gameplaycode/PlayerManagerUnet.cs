@@ -9,7 +9,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// respawn or a round restart reaches every copy, the owner's too. The owner asks the host with a
     /// command (the host's own player runs it at once) and the host sends it to every client.
     /// </summary>
-    public class PlayerManagerUnet : NetworkBehaviour, IPlayerManagerParticipant, IPlayerParticipant
+    public class PlayerManagerUnet : UnetTwin, IPlayerManagerParticipant, IPlayerParticipant
     {
         private bool _isLocalPlayer;
 
@@ -261,16 +261,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         #endregion
 
         #region ASSET GENERATED CODE
-
-        private NetworkWriter NewMessage(short msgType, int hash)
-        {
-            NetworkWriter networkWriter = new NetworkWriter();
-            networkWriter.Write((short)0);
-            networkWriter.Write(msgType);
-            networkWriter.WritePackedUInt32((uint)hash);
-            networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-            return networkWriter;
-        }
 
         protected static void InvokeCmdCmdClimbing(NetworkBehaviour obj, NetworkReader reader)
         {

@@ -7,7 +7,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// The LAN twin of WeaponManager, added by PrefabManager: the weapon the owner holds and the
     /// states its weapon enters reach the other copies of the player.
     /// </summary>
-    public class WeaponManagerUnet : NetworkBehaviour, IWeaponManagerParticipant, IPlayerParticipant
+    public class WeaponManagerUnet : UnetTwin, IWeaponManagerParticipant, IPlayerParticipant
     {
         private bool _isLocalPlayer;
 
@@ -92,16 +92,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         #endregion
 
         #region ASSET GENERATED CODE
-
-        private NetworkWriter NewMessage(short msgType, int hash)
-        {
-            NetworkWriter networkWriter = new NetworkWriter();
-            networkWriter.Write((short)0);
-            networkWriter.Write(msgType);
-            networkWriter.WritePackedUInt32((uint)hash);
-            networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-            return networkWriter;
-        }
 
         protected static void InvokeCmdCmdCurrentWeaponName(NetworkBehaviour obj, NetworkReader reader)
         {
