@@ -58,12 +58,14 @@ namespace UnityEngine
                     Safe(() => Messages.Invoke(mb, "Start"));
                 }
             SceneManagement.SceneManager.ProcessPending();
+            Safe(Canvas.Layout);
             Physics.Step();
             foreach (MonoBehaviour mb in Live()) if (mb.started && mb.isActiveAndEnabled) Safe(() => Messages.Invoke(mb, "Update"));
             Safe(() => OnUpdate?.Invoke());
             foreach (MonoBehaviour mb in Live()) { mb.RunInvokes(); ResumeCoroutines(mb, false); }
             foreach (MonoBehaviour mb in Live()) if (mb.started && mb.isActiveAndEnabled) Safe(() => Messages.Invoke(mb, "LateUpdate"));
             Safe(() => OnLateUpdate?.Invoke());
+            Safe(Renderer.Cull);
             foreach (MonoBehaviour mb in Live()) ResumeCoroutines(mb, true);
             Safe(() => OnEndOfFrame?.Invoke());
             FlushDestroy();

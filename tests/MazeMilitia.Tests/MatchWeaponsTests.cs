@@ -6,8 +6,8 @@ using Xunit;
 
 namespace MazeMilitia.Tests
 {
-    /// The weapons a player holds in the tutorial battle besides the gun's fire and reload: aiming and the frag
-    /// grenade.
+    /// The weapons a player holds in the tutorial battle besides the gun's fire and reload: aiming, the laser's auto
+    /// fire and the frag grenade.
     public class MatchWeaponsTests
     {
         /// A new player starts the battle from the menu and waits out the freeze time with the HUD up.
@@ -32,6 +32,23 @@ namespace MazeMilitia.Tests
             Assert.Equal(CameraMode.FPS, CameraManager.Instance.cameraMode);
             game.Run("click aimButton", "wait 1");
             Assert.Equal(chosen, CameraManager.Instance.cameraMode);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheLaserFiresOnItsOwnWhileATargetIsInViewAndStopsWhenNoneIs()
+        {
+            var game = StartBattle();
+            PlayerManager target = GameManager.Instance.playerList.Values.Where(p => p.IsAI).OrderBy(p => p.transform.position.z).First();
+            // Turned away from the targets, no one is in view.
+            game.Run("axis CnHorizontal1 1", "wait 1", "axis CnHorizontal1 0", "wait 0.5");
+            Assert.False(Local.autoFireRequired);
+            Assert.Equal(100f, target.playerHealth.Health);
+
+            // Turned back, the targets come into view and the laser on the nearer one fires the gun.
+            game.Run("axis CnHorizontal1 -1", "wait 1", "axis CnHorizontal1 0", "wait 3");
+            Assert.Equal(2, Local.playersInMyView.Count);
+            Assert.False(target.IsAlive());
             Assert.Empty(EngineLoop.Exceptions);
         }
 

@@ -71,6 +71,12 @@ namespace UnityEngine
             var p = new Vector3((position.x - pr.x - pr.width * 0.5f) / s, (position.y - pr.y - pr.height * 0.5f) / s, position.z);
             return transform.position + transform.rotation * p;
         }
+        // A point in front of the camera, between its clip planes and inside its screen rectangle.
+        internal bool Sees(Vector3 point)
+        {
+            Vector3 v = WorldToViewportPoint(point);
+            return v.z >= nearClipPlane && v.z <= farClipPlane && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f;
+        }
         public Vector3 WorldToViewportPoint(Vector3 position) { return ScreenToViewportPoint(WorldToScreenPoint(position)); }
         public Vector3 ViewportToWorldPoint(Vector3 position) { return ScreenToWorldPoint(ViewportToScreenPoint(position)); }
         public Vector3 ScreenToViewportPoint(Vector3 position)

@@ -53,6 +53,18 @@ namespace UnityEngine
         }
         public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
         public static void ForceUpdateCanvases() { }
+
+        // As Unity drives it, a root overlay canvas covers the screen wherever it sits, so the world position of
+        // anything on it is in screen pixels.
+        internal static void Layout()
+        {
+            foreach (Canvas c in FindObjectsOfType<Canvas>())
+                if (c.renderMode == RenderMode.ScreenSpaceOverlay && c.isRootCanvas)
+                {
+                    c.transform.SetPositionAndRotation(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f), Quaternion.identity);
+                    if (c.transform is RectTransform rect) rect.sizeDelta = new Vector2(Screen.width, Screen.height);
+                }
+        }
     }
 
     public sealed class CanvasGroup : Behaviour
