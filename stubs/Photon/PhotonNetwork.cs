@@ -46,7 +46,8 @@ public static class PhotonNetwork
         local = new PhotonPlayer(true, -1, "");
         gameVersion = ""; autoJoinLobby = true;
         sendRateOnSerialize = 10; lobby = TypedLobby.Default; AuthValues = null;
-        SendMonoMessageTargets = null; OnEventCall = null; Friends = null;
+        // OnEventCall stays: its listeners are static ones, set once a process as a static constructor does.
+        SendMonoMessageTargets = null; Friends = null;
     }
 
     // State

@@ -56,10 +56,14 @@ namespace UnityEngine
 
         // As Unity drives it, a root overlay canvas covers the screen wherever it sits, so the world position of
         // anything on it is in screen pixels.
+        static readonly System.Collections.Generic.List<Canvas> s_All = new System.Collections.Generic.List<Canvas>();
+        Canvas() { s_All.Add(this); }
+
         internal static void Layout()
         {
-            foreach (Canvas c in FindObjectsOfType<Canvas>())
-                if (c.renderMode == RenderMode.ScreenSpaceOverlay && c.isRootCanvas)
+            s_All.RemoveAll(c => c.destroyed);
+            foreach (Canvas c in s_All)
+                if (c.gameObject.registered && c.renderMode == RenderMode.ScreenSpaceOverlay && c.isRootCanvas)
                 {
                     c.transform.SetPositionAndRotation(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f), Quaternion.identity);
                     if (c.transform is RectTransform rect) rect.sizeDelta = new Vector2(Screen.width, Screen.height);
