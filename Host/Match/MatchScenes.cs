@@ -113,8 +113,9 @@ namespace MazeMilitia.Host
             weaponManager.currentWeapon = null;
             var body = b.Get<CapsuleCollider>();
             body.center = new Vector3(0, 1, 0); body.height = 2; body.radius = 0.5f;
-            // The laser aims through the first-person camera, which the other players' copies turn off, and finds
-            // players and walls within a gun's reach. The body's mesh tells the local player when it comes into view.
+            // The laser aims through the first-person camera, which the other players' copies turn off, at the crosshair
+            // in the screen's middle (on an overlay canvas), and finds players and walls within a gun's reach. The
+            // body's mesh tells the local player when it comes into view.
             var laser = b.Get<LaserBeam>();
             UnityEngine.Object.DestroyImmediate(player.fpsCamera.myCamera.gameObject);
             player.fpsCamera.myCamera = laser.raycastCamera;

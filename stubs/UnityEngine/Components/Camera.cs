@@ -71,6 +71,7 @@ namespace UnityEngine
             var p = new Vector3((position.x - pr.x - pr.width * 0.5f) / s, (position.y - pr.y - pr.height * 0.5f) / s, position.z);
             return transform.position + transform.rotation * p;
         }
+
         static readonly System.Collections.Generic.List<Camera> s_All = new System.Collections.Generic.List<Camera>();
         Camera() { s_All.Add(this); }
         // The cameras of the running scenes.

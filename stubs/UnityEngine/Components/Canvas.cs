@@ -54,11 +54,11 @@ namespace UnityEngine
         public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
         public static void ForceUpdateCanvases() { }
 
-        // As Unity drives it, a root overlay canvas covers the screen wherever it sits, so the world position of
-        // anything on it is in screen pixels.
         static readonly System.Collections.Generic.List<Canvas> s_All = new System.Collections.Generic.List<Canvas>();
         Canvas() { s_All.Add(this); }
 
+        // As Unity drives it, a root overlay canvas covers the screen wherever it sits, so the world position of
+        // anything on it is in screen pixels.
         internal static void Layout()
         {
             s_All.RemoveAll(c => c.destroyed);
