@@ -77,6 +77,13 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) RunFrame();
         }
 
+        /// The components of a type's own list that are still alive in the running scenes; the destroyed leave it.
+        internal static T[] Live<T>(List<T> list) where T : Component
+        {
+            list.RemoveAll(c => c.destroyed);
+            return list.Where(c => c.gameObject.registered).ToArray();
+        }
+
         static MonoBehaviour[] Live()
         {
             tracked.RemoveAll(m => { if (m.destroyed) { trackedSet.Remove(m); return true; } return false; });

@@ -75,11 +75,7 @@ namespace UnityEngine
         static readonly System.Collections.Generic.List<Camera> s_All = new System.Collections.Generic.List<Camera>();
         Camera() { s_All.Add(this); }
         // The cameras of the running scenes.
-        internal static Camera[] Live()
-        {
-            s_All.RemoveAll(c => c.destroyed);
-            return s_All.Where(c => c.gameObject.registered).ToArray();
-        }
+        internal static Camera[] Live() { return EngineLoop.Live(s_All); }
 
         // A point in front of the camera, between its clip planes and inside its screen rectangle.
         internal bool Sees(Vector3 point)

@@ -61,9 +61,8 @@ namespace UnityEngine
         // anything on it is in screen pixels.
         internal static void Layout()
         {
-            s_All.RemoveAll(c => c.destroyed);
-            foreach (Canvas c in s_All)
-                if (c.gameObject.registered && c.renderMode == RenderMode.ScreenSpaceOverlay && c.isRootCanvas)
+            foreach (Canvas c in EngineLoop.Live(s_All))
+                if (c.renderMode == RenderMode.ScreenSpaceOverlay && c.isRootCanvas)
                 {
                     c.transform.SetPositionAndRotation(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f), Quaternion.identity);
                     if (c.transform is RectTransform rect) rect.sizeDelta = new Vector2(Screen.width, Screen.height);
