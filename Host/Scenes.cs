@@ -29,13 +29,15 @@ namespace MazeMilitia.Host
                     logo.internetTime.SetActive(false);
                     b.Get<LoadingPanel>().gameObject.SetActive(false);
                     b.Get<ScreenFader>().fadeImage.gameObject.SetActive(false);
-                    // The language box lists one button per language.
+                    // The language box lists one button per language; each also sets I2's language, as the
+                    // I2 SetLanguage component on it does.
                     var box = b.Get<SelectLanguageBox>();
                     foreach (string language in new[] { "English", "Spanish", "French", "German", "Portuguese", "Russian" })
                     {
                         var button = new GameObject(language, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
                         button.transform.SetParent(box.content, false);
                         button.onClick.AddListener(() => box.LanguageButtonClick(button));
+                        button.onClick.AddListener(() => I2.Loc.LocalizationManager.CurrentLanguage = language);
                     }
                 }
             });

@@ -27,7 +27,8 @@ namespace I2.Loc
             { "Portuguese", "pt" }, { "Russian", "ru" }, { "Turkish", "tr" }, { "Arabic", "ar" }, { "Hindi", "hi" },
             { "Indonesian", "id" }, { "Japanese", "ja" }, { "Korean", "ko" }, { "Chinese", "zh" }
         };
-        static string language = "English", languageCode = "en";
+        /// The language and its code; null until read from the choice I2 keeps in PlayerPrefs ("I2 Language").
+        static string language, languageCode;
         static bool localizeScheduled;
 
         static LocalizationManager()
@@ -39,20 +40,19 @@ namespace I2.Loc
                 OnLocalizeEvent = null;
                 onLocalizeEventWithCode = null;
                 localizeScheduled = false;
-                language = "English";
-                languageCode = "en";
+                language = languageCode = null;
             };
         }
 
         public static string CurrentLanguage
         {
-            get { return language; }
-            set { SetLanguageAndCode(value, codes.TryGetValue(value ?? "", out string c) ? c : (value ?? "").ToLowerInvariant()); }
+            get { Load(); return language; }
+            set { SetLanguageAndCode(value, CodeOf(value)); }
         }
 
         public static string CurrentLanguageCode
         {
-            get { return languageCode; }
+            get { Load(); return languageCode; }
             set
             {
                 string name = value;
@@ -61,13 +61,18 @@ namespace I2.Loc
             }
         }
 
-        /// Sets the language and localizes at once: OnLocalizeEvent, then onLocalizeEventWithCode
-        /// with the code.
+        static void Load() { if (language == null) languageCode = CodeOf(language = PlayerPrefs.GetString("I2 Language", "English")); }
+
+        static string CodeOf(string name) { return codes.TryGetValue(name ?? "", out string c) ? c : (name ?? "").ToLowerInvariant(); }
+
+        /// Sets the language, keeps it in PlayerPrefs as I2 does, and localizes at once: OnLocalizeEvent,
+        /// then onLocalizeEventWithCode with the code.
         public static void SetLanguageAndCode(string LanguageName, string LanguageCode, bool RemoveRegionCode = true, bool Force = false)
         {
             language = LanguageName ?? "";
             languageCode = LanguageCode ?? "";
             if (RemoveRegionCode && languageCode.Contains("-")) languageCode = languageCode.Substring(0, languageCode.IndexOf('-'));
+            PlayerPrefs.SetString("I2 Language", language);
             DoLocalizeAll();
             onLocalizeEventWithCode?.Invoke(languageCode);
         }

@@ -27,9 +27,11 @@ namespace MazeMilitia.Tests
         public void LaterLaunchSkipsTheLanguageBox()
         {
             var game = new GameRun();
-            game.Run("wait 2", "press SelectLanguageBox.OnOkButtonClicked", "wait 3");
+            game.Run("wait 2", "click French", "press SelectLanguageBox.OnOkButtonClicked", "wait 3");
+            Assert.Contains("Analytics event: LanguageSelection (language_code=fr)", Debug.Lines);
 
             var again = game.Restart();
+            Assert.Equal("French", I2.Loc.LocalizationManager.CurrentLanguage);
             string screen = again.Run("wait 1.2", "screen");
             Assert.DoesNotContain("panel SelectLanguageBox", screen);
             Assert.Contains("panel LoadingPanel", screen);
