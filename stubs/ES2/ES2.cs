@@ -115,6 +115,8 @@ public static class ES2
 
     // Saves public fields, [SerializeField] private ones and public get/set auto-properties (by their backing
     // field, so no getter with side effects runs); not static, readonly, [NonSerialized], delegates or engine objects.
+    // An object (not a text or collection) in a private [SerializeField] field is not written with its holder: it is
+    // the holder's cache of values the game saves under keys of their own and loads when the field is empty.
     sealed class FieldResolver : DefaultContractResolver
     {
         protected override List<MemberInfo> GetSerializableMembers(Type type)
@@ -124,7 +126,9 @@ public static class ES2
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) continue;
-                    if (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null || AutoProperty(f) != null) list.Add(f);
+                    bool serializeField = f.GetCustomAttribute<SerializeField>() != null;
+                    if (serializeField && !f.IsPublic && f.FieldType.IsClass && f.FieldType != typeof(string) && !typeof(System.Collections.IEnumerable).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsPublic || serializeField || AutoProperty(f) != null) list.Add(f);
                 }
             return list;
         }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using torrelio.ui.mazemilitia;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -58,6 +59,10 @@ namespace MazeMilitia.Tests
             Assert.DoesNotContain("panel LevelupgradePopup", next);
             Assert.Contains("panel RateUsPopup", next);
             Assert.Empty(MainMenuManager.Instance.popupSequencers.popups);
+
+            // The level's 2x claim, closed unclaimed, still waits at the next start.
+            game.Restart().Run("wait 8");
+            Assert.Equal(TwoXClaimType.levelUpgrade, DataManager.Instance.Gamedata.Pending2XClaimData.pending2XClaims.Single().claimType);
         }
 
         [Fact]

@@ -98,7 +98,8 @@ namespace MazeMilitia.Tests
         [Fact]
         public void FacebookConnectRewardsOncePostsTheScoreInvitesFriendsAndLogoutResets()
         {
-            var game = InMenu(new GameRun(fbUser: "1001:Tester"));
+            // A player on a second start: what the first saved must not shadow the reward's own flag.
+            var game = InMenu(new GameRun(InMenu(new GameRun()).DataFolder, fbUser: "1001:Tester"), "wait 8");
             Data.Kills = 7;
             string connected = game.Run("press MainmenuHeading.OnProfileSelectButtonPressed", "wait 1", "click FacebookConnectButton", "wait 6", "screen");
             Assert.Contains("mainMenuHeading/playerName: TESTER", connected);
@@ -132,6 +133,9 @@ namespace MazeMilitia.Tests
             Assert.DoesNotContain("playerName: TESTER", loggedOut);
             Assert.Equal(0, Data.Kills);
             Assert.Equal(0, Data.Diamond);
+            // A second login is the same player's: the reward is not paid again.
+            string again = game.Run("press MainmenuHeading.OnProfileSelectButtonPressed", "wait 1", "click FacebookConnectButton", "wait 6", "screen");
+            Assert.DoesNotContain("diamondYouReceived", again);
             AssertNoNewExceptions();
         }
 
