@@ -87,11 +87,14 @@ namespace Heyzap
 
         void Report(string state, string tag) { listener?.Invoke(state, tag); }
 
-        internal bool IsAvailable() { return HeyzapAds.AdsAvailable && !showing; }
+        // An ad comes only over the network: offline there is none to fetch or show.
+        static bool Fetchable() { return HeyzapAds.AdsAvailable && Application.internetReachability != NetworkReachability.NotReachable; }
+
+        internal bool IsAvailable() { return Fetchable() && !showing; }
 
         internal void Fetch()
         {
-            Later(() => Report(HeyzapAds.AdsAvailable && Application.internetReachability != NetworkReachability.NotReachable ? "available" : "fetch_failed", "default"), 1, FetchSeconds);
+            Later(() => Report(Fetchable() ? "available" : "fetch_failed", "default"), 1, FetchSeconds);
         }
 
         internal void Show(string tag)

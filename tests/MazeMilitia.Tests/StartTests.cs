@@ -45,6 +45,7 @@ namespace MazeMilitia.Tests
             var game = new GameRun(network: false);
             game.Run("wait 2", "press SelectLanguageBox.OnOkButtonClicked", "wait 3");
             Assert.Equal(System.DateTime.MinValue, InternetTime.CurrentUtcTime);
+            Assert.Contains("Fetch failed for unknown reason", Debug.Lines);
             Assert.Equal("Mainmenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
     }

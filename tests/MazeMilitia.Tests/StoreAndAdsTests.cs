@@ -58,7 +58,9 @@ namespace MazeMilitia.Tests
             Assert.Equal(0, Data.Cash);
 
             Heyzap.HeyzapAds.AdsAvailable = true;
-            string retried = game.Run("press VideoNotAvailablePopup.OnRetryButtonClicked", "wait 1", "screen");
+            // Offline no ad comes.
+            Assert.Contains("panel VideoNotAvailablePopup", game.Run("network off", "press VideoNotAvailablePopup.OnRetryButtonClicked", "wait 1", "screen"));
+            string retried = game.Run("network on", "press VideoNotAvailablePopup.OnRetryButtonClicked", "wait 1", "screen");
             Assert.DoesNotContain("panel VideoNotAvailablePopup", retried);
             Assert.Contains("watchedRewardCash/YouGot/cashYouGotValue: 250 CASH", retried);
             Assert.Equal(250, Data.Cash);

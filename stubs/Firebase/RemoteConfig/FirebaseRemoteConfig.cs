@@ -86,8 +86,14 @@ namespace Firebase.RemoteConfig
         }
 
         /// Reads the remote values (remoteconfig.json, or none) into the fetched set; the task has completed successfully when returned.
+        /// With no network the fetch fails: the task is faulted and the last fetch status is Failure (Error).
         public static Task FetchAsync(TimeSpan cacheExpiration)
         {
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                lock (gate) info = new ConfigInfo { FetchTime = info.FetchTime, LastFetchStatus = LastFetchStatus.Failure, LastFetchFailureReason = FetchFailureReason.Error };
+                return Task.FromException(new Exception("Remote config fetch failed: no network"));
+            }
             var values = ReadRemoteFile();
             lock (gate)
             {
