@@ -104,10 +104,14 @@ namespace MazeMilitia.Host
             return type == typeof(GameObject) ? (object)go : go.GetComponent(type);
         }
 
-        /// Clicks an active, interactable button by its object name, running what its On Click was given.
+        /// Clicks an active, interactable button by its object name or its path as `screen` prints it, running what its
+        /// On Click was given; a number after it picks the nth button of that name or path (a list's cards), in screen order.
         void Click(string name)
         {
-            var button = ActiveComponents().OfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == name && b.interactable);
+            int space = name.LastIndexOf(' '), nth;
+            if (space > 0 && int.TryParse(name.Substring(space + 1), out nth)) name = name.Substring(0, space);
+            else nth = 1;
+            var button = ActiveComponents().OfType<UnityEngine.UI.Button>().Where(b => (b.name == name || PathOf(b.transform) == name) && b.interactable).Skip(nth - 1).FirstOrDefault();
             if (button == null) { output.WriteLine("no button " + name); return; }
             output.WriteLine("clicked " + name);
             button.onClick.Invoke();

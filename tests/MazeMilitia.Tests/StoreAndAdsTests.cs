@@ -148,6 +148,8 @@ namespace MazeMilitia.Tests
             string feed = game.Run("press MainMenuManager.OnNewsFeedPressed", "wait 1", "screen");
             Assert.Contains("newsFeedUiPanel/Slide1/Title: Season Two", feed);
             Assert.Contains("newsFeedUiPanel/Slide1/WatchButton/IconlessLabel: Play", feed);
+            // The pulse pistol is an explosive-menu item, not a gun to unlock or rent.
+            Assert.DoesNotContain("PulsePistol", feed);
             Assert.Contains("newsFeedUiPanel/Slide2/Title: Play With Friends", game.Run("press NewsFeedPanel.NextSlide", "screen"));
 
             int grenades = MainMenuManager.Instance.weaponUpgraderDictionary["FragGrenade"].ammo;
@@ -167,18 +169,18 @@ namespace MazeMilitia.Tests
             string left = game.Run("wait 1", "screen");
             foreach (string gone in new[] { "Not3", "Not5", "Not9" }) Assert.DoesNotContain("headingText: " + gone, left);
 
-            string gun = Card(game, "Unlock ");
+            string gun = Card(game, "Rent AKM");
             Assert.Contains("panel GunSelectScripts", gun);
+            Assert.Contains("gunSelectScript/gunNameText: AKM", gun);
             Assert.DoesNotContain("panel NewsFeedPanel", gun);
         }
 
-        /// Taps the news card with this heading, as its button's On Click does.
+        /// Clicks the news card with this heading by its button's path and its place in the list.
         static string Card(GameRun game, string heading)
         {
-            NotificationPrefab card = MainMenuManager.Instance.newsFeedUiPanel.content.GetComponentsInChildren<NotificationPrefab>()
-                .First(c => c.headingText.text.StartsWith(heading));
-            card.clickBtn.onClick.Invoke();
-            return game.Run("wait 3", "screen");
+            int nth = MainMenuManager.Instance.newsFeedUiPanel.content.GetComponentsInChildren<NotificationPrefab>().ToList()
+                .FindIndex(c => c.headingText.text.StartsWith(heading)) + 1;
+            return game.Run("click Canvas/newsFeedUiPanel/content/NotificationPrefab(Clone)/clickBtn " + nth, "wait 3", "screen");
         }
     }
 }
