@@ -57,6 +57,7 @@ namespace MazeMilitia.Host
             weapons.rentButton.onClick.AddListener(weapons.OnRentButtonPressed);
             weapons.upgradeButton.onClick.AddListener(weapons.OnUpgradeButtonPressed);
             weapons.buyAmmoButton.onClick.AddListener(weapons.OnBuyAmmoButtonPressed);
+            weapons.skip10Min.onClick.AddListener(weapons.OnSkip10MinButtonPressed);
             GameObject upgradePopup = weapons.gunUpgradePopup;
             upgradePopup.SetActive(false);
             Button close = EditorValues.Child(upgradePopup, "OkButton", typeof(Image), typeof(Button)).GetComponent<Button>();

@@ -173,6 +173,12 @@ namespace MazeMilitia.Tests
             {
                 NetworkTime.TimeServer.Offset = TimeSpan.Zero;
             }
+
+            // The third takes 15 minutes; a watched video skips 10 of them.
+            Data.Gold = 800;
+            Heyzap.HeyzapAds.AdsAvailable = true;
+            string skipped = game.Run("click upgradeButton", "wait 1", "click OkButton", "click skip10Min", "wait 1", "screen");
+            Assert.Matches(@"gunSelectScript/upgradeTimer: 0(5:00|4:5\d)", skipped);
         }
 
         [Fact]

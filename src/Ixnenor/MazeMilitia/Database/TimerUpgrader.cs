@@ -66,6 +66,17 @@ namespace Ixnenor.MazeMilitia.Database
         }
 
         /// <summary>
+        /// Brings the running upgrade of a gun that many minutes nearer its end; past its end it completes.
+        /// </summary>
+        public void SkipMinutes(string gunName, int minutes)
+        {
+            if (IsUpgrading(gunName))
+            {
+                StartUpgrade(gunName, DataManager.Instance.LoadData<DateTime>(UpgradeEndKeyPrefix + gunName).AddMinutes(-minutes));
+            }
+        }
+
+        /// <summary>
         /// Finishes the running upgrade of a gun: its timer goes and the gun reaches its next
         /// level. A gun with no running upgrade is left as it is.
         /// </summary>

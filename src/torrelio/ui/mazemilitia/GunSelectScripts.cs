@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using I2.Loc;
 using Ixnenor.MazeMilitia.Database;
+using Ixnenor.MazeMilitia.Gameplaycode;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -314,6 +315,26 @@ namespace torrelio.ui.mazemilitia
 
             gunUpgradePopup.SetActive(true);
             ShowGunDetails();
+        }
+
+        /// <summary>
+        /// Takes DataManager.watchVideoToSkipMinute minutes off the selected weapon's running upgrade for a watched
+        /// rewarded video; with no video ready, the video-not-available popup offers a retry.
+        /// </summary>
+        public void OnSkip10MinButtonPressed()
+        {
+            string gunName = _gunName;
+            if (!TimerUpgrader.Instance.IsUpgrading(gunName))
+            {
+                return;
+            }
+
+            Action skip = () =>
+            {
+                MainMenuManager.Instance.videoNotAvailablePopup.OnLeaveButtonClicked();
+                TimerUpgrader.Instance.SkipMinutes(gunName, DataManager.Instance.watchVideoToSkipMinute);
+            };
+            HeyzapAdManager.Instance.ViewRewardBasedVideo(skip, () => MainMenuManager.Instance.videoNotAvailablePopup.OpenVideoNotAvailablePopup(skip), true, "skipUpgrade");
         }
 
         /// <summary>
