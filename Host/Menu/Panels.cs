@@ -51,8 +51,8 @@ namespace MazeMilitia.Host
             close.onClick.AddListener(() => crates.gameObject.SetActive(false));
         }
 
-        /// The mission panel holds its mission list (one button a mission, paged by the scroll snap) and the
-        /// explosive counts; it shows the missions' atlas.
+        /// The mission panel holds its mission list (one button a mission, paged by the scroll snap along the panel's
+        /// foot; a button's On Click centres it) and the explosive counts; it shows the missions' atlas.
         static void MissionPanel(MissionPanelUI panel)
         {
             Resources.Prefabs["GUI/MissionAtlas"] = new SceneDefinition(typeof(Atlas));
@@ -61,11 +61,16 @@ namespace MazeMilitia.Host
             list.name = "MissionList";
             list.transform.SetParent(panel.transform, false);
             list.gameObject.SetActive(true);
+            // The button at the centre of the snap's view is magnified and selected.
+            list.isMagnification = true;
+            list.rectTransform = (RectTransform)list.horizontalScrollSnap.transform;
+            list.transform.localPosition = new Vector3(0f, -200f, 0f);
+            Transform content = list.horizontalScrollSnap.gameObject.AddComponent<ScrollRect>().content;
             int missions = MissionsDataHolder.Instance.missionsDataList.Count;
             list.missionButtons = new MissionButtonManager[missions];
             for (int id = 1; id <= missions; id++)
             {
-                GameObject go = EditorValues.Child(list.horizontalScrollSnap.gameObject, "Mission" + id, typeof(Image), typeof(Button));
+                GameObject go = EditorValues.Child(content.gameObject, "Mission" + id, typeof(Image), typeof(Button));
                 EditorValues.Child(go, "Number", typeof(Text)).GetComponent<Text>().text = id.ToString();
                 var button = go.AddComponent<MissionButtonManager>();
                 button.missionId = id;
@@ -76,6 +81,10 @@ namespace MazeMilitia.Host
                 }
                 button.lockImage = EditorValues.Child(go, "Lock", typeof(Image)).GetComponent<Image>();
                 list.missionButtons[id - 1] = button;
+                // Only the button takes the touch (and the magnifier's ray): its number, stars and lock do not.
+                foreach (Graphic part in go.GetComponentsInChildren<Graphic>(true)) part.raycastTarget = part.gameObject == go;
+                int missionId = id;
+                go.GetComponent<Button>().onClick.AddListener(() => panel.SetMissionButtonCenter(missionId));
             }
         }
 

@@ -39,8 +39,8 @@ namespace MazeMilitia.Tests
             // Missions: the list shows one button a mission; only the first is open to a new player.
             string missions = game.Run("press MainMenuManager.OnBatteleButtonPressed", "wait 1", "screen");
             Assert.Contains("panel MissionPanelUI", missions);
-            Assert.Contains("MissionList/horizontalScrollSnap/Mission1/Number: 1", missions);
-            Assert.Contains("MissionList/horizontalScrollSnap/Mission2/Number: 2", missions);
+            Assert.Contains("MissionList/horizontalScrollSnap/Viewport/Content/Mission1/Number: 1", missions);
+            Assert.Contains("MissionList/horizontalScrollSnap/Viewport/Content/Mission2/Number: 2", missions);
             MissionButtonManager[] list = MainMenuManager.Instance.missionPanelUi.missionScrollView.missionButtons;
             Assert.False(list[0].lockImage.gameObject.activeSelf);
             Assert.True(list[1].lockImage.gameObject.activeSelf);

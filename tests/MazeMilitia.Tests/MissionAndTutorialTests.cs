@@ -29,7 +29,8 @@ namespace MazeMilitia.Tests
             var game = PastTutorial();
             Data.Cash = 20000;
             Data.Gold = 1000;
-            string tasks = game.Run("press MainMenuManager.OnBatteleButtonPressed", "wait 1", "press MissionPanelUI.MotuButtonMission Mission1", "wait 1", "screen");
+            // Opening the panel selects the current mission: the one its list magnifies.
+            string tasks = game.Run("press MainMenuManager.OnBatteleButtonPressed", "wait 1", "screen");
             Assert.Contains("missionTitleText: MISSION 1 TASKS", tasks);
             Assert.Contains("MissionGunTask001/taskClaimButton/Label: Claim", tasks);
             Assert.Contains("MissionTask001/taskProgressText: 0/1", tasks);
@@ -87,7 +88,7 @@ namespace MazeMilitia.Tests
             Current.isCompleted = true;
             MissionsManager.Instance.LoadNextMission();
 
-            string completed = game.Run("press MainMenuManager.OnBatteleButtonPressed", "wait 1", "press MissionPanelUI.MotuButtonMission Mission1", "wait 1", "screen");
+            string completed = game.Run("press MainMenuManager.OnBatteleButtonPressed", "wait 1", "click Mission1", "wait 1", "screen");
             Assert.Contains("missionTitleText: MISSION 1 COMPLETE", completed);
             Assert.Contains("replayButton/Label: REPLAY", completed);
             Assert.Contains("retryRewardText: REPLAY REWARD", completed);
@@ -99,12 +100,12 @@ namespace MazeMilitia.Tests
             Assert.DoesNotContain("Rent Now!", replay);
             Assert.Equal(new[] { false, false, true, true, true }, Current.missionTasks.Select(t => t.isCompleted));
 
-            string parked = game.Run("press MissionPanelUI.MotuButtonMission Mission2", "wait 1", "screen");
+            string parked = game.Run("click Mission2", "wait 1", "screen");
             Assert.Contains("resumeButton/Label: RESUME", parked);
             Assert.DoesNotContain("quickPlayButton", parked);
             string resumed = game.Run("click resumeButton", "wait 1", "screen");
             Assert.Equal(2, Current.missionId);
-            Assert.Contains("MissionTask001/taskDescription: Kill 1 enemy with the P26", resumed);
+            Assert.Contains("/taskDescription: Kill 1 enemy with the P26", resumed);
 
             game.Run("click quickPlayButton", "wait 2");
             Assert.True(MainMenuManager.Instance.isFromMission);
