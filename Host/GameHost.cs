@@ -25,6 +25,7 @@ namespace MazeMilitia.Host
         public void Start()
         {
             EngineLoop.Reset();
+            UnityEngine.Random.InitState(settings.Seed ?? (int)DateTime.UtcNow.Ticks);
             Application.DataFolder = settings.DataFolder;
             Application.NetworkReachable = settings.Network;
             Application.OnQuit = () => Quit = true;

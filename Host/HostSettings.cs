@@ -13,6 +13,8 @@ namespace MazeMilitia.Host
         public string FbUser;
         /// Whether the ad stand-in has ads to show.
         public bool Ads;
+        /// The random seed, fixed only by tests; none: seeded from the clock at each start, as Unity seeds at launch.
+        public int? Seed;
 
         public static HostSettings From(string[] args)
         {

@@ -151,7 +151,7 @@ namespace UnityEngine
             gameObjects.Clear(); tracked.Clear(); trackedSet.Clear(); delayed.Clear(); pendingDestroy.Clear(); Exceptions.Clear();
             Frame = 0;
             Time.ResetClock();
-            // Each run starts from the same random sequence, as it starts from the same clock.
+            // A test's world starts from the same random sequence; the host seeds again at its start, as Unity at launch.
             Random.InitState(1);
             SceneManagement.SceneManager.Reset();
             Resources.Reset();

@@ -17,7 +17,7 @@ namespace MazeMilitia.Tests
         public GameRun(string dataFolder = null, bool network = true, string fbUser = null, bool ads = false)
         {
             DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "mm-test-" + Guid.NewGuid().ToString("N"));
-            host = new GameHost(new HostSettings { DataFolder = DataFolder, Network = network, FbUser = fbUser, Ads = ads }, output);
+            host = new GameHost(new HostSettings { DataFolder = DataFolder, Network = network, FbUser = fbUser, Ads = ads, Seed = 1 }, output);
             host.Start();
         }
 

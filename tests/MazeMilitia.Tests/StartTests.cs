@@ -21,6 +21,15 @@ namespace MazeMilitia.Tests
             game.Run("wait 3");
             Assert.Equal("Mainmenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal(1, PlayerPrefs.GetInt("languageSelected"));
+
+            // Unity seeds at each launch: two starts with no test's seed draw different numbers.
+            var draws = new int[2];
+            for (int i = 0; i < 2; i++)
+            {
+                new MazeMilitia.Host.GameHost(new MazeMilitia.Host.HostSettings { DataFolder = game.DataFolder + i }, System.IO.TextWriter.Null).Start();
+                draws[i] = Random.Range(0, int.MaxValue);
+            }
+            Assert.NotEqual(draws[0], draws[1]);
         }
 
         [Fact]
