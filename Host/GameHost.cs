@@ -30,6 +30,7 @@ namespace MazeMilitia.Host
             Application.NetworkReachable = settings.Network;
             Application.OnQuit = () => Quit = true;
             Facebook.Unity.FB.LocalUser = settings.FbUser;
+            Facebook.Unity.FB.Friends = settings.FbFriends;
             Heyzap.HeyzapAds.AdsAvailable = settings.Ads;
             Scenes.Register();
             SceneManager.Load(0, LoadSceneMode.Single);
@@ -109,9 +110,20 @@ namespace MazeMilitia.Host
         void Click(string name)
         {
             var button = ActiveComponents().OfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == name && b.interactable);
+            if (button == null && Tick(name)) return;
             if (button == null) { output.WriteLine("no button " + name); return; }
             output.WriteLine("clicked " + name);
             button.onClick.Invoke();
+        }
+
+        /// Ticks or unticks an active, interactable toggle by its object name, as the player tapping it.
+        bool Tick(string name)
+        {
+            var toggle = ActiveComponents().OfType<UnityEngine.UI.Toggle>().FirstOrDefault(t => t.name == name && t.interactable);
+            if (toggle == null) return false;
+            output.WriteLine((toggle.isOn ? "unticked " : "ticked ") + name);
+            toggle.isOn = !toggle.isOn;
+            return true;
         }
 
         /// Moves an active slider to a value, as the player dragging it.

@@ -11,6 +11,8 @@ namespace MazeMilitia.Host
         public bool Network = true;
         /// The local Facebook user a login signs in as, "id:Name"; none: a login is cancelled.
         public string FbUser;
+        /// The local Facebook user's friends, "id:Name,id:Name".
+        public string FbFriends;
         /// Whether the ad stand-in has ads to show.
         public bool Ads;
         /// The random seed, fixed only by tests; none: seeded from the clock at each start, as Unity seeds at launch.
@@ -23,6 +25,7 @@ namespace MazeMilitia.Host
             string network = Get(args, "network");
             if (network != null) s.Network = network != "off" && network != "0" && network != "false";
             s.FbUser = Get(args, "fb-user");
+            s.FbFriends = Get(args, "fb-friends");
             s.Ads = Get(args, "ads") == "1";
             return s;
         }

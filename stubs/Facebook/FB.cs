@@ -12,6 +12,8 @@ namespace Facebook.Unity
     {
         /// Host setting: the local user a login signs in as, "id:Name" (environment MM_FB_USER); none: every login is cancelled.
         public static string LocalUser = Environment.GetEnvironmentVariable("MM_FB_USER");
+        /// Host setting: the local user's friends, "id:Name,id:Name" (environment MM_FB_FRIENDS); none: no friends.
+        public static string Friends = Environment.GetEnvironmentVariable("MM_FB_FRIENDS");
 
         static readonly List<(int frame, Action action)> queue = new List<(int, Action)>();
 

@@ -56,8 +56,8 @@ namespace Facebook.Unity
                         case "id": body["id"] = node; break;
                         case "name": body["name"] = nodeName; break;
                         case "picture": body["picture"] = Picture(Modifier(field, "width", 50), Modifier(field, "height", 50)); break;
-                        case "friends": body["friends"] = FriendList(true); break;
-                        case "invitable_friends": body["invitable_friends"] = FriendList(false); break;
+                        case "friends": body["friends"] = FriendList(true, scores); break;
+                        case "invitable_friends": body["invitable_friends"] = FriendList(false, scores); break;
                         case "email": break;  // the local user has no e-mail address to give
                         default: return FBResult.Failed("(#100) Tried accessing nonexisting field (" + fieldName + ")", 100);
                     }
@@ -74,7 +74,7 @@ namespace Facebook.Unity
                 if (args.TryGetValue("redirect", out string redirect) && (redirect == "false" || redirect == "0")) return FBResult.Of(Picture(w, h));
                 return new FBResult { RawResult = "", ResultDictionary = new Dictionary<string, object>(), Texture = new Texture2D(w, h) { name = "facebook picture " + node } };
             }
-            if (path.Length == 2 && (edge == "friends" || edge == "invitable_friends") && method == HttpMethod.GET) return FBResult.Of(FriendList(edge == "friends"));
+            if (path.Length == 2 && (edge == "friends" || edge == "invitable_friends") && method == HttpMethod.GET) return FBResult.Of(FriendList(edge == "friends", scores));
             if (path.Length == 2 && edge == "scores")
             {
                 if (node == "app" && method == HttpMethod.GET)
@@ -112,10 +112,19 @@ namespace Facebook.Unity
             return new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "height", (long)height }, { "width", (long)width }, { "is_silhouette", true }, { "url", "" } } } };
         }
 
-        static Dictionary<string, object> FriendList(bool withSummary)
+        /// The local user's friends (FB.Friends): those who posted a score here play the game and are the "friends";
+        /// the others are the invitable ones.
+        static Dictionary<string, object> FriendList(bool players, Dictionary<string, Score> scores)
         {
-            var list = new Dictionary<string, object> { { "data", new List<object>() } };
-            if (withSummary) list["summary"] = new Dictionary<string, object> { { "total_count", 0L } };
+            var data = new List<object>();
+            foreach (string friend in (FB.Friends ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] idName = friend.Trim().Split(new[] { ':' }, 2);
+                if (scores.ContainsKey(idName[0]) != players) continue;
+                data.Add(new Dictionary<string, object> { { "id", idName[0] }, { "name", idName[idName.Length - 1] }, { "picture", Picture(50, 50) } });
+            }
+            var list = new Dictionary<string, object> { { "data", data } };
+            if (players) list["summary"] = new Dictionary<string, object> { { "total_count", (long)data.Count } };
             return list;
         }
 

@@ -14,10 +14,10 @@ namespace MazeMilitia.Tests
         readonly StringWriter output = new StringWriter();
         GameHost host;
 
-        public GameRun(string dataFolder = null, bool network = true, string fbUser = null, bool ads = false)
+        public GameRun(string dataFolder = null, bool network = true, string fbUser = null, bool ads = false, string fbFriends = null)
         {
             DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "mm-test-" + Guid.NewGuid().ToString("N"));
-            host = new GameHost(new HostSettings { DataFolder = DataFolder, Network = network, FbUser = fbUser, Ads = ads, Seed = 1 }, output);
+            host = new GameHost(new HostSettings { DataFolder = DataFolder, Network = network, FbUser = fbUser, FbFriends = fbFriends, Ads = ads, Seed = 1 }, output);
             host.Start();
         }
 

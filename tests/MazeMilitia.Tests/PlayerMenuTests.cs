@@ -98,7 +98,7 @@ namespace MazeMilitia.Tests
         [Fact]
         public void FacebookConnectRewardsOncePostsTheScoreInvitesFriendsAndLogoutResets()
         {
-            var game = InMenu(new GameRun(fbUser: "1001:Tester"));
+            var game = InMenu(new GameRun(fbUser: "1001:Tester", fbFriends: "2002:Alice,2003:Bob"));
             Data.Kills = 7;
             string connected = game.Run("press MainmenuHeading.OnProfileSelectButtonPressed", "wait 1", "click FacebookConnectButton", "wait 6", "screen");
             Assert.Contains("mainMenuHeading/playerName: TESTER", connected);
@@ -115,12 +115,11 @@ namespace MazeMilitia.Tests
             Assert.Contains("topFourContent/FBLeaderboardTopPlayer(Clone)/killsText: Kills - 7", board);
             game.Run("click CloseButton");
 
-            // Friends synced earlier are listed for an invite; a tick selects one.
-            var friends = new FBInvitableFriendsData { Friends = new[] { new Friend { FId = "2002", FName = "Alice", FPicURL = "" } } };
-            friends.Save(friends);
+            // The friends the login synced are listed for an invite; a tick selects one.
             string invites = game.Run("press MainMenuManager.OnWeaponButtonPressed", "wait 1", "click InviteFriendsButton", "wait 1", "screen");
             Assert.Contains("InviteFriendsPanel/friendListContent/FriendInviteRow(Clone)/friendName: Alice", invites);
-            Object.FindObjectOfType<FreeFriendInvite>().toggle.isOn = true;
+            Assert.Contains("InviteFriendsPanel/friendListContent/FriendInviteRow(Clone)/friendName: Bob", invites);
+            Assert.Contains("ticked toggle", game.Run("click toggle"));
             Assert.Equal(new[] { "2002" }, MainMenuManager.Instance.invitFriendGunSelect.fidlist);
             game.Run("click CloseButton", "press MainMenuManager.BackButtonPressed", "wait 2");
 
