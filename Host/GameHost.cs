@@ -52,6 +52,7 @@ namespace MazeMilitia.Host
                     case "click": Click(rest); break;
                     case "slide": Slide(rest); break;
                     case "select": Select(rest); break;
+                    case "drag": Drag(rest); break;
                     case "axis": SetAxis(rest); break;
                     case "screen": Screen(); break;
                     case "network": Application.NetworkReachable = rest != "off"; break;
@@ -142,6 +143,37 @@ namespace MazeMilitia.Host
             var dropdown = ActiveComponents().OfType<UnityEngine.UI.Dropdown>().FirstOrDefault(x => x.name == words[0]);
             if (dropdown == null) { output.WriteLine("no dropdown " + words[0]); return; }
             dropdown.value = int.Parse(words[1]);
+        }
+
+        /// Drags an active object by dx dy screen pixels as a touch does (down, begin drag, drag, end drag, up), and
+        /// prints where it stands after.
+        void Drag(string rest)
+        {
+            string[] words = rest.Split(' ');
+            GameObject go = ActiveComponents().OfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == words[0]);
+            if (go == null) { output.WriteLine("no object " + words[0]); return; }
+            var touch = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = go.transform.position };
+            touch.pressPosition = touch.position;
+            Send<UnityEngine.EventSystems.IPointerDownHandler>(go, h => h.OnPointerDown(touch));
+            Send<UnityEngine.EventSystems.IBeginDragHandler>(go, h => h.OnBeginDrag(touch));
+            touch.delta = new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+            touch.position += touch.delta;
+            Send<UnityEngine.EventSystems.IDragHandler>(go, h => h.OnDrag(touch));
+            Send<UnityEngine.EventSystems.IEndDragHandler>(go, h => h.OnEndDrag(touch));
+            Send<UnityEngine.EventSystems.IPointerUpHandler>(go, h => h.OnPointerUp(touch));
+            output.WriteLine(go.name + " at " + go.transform.position);
+        }
+
+        /// Gives an event to the enabled handlers of the first object, from go up its parents, that has one, as Unity's
+        /// event system does.
+        static void Send<T>(GameObject go, Action<T> handle)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                T[] handlers = t.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
+                foreach (T h in handlers) handle(h);
+                if (handlers.Length > 0) return;
+            }
         }
 
         void TypeText(string rest)

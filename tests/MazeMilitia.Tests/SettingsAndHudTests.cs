@@ -5,7 +5,6 @@ using Assets.SimpleAndroidNotifications;
 using Ixnenor.MazeMilitia.Gameplaycode;
 using torrelio.ui.mazemilitia;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace MazeMilitia.Tests
@@ -106,18 +105,18 @@ namespace MazeMilitia.Tests
             CustomHUDPanel editor = MainMenuManager.Instance.customHudPanel;
             var aim = editor.transform.Find("AimButton").GetComponent<CustomHUDObjectController>();
             var reload = editor.transform.Find("ReloadButton").GetComponent<CustomHUDObjectController>();
-            Vector3 home = aim.transform.position;
+            Vector3 home = aim.transform.position, dragged = home + new Vector3(-250, 200, 0);
 
-            aim.OnPointerDown(new PointerEventData(EventSystem.current) { position = home });
+            // A touch drags the control; its slider shows and scales it.
+            Assert.Contains("AimButton at " + dragged, game.Run("drag AimButton -250 200"));
             Assert.True(aim.scaleSlider.gameObject.activeSelf);
             Assert.False(reload.scaleSlider.gameObject.activeSelf);
-            aim.OnDrag(new PointerEventData(EventSystem.current) { position = new Vector2(900, 400) });
-            aim.scaleSlider.value = 1.5f;
+            game.Run("slide AimButtonScale 1.5");
             Assert.Equal(1.5f, aim.transform.localScale.x);
 
             game.Run("click DoneButton", "press SettingScript.OnCloseButtonPressed", "press MainMenuManager.EnableMainUiObjects false", "wait 1");
             Transform hudAim = MainMenuManager.Instance.inGamePlayui.aimButton.transform;
-            Assert.Equal(new Vector3(900, 400, 0), hudAim.position);
+            Assert.Equal(dragged, hudAim.position);
             Assert.Equal(1.5f, hudAim.localScale.x);
 
             game.Run("press MainMenuManager.EnableMainUiObjects true", "press MainmenuHeading.OnSettingButtonPressed", "wait 1",
