@@ -174,8 +174,9 @@ namespace MazeMilitia.Host
             LabelledButton(panel, "CloseButton", "CLOSE").onClick.AddListener(() => panel.SetActive(false));
         }
 
-        /// The clan window's header buttons switch its sub-panels; the clan server's answers about a top clan's
-        /// members come to its detail panel, which lists them from a row prefab.
+        /// The clan window's header buttons switch its sub-panels; the top clans are listed from a row prefab (a button
+        /// with its label); the clan server's answers about a top clan's members come to its detail panel, which lists
+        /// them from a row prefab.
         static void Clans(ClanPanel clans)
         {
             var server = new GameObject("UserManager", typeof(UserManager)).GetComponent<UserManager>();
@@ -189,6 +190,20 @@ namespace MazeMilitia.Host
             LabelledButton(header, "MyClanButton", "MY CLAN").onClick.AddListener(() => clans.ChangeClanPanels(false, true, false, false));
             LabelledButton(header, "CreateClanButton", "CREATE CLAN").onClick.AddListener(() => clans.ChangeClanPanels(false, false, true, false));
             LabelledButton(header, "ClanWarButton", "CLAN WAR").onClick.AddListener(() => clans.ChangeClanPanels(false, false, false, true));
+
+            TopClanBasePanel top = clans.topClanPanel.topClanBasePanel;
+            Resources.Prefabs["Prefabs/TopClanRow"] = new SceneDefinition(typeof(Image))
+            {
+                Setup = p =>
+                {
+                    GameObject row = p.Get<Image>().gameObject;
+                    row.name = "TopClanRow";
+                    row.AddComponent<Button>();
+                    EditorValues.Child(row, "Label", typeof(Text));
+                }
+            };
+            Object.DestroyImmediate(top.topClanRowPrefab.gameObject);
+            top.topClanRowPrefab = Resources.Load<Button>("Prefabs/TopClanRow");
 
             TopClanDetailPanel detail = clans.topClanPanel.topClanDetailPanel;
             Resources.Prefabs["Prefabs/TopClanMember"] = new SceneDefinition(typeof(TopClanDetailMemberPrefab));

@@ -5,12 +5,15 @@ using System.Linq;
 using Amazon;
 using Amazon.DynamoDBv2.Model;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace ClanServer
 {
-    /// The server's player records (uid, gametitle, gamestate, kills, in DynamoDB attribute form) kept in the local "cloud"
-    /// (aws/cloud/clanserver/users.json); answers come on the next frame. An empty server knows no players and no clans.
+    /// The server's player records (uid, gametitle, gamestate, kills, in DynamoDB attribute form) and clan records
+    /// (clanid, display_name, iconid, member_count, members, warwin, warloss) kept in the local "cloud"
+    /// (aws/cloud/clanserver/users.json and clans.json); answers come on the next frame. An empty server knows no players
+    /// and no clans.
     public static class ClanServerClient
     {
         /// Answers the records of the players whose ids the body names (a JSON array of ids) as a JSON array, in the body's order;
@@ -28,6 +31,18 @@ namespace ClanServer
                     .Where(u => u != null).ToList();
                 Debug.Log("Clan server: users " + found.Count + " of " + ids.Count);
                 onAnswer?.Invoke(JsonConvert.SerializeObject(found, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }));
+            });
+        }
+
+        /// Answers the clan records as a JSON array, the most war wins first.
+        public static void GetTopClans(Action<string> onAnswer, Action<string> onError)
+        {
+            LocalAws.Later(() =>
+            {
+                if (LocalAws.Offline) { onError?.Invoke("Network unreachable: the clan server cannot be reached."); return; }
+                var clans = LocalAws.Read<List<JObject>>(LocalAws.PathOf("cloud", "clanserver", "clans.json"));
+                Debug.Log("Clan server: top clans " + clans.Count);
+                onAnswer?.Invoke(JsonConvert.SerializeObject(clans.OrderByDescending(c => (long?)c.SelectToken("warwin.N") ?? 0)));
             });
         }
     }

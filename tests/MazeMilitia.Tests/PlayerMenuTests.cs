@@ -137,35 +137,31 @@ namespace MazeMilitia.Tests
         [Fact]
         public void ClanWindowSwitchesItsPanelsAndTopClanDetailsListTheMembersTheServerKnows()
         {
+            // The clan server keeps two clans and one of Wolves' two members.
             var game = InMenu(new GameRun());
+            string server = Path.Combine(game.DataFolder, "aws", "cloud", "clanserver");
+            Directory.CreateDirectory(server);
+            File.WriteAllText(Path.Combine(server, "clans.json"), "[" +
+                "{\"clanid\":{\"S\":\"c1\"},\"display_name\":{\"S\":\"Hawks\"},\"iconid\":{\"N\":\"5\"},\"member_count\":{\"N\":\"1\"},\"members\":{\"L\":[{\"S\":\"3003\"}]},\"warwin\":{\"N\":\"9\"},\"warloss\":{\"N\":\"2\"}}," +
+                "{\"clanid\":{\"S\":\"c2\"},\"display_name\":{\"S\":\"Wolves\"},\"iconid\":{\"N\":\"3\"},\"member_count\":{\"N\":\"2\"},\"members\":{\"L\":[{\"S\":\"1001\"},{\"S\":\"2002\"}]},\"warwin\":{\"N\":\"12\"},\"warloss\":{\"N\":\"1\"}}]");
+            File.WriteAllText(Path.Combine(server, "users.json"), "[{\"uid\":{\"S\":\"2002\"},\"gametitle\":{\"S\":\"Alice\"},\"gamestate\":{\"S\":\"online\"},\"kills\":{\"N\":\"4\"}}]");
+
+            // The window opens on the top clans, most war wins first.
             string join = game.Run("press MainmenuHeading.OnClanButtonPressed", "wait 1", "click JoinClanButton", "screen");
             Assert.Contains("panel JoinClanPanel", join);
-            Assert.Contains("panel TopClanBasePanel", join);
+            Assert.Contains("topClanBasePanel/content/TopClanRow(Clone)/Label: 1. Wolves", join);
+            Assert.Contains("topClanBasePanel/content/TopClanRow(Clone)/Label: 2. Hawks", join);
             string war = game.Run("click ClanWarButton", "screen");
             Assert.Contains("panel MyClanWarPanel", war);
             Assert.DoesNotContain("panel JoinClanPanel", war);
 
-            // A top clan's details ask the server for its members: an empty server knows none.
+            // A row opens its clan's details, which ask the server for the members: it knows one of them.
+            string details = game.Run("click TopClanRow(Clone)", "screen");
+            Assert.DoesNotContain("panel TopClanBasePanel", details);
+            foreach (string field in new[] { "Loading: LOADING...", "clanNameText: Wolves", "clanMemberCountText: 2/3", "clanRankText: 1", "clanWarWinText: 12", "clanWarLoseText: 1" })
+                Assert.Contains("topClanDetailPanel/" + field, details);
+            Assert.DoesNotContain("Loading: LOADING", game.Run("wait 1", "screen"));
             TopClanDetailPanel detail = MainMenuManager.Instance.clanPanel.topClanPanel.topClanDetailPanel;
-            detail.clanName = "Wolves";
-            detail.clanMemberCount = "2";
-            detail.clanPictureNumber = "3";
-            detail.clanMemberIDs.AddRange(new[] { "1001", "2002" });
-            detail.gameObject.SetActive(true);
-            Assert.Contains("topClanDetailPanel/Loading: LOADING...", game.Run("screen"));
-            string empty = game.Run("wait 1", "screen");
-            Assert.Contains("topClanDetailPanel/clanNameText: Wolves", empty);
-            Assert.Contains("topClanDetailPanel/clanMemberCountText: 2/3", empty);
-            Assert.DoesNotContain("Loading: LOADING", empty);
-            Assert.Equal(0, detail.content.childCount);
-
-            // With one of them on the server, one member row.
-            detail.gameObject.SetActive(false);
-            string users = Path.Combine(game.DataFolder, "aws", "cloud", "clanserver", "users.json");
-            Directory.CreateDirectory(Path.GetDirectoryName(users));
-            File.WriteAllText(users, "[{\"uid\":{\"S\":\"2002\"},\"gametitle\":{\"S\":\"Alice\"},\"gamestate\":{\"S\":\"online\"},\"kills\":{\"N\":\"4\"}}]");
-            detail.gameObject.SetActive(true);
-            game.Run("wait 1");
             Assert.Equal(1, detail.content.childCount);
             AssertNoNewExceptions();
         }
