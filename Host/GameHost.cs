@@ -25,10 +25,12 @@ namespace MazeMilitia.Host
         public void Start()
         {
             EngineLoop.Reset();
+            UnityEngine.Random.InitState(settings.Seed ?? (int)DateTime.UtcNow.Ticks);
             Application.DataFolder = settings.DataFolder;
             Application.NetworkReachable = settings.Network;
             Application.OnQuit = () => Quit = true;
             Facebook.Unity.FB.LocalUser = settings.FbUser;
+            Facebook.Unity.FB.Friends = settings.FbFriends;
             Heyzap.HeyzapAds.AdsAvailable = settings.Ads;
             Scenes.Register();
             SceneManager.Load(0, LoadSceneMode.Single);
@@ -50,6 +52,7 @@ namespace MazeMilitia.Host
                     case "click": Click(rest); break;
                     case "slide": Slide(rest); break;
                     case "select": Select(rest); break;
+                    case "drag": Drag(rest); break;
                     case "axis": SetAxis(rest); break;
                     case "screen": Screen(); break;
                     case "network": Application.NetworkReachable = rest != "off"; break;
@@ -112,9 +115,20 @@ namespace MazeMilitia.Host
             if (space > 0 && int.TryParse(name.Substring(space + 1), out nth)) name = name.Substring(0, space);
             else nth = 1;
             var button = ActiveComponents().OfType<UnityEngine.UI.Button>().Where(b => (b.name == name || PathOf(b.transform) == name) && b.interactable).Skip(nth - 1).FirstOrDefault();
+            if (button == null && Tick(name)) return;
             if (button == null) { output.WriteLine("no button " + name); return; }
             output.WriteLine("clicked " + name);
             button.onClick.Invoke();
+        }
+
+        /// Ticks or unticks an active, interactable toggle by its object name, as the player tapping it.
+        bool Tick(string name)
+        {
+            var toggle = ActiveComponents().OfType<UnityEngine.UI.Toggle>().FirstOrDefault(t => t.name == name && t.interactable);
+            if (toggle == null) return false;
+            output.WriteLine((toggle.isOn ? "unticked " : "ticked ") + name);
+            toggle.isOn = !toggle.isOn;
+            return true;
         }
 
         /// Moves an active slider to a value, as the player dragging it.
@@ -133,6 +147,37 @@ namespace MazeMilitia.Host
             var dropdown = ActiveComponents().OfType<UnityEngine.UI.Dropdown>().FirstOrDefault(x => x.name == words[0]);
             if (dropdown == null) { output.WriteLine("no dropdown " + words[0]); return; }
             dropdown.value = int.Parse(words[1]);
+        }
+
+        /// Drags an active object by dx dy screen pixels as a touch does (down, begin drag, drag, end drag, up), and
+        /// prints where it stands after.
+        void Drag(string rest)
+        {
+            string[] words = rest.Split(' ');
+            GameObject go = ActiveComponents().OfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == words[0]);
+            if (go == null) { output.WriteLine("no object " + words[0]); return; }
+            var touch = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = go.transform.position };
+            touch.pressPosition = touch.position;
+            Send<UnityEngine.EventSystems.IPointerDownHandler>(go, h => h.OnPointerDown(touch));
+            Send<UnityEngine.EventSystems.IBeginDragHandler>(go, h => h.OnBeginDrag(touch));
+            touch.delta = new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+            touch.position += touch.delta;
+            Send<UnityEngine.EventSystems.IDragHandler>(go, h => h.OnDrag(touch));
+            Send<UnityEngine.EventSystems.IEndDragHandler>(go, h => h.OnEndDrag(touch));
+            Send<UnityEngine.EventSystems.IPointerUpHandler>(go, h => h.OnPointerUp(touch));
+            output.WriteLine(go.name + " at " + go.transform.position);
+        }
+
+        /// Gives an event to the enabled handlers of the first object, from go up its parents, that has one, as Unity's
+        /// event system does.
+        static void Send<T>(GameObject go, Action<T> handle)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                T[] handlers = t.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
+                foreach (T h in handlers) handle(h);
+                if (handlers.Length > 0) return;
+            }
         }
 
         void TypeText(string rest)
