@@ -53,6 +53,7 @@ namespace MazeMilitia.Host
                     case "axis": SetAxis(rest); break;
                     case "screen": Screen(); break;
                     case "network": Application.NetworkReachable = rest != "off"; break;
+                    case "other": OtherPlayers.Run(rest, output); break;
                     case "quit": Quit = true; break;
                     default: output.WriteLine("unknown command: " + parts[0]); break;
                 }

@@ -40,8 +40,7 @@ namespace MazeMilitia.Tests
             string screen = game.Run("click chatButton", "type messageInputField hello Bob", "click SendButton", "wait 0.1", "screen");
             Assert.Contains("inGamePlayui/chatMessageLog: Me : hello Bob", screen);
 
-            PhotonNetwork.TestServer.RaiseEvent(BobsRoom, 1, 2, "hi Ann");
-            Assert.Contains("inGamePlayui/chatMessageLog: Player1 : hi Ann", game.Run("wait 0.1", "screen"));
+            Assert.Contains("inGamePlayui/chatMessageLog: Player1 : hi Ann", game.Run("other say Player1 hi Ann", "wait 0.1", "screen"));
             // The log hides itself three seconds after the last message.
             Assert.DoesNotContain("chatMessageLog", game.Run("wait 4", "screen"));
         }
@@ -52,18 +51,15 @@ namespace MazeMilitia.Tests
             // A quick match of the player's own, which Bob joins.
             var game = new GameRun();
             game.Run("wait 2", "press SelectLanguageBox.OnOkButtonClicked", "wait 6", "press MainMenuManager.OnQuickPlayButtonClicked", "wait 3");
-            string room = PhotonNetwork.room.Name;
-            PhotonPlayer bob = PhotonNetwork.TestServer.AddPlayer(room, "Bob");
             // After the freeze time the player's own grenade kills it.
-            game.Run("wait 20");
+            game.Run("other join Bob", "wait 20");
             PlayerManager local = GameManager.Instance.LocalPlayer;
             int grenade = torrelio.ui.mazemilitia.WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf("FragGrenade").weaponId;
             for (int i = 0; i < 10 && local.IsAlive(); i++)
                 local.Damage(new DamageParameters { damage = 400, damageType = DamageParameters.DamageType.explosion, originalSource = local.transform, sourceId = grenade });
             Assert.Contains("panel InGameRespawn", game.Run("wait 3", "screen"));
 
-            PhotonNetwork.TestServer.RaiseEvent(room, bob.ID, 2, "gg");
-            string screen = game.Run("wait 0.1", "screen");
+            string screen = game.Run("other say Bob gg", "wait 0.1", "screen");
             Assert.Contains("inGameRespawn/chatMessageLog: Bob : gg", screen);
             Assert.DoesNotContain("inGamePlayui/chatMessageLog", screen);
         }

@@ -3,7 +3,6 @@ using com.ixnenor.mazemilitia;
 using Ixnenor.MazeMilitia.Gameplaycode;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Hashtable = ExitGames.Client.Photon.Hashtable;
 using Xunit;
 
 namespace MazeMilitia.Tests
@@ -74,11 +73,29 @@ namespace MazeMilitia.Tests
         }
 
         [Fact]
+        public void APublicRoomStartsItsMatchOnItsMazeAndRoundTimeWhenASecondPlayerJoins()
+        {
+            var game = InOnlineLobby();
+            game.Run("press OnlineCreateJoinPanel.OnCreateButtonClicked", "press OnlineModeSelectPanel.OnGameModeButtonClicked DeathMatch",
+                "wait 1", "press OnlineGameDataSetPanel.OnMapButtonClicked TwoMaze", "press OnlineGameDataSetPanel.OnRoundTimeButtonClicked 3",
+                "press OnlineGameDataSetPanel.OnCreatePublicRoomButtonClicked", "wait 3");
+            Assert.True(PhotonNetwork.room.IsVisible);
+            Assert.Contains("panel OnlinePlayerListPanel", game.Run("wait 5", "screen"));
+
+            // A player on another device joins: the room has its two players and the master starts the match.
+            Assert.Contains("Bob joined", game.Run("other join Bob", "wait 15"));
+            Assert.True((bool)PhotonNetwork.room.CustomProperties["IGS"]);
+            Assert.True(SceneManager.GetSceneByName("TwoMazeOnline").isLoaded);
+            Assert.Equal(180, GameManager.Instance.secondsRemainingInRound);
+            // With more than one player the HUD offers the room chat.
+            Assert.Contains("clicked chatButton", game.Run("click chatButton"));
+        }
+
+        [Fact]
         public void JoiningAnInvitedRoomByNameListsItsPlayersAndItsMasterAndTakesItsMaze()
         {
             var game = InOnlineLobby();
-            PhotonNetwork.TestServer.AddRoom("BobsRoomPr_1DeathMatch", new Hashtable { { "gm", "DeathMatch" }, { "maze", "ThreeMaze" } }, 5, 1,
-                TypedLobby.Default);
+            game.Run("other room BobsRoomPr_1DeathMatch DeathMatch ThreeMaze 5");
 
             string screen = game.Run("press OnlineCreateJoinPanel.OnJoinButtonClicked", "type roomNameInputField BobsRoomPr_1DeathMatch",
                 "press OnlineJoinGamePanel.OnJoinRoomButtonClicked", "wait 2", "screen");
@@ -95,9 +112,7 @@ namespace MazeMilitia.Tests
         public void AFullRoomCannotBeJoinedAndEndsTheOnlineSession()
         {
             var game = InOnlineLobby();
-            PhotonNetwork.TestServer.AddRoom("FullRoomPr_1DeathMatch", new Hashtable { { "gm", "DeathMatch" } }, 2, 2, TypedLobby.Default);
-
-            string screen = game.Run("press OnlineCreateJoinPanel.OnJoinButtonClicked", "type roomNameInputField FullRoomPr_1DeathMatch",
+            string screen = game.Run("other room FullRoomPr_1DeathMatch DeathMatch OneMaze 2 2", "press OnlineCreateJoinPanel.OnJoinButtonClicked", "type roomNameInputField FullRoomPr_1DeathMatch",
                 "press OnlineJoinGamePanel.OnJoinRoomButtonClicked", "wait 0.04", "screen");
             Assert.Contains("roomFull", screen);
 
