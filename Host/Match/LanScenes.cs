@@ -1,5 +1,5 @@
 // The LAN scenes: the lobby scene with UNET's lobby manager, the game's discovery and its lobby hook, the LAN panels'
-// editor values in the main menu under it, and the maze scene a LAN match plays in.
+// editor values in the main menu under it, and the maze scenes a LAN match plays in.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,8 +12,9 @@ namespace MazeMilitia.Host
 {
     public static partial class Scenes
     {
-        /// The mazes a LAN game can be hosted on: each has a map button and its own scene, named after the maze.
-        static readonly string[] LanMazes = { "OneMaze" };
+        /// The mazes a LAN game can be hosted on, every maze as online: each has a map button and its own scene, named
+        /// after the maze.
+        static readonly string[] LanMazes = System.Enum.GetValues(typeof(MazeType)).Cast<MazeType>().Select(m => m + "Maze").ToArray();
 
         static partial void LanScenes()
         {

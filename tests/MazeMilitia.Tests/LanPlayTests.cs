@@ -19,11 +19,11 @@ namespace MazeMilitia.Tests
             return game;
         }
 
-        static GameRun Hosting()
+        static GameRun Hosting(string maze = "OneMaze")
         {
             var game = InLanLobby();
             game.Run("press LanCreateJoinPanel.OnHostButtonClicked", "press LanModeSelectPanel.OnGameModeButtonClicked DeathMatch",
-                "click OneMaze", "press LanGameDataSetPanel.OnHostGameButtonClicked", "wait 3");
+                "click " + maze, "press LanGameDataSetPanel.OnHostGameButtonClicked", "wait 3");
             return game;
         }
 
@@ -77,9 +77,9 @@ namespace MazeMilitia.Tests
         [Fact]
         public void ReadyStartsTheMatchAndTheLobbyHookNamesThePlayer()
         {
-            var game = Hosting();
+            var game = Hosting("TwoMaze");
             game.Run("click readyButton", "wait 4");
-            Assert.True(SceneManager.GetSceneByName("OneMaze").isLoaded);
+            Assert.True(SceneManager.GetSceneByName("TwoMaze").isLoaded);
             Assert.True(SceneManager.GetSceneByName("Mainmenu").isLoaded);
             PlayerManager player = Object.FindObjectsOfType<PlayerManager>().Single();
             Assert.True(player.GetComponent<NetworkIdentity>().isLocalPlayer);
