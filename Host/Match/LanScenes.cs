@@ -19,12 +19,14 @@ namespace MazeMilitia.Host
         static partial void LanScenes()
         {
             // The LAN lobby, loaded over the main menu, whose LAN panels run it. The lobby manager outlives it into the
-            // match with the discovery and the hook it finds in the scene.
+            // match with the discovery and the hook it holds, as the sample keeps them; a second lobby manager goes with them.
             Add("LobbyScene", new SceneDefinition(typeof(LobbyManager), typeof(MyNetworkDiscovery), typeof(PlayerLobbyHook))
             {
                 Setup = b =>
                 {
                     var lobby = b.Get<LobbyManager>();
+                    b.Get<MyNetworkDiscovery>().transform.SetParent(lobby.transform, false);
+                    b.Get<PlayerLobbyHook>().transform.SetParent(lobby.transform, false);
                     lobby.showLobbyGUI = false;
                     lobby.maxPlayers = 4;
                     lobby.playScene = LanMazes[0];

@@ -33,11 +33,8 @@ namespace Prototype.NetworkLobby
         void Start()
         {
             s_Singleton = this;
-            lobbyHooks = GetComponent<LobbyHook>();
-            // The sample keeps the hook and the discovery on this object, which outlives the lobby scene; found on
-            // objects of their own, they are kept alive with it.
-            if (lobbyHooks == null && (lobbyHooks = FindObjectOfType<LobbyHook>()) != null && dontDestroyOnLoad) DontDestroyOnLoad(lobbyHooks.gameObject);
-            if (discovery is Component d && d.transform.root != transform.root && dontDestroyOnLoad) DontDestroyOnLoad(d.gameObject);
+            // The sample keeps the hook and the discovery with this object, which outlives the lobby scene.
+            lobbyHooks = GetComponentInChildren<LobbyHook>(true);
         }
 
         LobbyHook Hook { get { return lobbyHooks != null ? lobbyHooks : (lobbyHooks = FindObjectOfType<LobbyHook>()); } }
@@ -56,17 +53,6 @@ namespace Prototype.NetworkLobby
         protected override void LoadNetworkScene(string sceneName)
         {
             SceneManager.LoadScene(sceneName, LoadSceneMode.Additive);
-        }
-
-        /// The game's edit of the sample's scene change: in the play scene the menu closes its lobby list
-        /// (MainMenuManager.PlayerIsInGamePlayScene, in the game's own assembly, so reached by name here).
-        public override void OnLobbyClientSceneChanged(NetworkConnection conn)
-        {
-            if (networkSceneName != playScene) return;
-            System.Type menuType = System.AppDomain.CurrentDomain.GetAssemblies()
-                .Select(a => a.GetType("torrelio.ui.mazemilitia.MainMenuManager")).FirstOrDefault(t => t != null);
-            dynamic menu = menuType?.GetField("Instance").GetValue(null);
-            if (menu is Object o && o) menu.PlayerIsInGamePlayScene();
         }
 
         public override void OnLobbyServerPlayersReady()

@@ -36,6 +36,12 @@ namespace MazeMilitia.Tests
             Assert.Contains("panel LanCreateJoinPanel", screen);
             Assert.DoesNotContain("panel LoadingPanel", screen);
             Assert.True(torrelio.ui.mazemilitia.MainMenuManager.Instance.isInLanMultiPlayer);
+
+            // Back to the menu and into the lobby again: one discovery and one lobby hook, with the lobby manager.
+            screen = game.Run("press MainMenuManager.BackButtonPressed", "wait 2", "press MainMenuManager.OnLANMultiplayerButtonPressed", "wait 4", "screen");
+            Assert.Single(screen.Split('\n'), l => l.StartsWith("panel MyNetworkDiscovery at LobbyManager/"));
+            Assert.Single(screen.Split('\n'), l => l.StartsWith("panel PlayerLobbyHook at LobbyManager/"));
+            Assert.Contains("panel LanCreateJoinPanel", screen);
         }
 
         [Fact]
