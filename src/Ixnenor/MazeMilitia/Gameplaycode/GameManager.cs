@@ -676,6 +676,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             if (MainMenuManager.Instance)
             {
                 MainMenuManager.Instance.EnableMainUiObjects(false);
+                // A LAN match's scene closes the lobby's player list.
+                if (MainMenuManager.Instance.isInLanMultiPlayer)
+                {
+                    MainMenuManager.Instance.PlayerIsInGamePlayScene();
+                }
                 // Leaving the match (the pause menu's exit, the scoreboard's leave) is the menu's
                 // back action; it replaces the lobby's EnableInUi, whose OnEnable would clear
                 // isInLanMultiPlayer before LeaveMatch stops the LAN host (the menu reloads anyway).
