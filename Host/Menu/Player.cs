@@ -20,6 +20,10 @@ namespace MazeMilitia.Host
             Profile(menu.profilePanel, b.Get<DataManager>());
             EnterName(menu.enternamePopup);
             MenuCharacter(menu.playerCustomization);
+            // The UI camera sits under its pivot, which turns it about the character; it is live in the scene.
+            Transform camera = menu.uiCameraController.transform;
+            camera.SetParent(EditorValues.Child(camera.parent.gameObject, "CameraPivot").transform, false);
+            camera.gameObject.SetActive(true);
             FacebookPopups(menu.twoButtonPopup);
             LeaderboardRows(menu.mainMenuHeading.fbLeaderboard);
             FriendInvites(menu.invitFriendGunSelect, menu.gunSelectScript);

@@ -73,12 +73,16 @@ namespace MazeMilitia.Tests
             Assert.Contains("Colours/Woodland/Selected/Mark: SELECTED", screen);
             Assert.Contains("MenuCharacter/StandardOutfit/Label", screen);
             Assert.DoesNotContain("MenuCharacter/MilitiaPrivate/Label", screen);
+            // The camera, turned on its pivot to the character, takes drags on this screen only.
+            GameObject touchPad = MainMenuManager.Instance.uiCameraController.cameraTouchPad;
+            Assert.True(touchPad.activeInHierarchy);
 
             // A colour only previews until OK saves it.
             game.Run("click Desert");
             Assert.Equal("Woodland", PlayerPrefs.GetString("ClothColorName"));
             game.Run("click OkButton", "press MainMenuManager.BackButtonPressed", "wait 2");
             Assert.Equal("Desert", PlayerPrefs.GetString("ClothColorName"));
+            Assert.False(touchPad.activeInHierarchy);
 
             // Another outfit equipped and saved is what the character wears at the next start, in the saved colour.
             Data.UnlockedPlayerItems.Find(i => i.itemId == 5).isEquipped = false;
