@@ -1,5 +1,5 @@
 // The LAN scenes: the lobby scene with UNET's lobby manager, the game's discovery and its lobby hook, the LAN panels'
-// editor values in the main menu under it, and the maze scene a LAN match plays in.
+// editor values in the main menu under it, and the maze scenes a LAN match plays in.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,18 +12,21 @@ namespace MazeMilitia.Host
 {
     public static partial class Scenes
     {
-        /// The mazes a LAN game can be hosted on: each has a map button and its own scene, named after the maze.
-        static readonly string[] LanMazes = { "OneMaze" };
+        /// The mazes a LAN game can be hosted on, every maze as online: each has a map button and its own scene, named
+        /// after the maze.
+        static readonly string[] LanMazes = System.Enum.GetValues(typeof(MazeType)).Cast<MazeType>().Select(m => m + "Maze").ToArray();
 
         static partial void LanScenes()
         {
             // The LAN lobby, loaded over the main menu, whose LAN panels run it. The lobby manager outlives it into the
-            // match with the discovery and the hook it finds in the scene.
+            // match with the discovery and the hook it holds, as the sample keeps them; a second lobby manager goes with them.
             Add("LobbyScene", new SceneDefinition(typeof(LobbyManager), typeof(MyNetworkDiscovery), typeof(PlayerLobbyHook))
             {
                 Setup = b =>
                 {
                     var lobby = b.Get<LobbyManager>();
+                    b.Get<MyNetworkDiscovery>().transform.SetParent(lobby.transform, false);
+                    b.Get<PlayerLobbyHook>().transform.SetParent(lobby.transform, false);
                     lobby.showLobbyGUI = false;
                     lobby.maxPlayers = 4;
                     lobby.playScene = LanMazes[0];

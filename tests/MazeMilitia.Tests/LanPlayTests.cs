@@ -19,11 +19,11 @@ namespace MazeMilitia.Tests
             return game;
         }
 
-        static GameRun Hosting()
+        static GameRun Hosting(string maze = "OneMaze")
         {
             var game = InLanLobby();
             game.Run("press LanCreateJoinPanel.OnHostButtonClicked", "press LanModeSelectPanel.OnGameModeButtonClicked DeathMatch",
-                "click OneMaze", "press LanGameDataSetPanel.OnHostGameButtonClicked", "wait 3");
+                "click " + maze, "press LanGameDataSetPanel.OnHostGameButtonClicked", "wait 3");
             return game;
         }
 
@@ -36,6 +36,12 @@ namespace MazeMilitia.Tests
             Assert.Contains("panel LanCreateJoinPanel", screen);
             Assert.DoesNotContain("panel LoadingPanel", screen);
             Assert.True(torrelio.ui.mazemilitia.MainMenuManager.Instance.isInLanMultiPlayer);
+
+            // Back to the menu and into the lobby again: one discovery and one lobby hook, with the lobby manager.
+            screen = game.Run("press MainMenuManager.BackButtonPressed", "wait 2", "press MainMenuManager.OnLANMultiplayerButtonPressed", "wait 4", "screen");
+            Assert.Single(screen.Split('\n'), l => l.StartsWith("panel MyNetworkDiscovery at LobbyManager/"));
+            Assert.Single(screen.Split('\n'), l => l.StartsWith("panel PlayerLobbyHook at LobbyManager/"));
+            Assert.Contains("panel LanCreateJoinPanel", screen);
         }
 
         [Fact]
@@ -77,9 +83,9 @@ namespace MazeMilitia.Tests
         [Fact]
         public void ReadyStartsTheMatchAndTheLobbyHookNamesThePlayer()
         {
-            var game = Hosting();
+            var game = Hosting("TwoMaze");
             game.Run("click readyButton", "wait 4");
-            Assert.True(SceneManager.GetSceneByName("OneMaze").isLoaded);
+            Assert.True(SceneManager.GetSceneByName("TwoMaze").isLoaded);
             Assert.True(SceneManager.GetSceneByName("Mainmenu").isLoaded);
             PlayerManager player = Object.FindObjectsOfType<PlayerManager>().Single();
             Assert.True(player.GetComponent<NetworkIdentity>().isLocalPlayer);
