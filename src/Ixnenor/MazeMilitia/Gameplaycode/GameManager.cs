@@ -45,7 +45,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// Weapons a player cannot swap for a dropped gun, and which are not dropped on death:
         /// the melee weapons and the throwables.
         /// </summary>
-        public List<string> nonSwitchableWeapons = new List<string> { "Knife", "BaseballBat", "FragGrenade", "RemoteC4", "PulsePistol" };
+        public List<string> nonSwitchableWeapons = new List<string> { "Knife", "BaseballBat", "FragGrenade", "RemoteC4" };
 
         /// <summary>
         /// Whole seconds left on the round's clock. It is the full round time during the freeze.

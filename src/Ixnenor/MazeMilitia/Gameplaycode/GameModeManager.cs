@@ -7,21 +7,16 @@ using UnityEngine;
 namespace Ixnenor.MazeMilitia.Gameplaycode
 {
     /// <summary>
-    /// Scene singleton of a match that holds its game mode and the rules the mode sets: damage,
-    /// respawning and when the gate may be opened. In an online room the mode is the room's "gm"
-    /// property; otherwise it is the one set on the component (None by default).
+    /// Scene singleton of a match that holds its game mode and the rules of the match: damage passes
+    /// through, a dead player respawns, and the gate opens once the freeze time has passed. In an
+    /// online room the mode is the room's "gm" property; otherwise it is the one set on the component
+    /// (None by default).
     /// </summary>
     public class GameModeManager : MonoBehaviour
     {
         public static GameModeManager Instance;
 
         public GameMode gameMode = GameMode.None;
-
-        /// <summary>
-        /// Hardcore hits harder: damage is multiplied by this, and a dead player stays dead until
-        /// the next round.
-        /// </summary>
-        public float hardcoreDamageMultiplier = 2f;
 
         /// <summary>
         /// True from the start of a round's freeze time until it passes, and before the first
@@ -38,16 +33,12 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         public float GetApplicableDamage(float damage)
         {
-            if (gameMode == GameMode.HardcoreMode)
-            {
-                return damage * hardcoreDamageMultiplier;
-            }
             return damage;
         }
 
         public bool IsRespawnable()
         {
-            return gameMode != GameMode.HardcoreMode;
+            return true;
         }
 
         /// <summary>
