@@ -10,13 +10,4 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         ThirdPerson,
         TopView
     }
-
-    /// <summary>
-    /// The older names of the camera modes, kept for the code that still uses them. The bullet
-    /// cam is the third-person camera, whose aim follows the laser line.
-    /// </summary>
-    public static class CAMERA_MODE
-    {
-        public const CameraMode BULLETCAM = CameraMode.ThirdPerson;
-    }
 }

@@ -102,7 +102,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
 			if (_aimCrossHairCurrentStatus != enable || compulsary) {
 				_cameraManagerAvailable = CameraManager.Instance != null;
 				// In bullet-cam mode the crosshair is always hidden, whatever was requested.
-				if (_cameraManagerAvailable && CameraManager.Instance.cameraMode == CAMERA_MODE.BULLETCAM) {
+				if (_cameraManagerAvailable && CameraManager.Instance.cameraMode == CameraMode.ThirdPerson) {
 					_crosshairNextStatus = false;
 				} else {
 					_crosshairNextStatus = enable;
@@ -129,7 +129,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
 			_addingAccuracy = false;
 			Ray ray;
 			if (CameraManager.Instance) {
-				if (CAMERA_MODE.BULLETCAM != CameraManager.Instance.cameraMode) {
+				if (CameraMode.ThirdPerson != CameraManager.Instance.cameraMode) {
 					// Aims through the centre of the crosshair on screen; in bullet-cam the ray
 					// follows the laser line instead.
 					ray = raycastCamera.ScreenPointToRay (Utility.RectTransformToScreenSpace (crossHairRectTransform).center);
@@ -261,7 +261,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
 		{
 			// Assumes CameraManager.Instance exists here, unlike GetCorrectRay which checks for
 			// it.
-			if(playerManager.autoFireRequired || CameraManager.Instance.cameraMode == CAMERA_MODE.BULLETCAM)
+			if(playerManager.autoFireRequired || CameraManager.Instance.cameraMode == CameraMode.ThirdPerson)
 				ShootRay();
 		}
 

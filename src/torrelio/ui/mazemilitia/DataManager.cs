@@ -661,11 +661,11 @@ namespace torrelio.ui.mazemilitia
             for (int i = 0; i < Gamedata.UnlockedPlayerItems.Count; i++)
             {
                 byte itemId = Gamedata.UnlockedPlayerItems[i].itemId;
-                if (PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf(itemId).category == ItemCategory.gillie)
+                if (PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf(itemId).category == UpdateChecker.PlayerCustomizationCategory.gillie)
                     Gamedata.UnlockedPlayerItems[i].isEquipped = false;
-                if (PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf(itemId).category == ItemCategory.head)
+                if (PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf(itemId).category == UpdateChecker.PlayerCustomizationCategory.head)
                     Gamedata.UnlockedPlayerItems[i].isEquipped = false;
-                if (PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf(itemId).category == ItemCategory.pant)
+                if (PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf(itemId).category == UpdateChecker.PlayerCustomizationCategory.pant)
                     Gamedata.UnlockedPlayerItems[i].isEquipped = false;
             }
         }
