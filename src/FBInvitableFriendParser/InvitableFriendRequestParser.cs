@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using FBFriendRequestParser;
 
 namespace FBInvitableFriendParser
 {
@@ -10,18 +10,11 @@ namespace FBInvitableFriendParser
     public class InvitableFriendRequestParser
     {
         public string id;
-        public InvitableFriendList invitable_friends = new InvitableFriendList();
+        public FriendList<InvitableFriendEntry> invitable_friends = new FriendList<InvitableFriendEntry>();
     }
 
-    public class InvitableFriendList
+    public class InvitableFriendEntry : FriendEntry
     {
-        public List<InvitableFriendEntry> data = new List<InvitableFriendEntry>();
-    }
-
-    public class InvitableFriendEntry
-    {
-        public string id;
-        public string name;
         public InvitableFriendPicture picture = new InvitableFriendPicture();
     }
 

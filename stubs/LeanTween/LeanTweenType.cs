@@ -7,13 +7,14 @@ public enum LeanTweenType
     easeInBack, easeOutBack, easeInOutBack, easeInElastic, easeOutElastic, easeInOutElastic
 }
 
-static class LTEase
+/// The curves, also for the game's own pulsing coroutine (MonoBehaviourExtension.ScaleRectTransform).
+public static class LTEase
 {
     const float C1 = 1.70158f, C2 = C1 * 1.525f, C3 = C1 + 1f;
     const float C4 = (float)(2 * Math.PI / 3), C5 = (float)(2 * Math.PI / 4.5);
 
     /// Maps the linear ratio t (0..1) to the eased ratio; 0 gives 0 and 1 gives 1 for every curve.
-    internal static float Evaluate(LeanTweenType type, float t)
+    public static float Evaluate(LeanTweenType type, float t)
     {
         if (t <= 0f) return 0f;
         if (t >= 1f) return 1f;

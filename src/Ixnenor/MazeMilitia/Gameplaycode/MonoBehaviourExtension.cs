@@ -237,36 +237,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             while (true)
             {
                 float cycle = timeForOneCycle > 0f ? (elapsed % timeForOneCycle) / timeForOneCycle : 0f;
-                float t = Ease(tweenType, cycle < 0.5f ? cycle * 2f : (1f - cycle) * 2f);
+                float t = LTEase.Evaluate(tweenType, cycle < 0.5f ? cycle * 2f : (1f - cycle) * 2f);
                 Vector3 scale = rectTransform.localScale;
                 scale.x = from.x + (to.x - from.x) * t;
                 scale.y = from.y + (to.y - from.y) * t;
                 rectTransform.localScale = scale;
                 yield return Timing.WaitForOneFrame;
                 elapsed += Time.deltaTime;
-            }
-        }
-
-        /// <summary>
-        /// LeanTween's curve for the eases the game uses with its animations; the others run
-        /// linearly.
-        /// </summary>
-        private static float Ease(LeanTweenType tweenType, float t)
-        {
-            switch (tweenType)
-            {
-                case LeanTweenType.easeOutQuad:
-                    return t * (2f - t);
-                case LeanTweenType.easeInSine:
-                    return 1f - Mathf.Cos(t * Mathf.PI * 0.5f);
-                case LeanTweenType.easeOutSine:
-                    return Mathf.Sin(t * Mathf.PI * 0.5f);
-                case LeanTweenType.easeInCubic:
-                    return t * t * t;
-                case LeanTweenType.easeInOutCubic:
-                    return t < 0.5f ? 4f * t * t * t : 1f - (-2f * t + 2f) * (-2f * t + 2f) * (-2f * t + 2f) * 0.5f;
-                default:
-                    return t;
             }
         }
 

@@ -42,7 +42,8 @@ namespace torrelio.ui.mazemilitia
             Timing.KillCoroutines(_countDown);
             if (DataManager.Instance.Gamedata.playerProfile.hasProPackActivated)
             {
-                _countDown = Timing.RunCoroutine(CountDown().CancelWithDestroy(gameObject));
+                _countDown = Timing.RunCoroutine(CountDown(() => DataManager.Instance.Gamedata.LastPropackTime, timerText,
+                    ProPackEnded).CancelWithDestroy(gameObject));
             }
 
             RefreshPropackPanel();
@@ -90,16 +91,17 @@ namespace torrelio.ui.mazemilitia
         }
 
         /// <summary>
-        /// Runs against the trusted time, as the rent timers do: while it is unknown the pro pack
-        /// keeps running.
+        /// Shows on timerText the minutes and seconds left until end, each second, then calls
+        /// ended. Runs against the trusted time, as the rent timers do: while it is unknown the
+        /// countdown keeps running. XpandBonusTimer counts its boosters down with it too.
         /// </summary>
-        private IEnumerator<float> CountDown()
+        internal static IEnumerator<float> CountDown(Func<DateTime> end, Text timerText, Action ended)
         {
-            while (DataManager.Instance.Gamedata.LastPropackTime > InternetTime.CurrentUtcTime)
+            while (end() > InternetTime.CurrentUtcTime)
             {
                 if (InternetTime.CurrentUtcTime != DateTime.MinValue)
                 {
-                    TimeSpan left = DataManager.Instance.Gamedata.LastPropackTime - InternetTime.CurrentUtcTime;
+                    TimeSpan left = end() - InternetTime.CurrentUtcTime;
                     timerText.text = string.Format(left.TotalMinutes > 99 ? "{0:000}:{1:00}" : "{0:00}:{1:00}",
                         (int)left.TotalMinutes, left.Seconds);
                 }
@@ -107,6 +109,11 @@ namespace torrelio.ui.mazemilitia
                 yield return Timing.WaitForSeconds(1f);
             }
 
+            ended();
+        }
+
+        private void ProPackEnded()
+        {
             PlayerProfileData profile = DataManager.Instance.Gamedata.playerProfile;
             profile.hasProPackActivated = false;
             DataManager.Instance.SaveGameData();

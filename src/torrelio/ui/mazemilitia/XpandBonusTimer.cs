@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using MovementEffects;
 using UnityEngine;
 using UnityEngine.UI;
@@ -41,7 +40,8 @@ namespace torrelio.ui.mazemilitia
             Timing.KillCoroutines(_countDown);
             if (IsTimedBoosterOn())
             {
-                _countDown = Timing.RunCoroutine(CountDown().CancelWithDestroy(gameObject));
+                _countDown = Timing.RunCoroutine(ProPackTimer.CountDown(() => DataManager.Instance.Gamedata.LastXpandCashBonusTime,
+                    timerText, BoostersEnded).CancelWithDestroy(gameObject));
             }
 
             RefreshXpBonusPanel();
@@ -109,23 +109,10 @@ namespace torrelio.ui.mazemilitia
         }
 
         /// <summary>
-        /// Runs against the trusted time, as the rent timers do: while it is unknown the boosters
-        /// keep running.
+        /// The boosters end together when their window's countdown does.
         /// </summary>
-        private IEnumerator<float> CountDown()
+        private void BoostersEnded()
         {
-            while (DataManager.Instance.Gamedata.LastXpandCashBonusTime > InternetTime.CurrentUtcTime)
-            {
-                if (InternetTime.CurrentUtcTime != DateTime.MinValue)
-                {
-                    TimeSpan left = DataManager.Instance.Gamedata.LastXpandCashBonusTime - InternetTime.CurrentUtcTime;
-                    timerText.text = string.Format(left.TotalMinutes > 99 ? "{0:000}:{1:00}" : "{0:00}:{1:00}",
-                        (int)left.TotalMinutes, left.Seconds);
-                }
-
-                yield return Timing.WaitForSeconds(1f);
-            }
-
             PlayerProfileData profile = DataManager.Instance.Gamedata.playerProfile;
             profile.hasXp150BoostActivated = false;
             profile.hasXp200BoostActivated = false;
