@@ -8,7 +8,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 {
     /// <summary>
     /// The local player's weapon input: fire (pressed, or raised by the laser's auto fire), aim,
-    /// reload, grenade, weapon cycling and the C4 detonator. The HUD's aim, reload and detonator
+    /// reload, weapon cycling and the C4 detonator. The HUD's aim, reload and detonator
     /// buttons are hooked once the in-game UI exists; the other inputs are public methods a button
     /// calls. Presses go to the weapon in hand as one-frame inputs; aiming is held until stopped.
     /// Remote players have no input trigger: PlayerManager destroys it.
@@ -131,15 +131,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             if (weaponFunctions != null)
             {
                 weaponFunctions.ReloadInput = true;
-            }
-        }
-
-        public void OnGrenadePressed()
-        {
-            IWeaponFunctions weaponFunctions = GetUsableWeaponFunctions();
-            if (weaponFunctions != null)
-            {
-                weaponFunctions.ThrowGrenadeInput = true;
             }
         }
 

@@ -8,8 +8,9 @@ namespace com.ixnenor.mazemilitia
 {
     /// <summary>
     /// The online match settings panel, with one map button per maze (named after the maze) and
-    /// the picture of the selected map. The chosen map, round time, round limit and bots go into
-    /// the match data when the room is created, so they travel with the room ("GSD").
+    /// the picture of the selected map. The chosen map and round time go into the match data when
+    /// the room is created, so they travel with the room ("GSD"); it also shows the round limit and
+    /// bots.
     /// </summary>
     public class OnlineGameDataSetPanel : MonoBehaviour
     {
@@ -79,18 +80,6 @@ namespace com.ixnenor.mazemilitia
             RefreshTexts();
         }
 
-        public void OnRoundLimitButtonClicked(int rounds)
-        {
-            _roundLimit = rounds;
-            RefreshTexts();
-        }
-
-        public void OnNoOfBotsButtonClicked(int bots)
-        {
-            _noOfBots = bots;
-            RefreshTexts();
-        }
-
         /// <summary>
         /// A hidden room, joined by its name; below the minimum players its master gets the
         /// friend invite list.
@@ -101,15 +90,6 @@ namespace com.ixnenor.mazemilitia
             {
                 GameManager.Instance.roomtype = RoomType.Private;
                 NetworkManager.Instance.CreatePrivateRoom();
-            }
-        }
-
-        public void OnCreatePublicRoomButtonClicked()
-        {
-            if (ApplyMatchSettings())
-            {
-                GameManager.Instance.roomtype = RoomType.Public;
-                NetworkManager.Instance.CreatePublicRoom();
             }
         }
 
