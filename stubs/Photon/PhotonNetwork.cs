@@ -40,7 +40,7 @@ public static class PhotonNetwork
 
     static void ResetAll()
     {
-        rooms.Clear(); instantiated.Clear(); queue.Clear(); PhotonView.views.Clear();
+        rooms.Clear(); instantiated.Clear(); queue.Clear(); PhotonView.views.Clear(); PhotonView.copies.Clear();
         state = ClientState.PeerCreated; connectedFlag = inLobby = false;
         session++; nextViewSub = serializeFrame = 0; unreachableSince = -1f; current = null;
         local = new PhotonPlayer(true, -1, "");
@@ -289,7 +289,7 @@ public static class PhotonNetwork
         }
         foreach (GameObject go in instantiated) if (go != null) UnityEngine.Object.Destroy(go);
         instantiated.Clear();
-        PhotonView.views.Clear();
+        PhotonView.views.Clear(); PhotonView.copies.Clear();
         current = null; local.ID = -1;
     }
 
@@ -329,16 +329,24 @@ public static class PhotonNetwork
         PhotonView[] views = prefab.GetComponentsInChildren<PhotonView>(true);
         if (views.Length == 0) { Debug.LogError("Failed to Instantiate prefab:" + prefabName + ". Prefab must have a PhotonView component."); return null; }
         int owner = local.ID;
-        // PUN sets the ids on the prefab's views for the copy to take them, then clears them again.
         int[] ids = views.Select(v => owner * PhotonView.MaxViewIds + 1 + (nextViewSub++ % (PhotonView.MaxViewIds - 1))).ToArray();
+        return Spawn(prefab, position, rotation, group, data, ids, false);
+    }
+
+    /// PUN sets the ids on the prefab's views for the copy to take them, then clears them again. A remote copy (another
+    /// player's view of this client's object) keeps the ids but is not this client's.
+    static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation, byte group, object[] data, int[] ids, bool remoteCopy)
+    {
+        PhotonView[] views = prefab.GetComponentsInChildren<PhotonView>(true);
         for (int i = 0; i < views.Length; i++)
         {
-            views[i].viewIdField = ids[i]; views[i].ownerId = owner; views[i].instantiationId = ids[0];
-            views[i].instantiationData = data; views[i].group = group;
+            views[i].viewIdField = ids[i]; views[i].ownerId = local.ID; views[i].instantiationId = ids[0];
+            views[i].instantiationData = data; views[i].group = group; views[i].remoteCopy = remoteCopy;
         }
         GameObject go = UnityEngine.Object.Instantiate(prefab, position, rotation);
-        foreach (PhotonView v in views) { v.viewIdField = 0; v.ownerId = 0; v.instantiationId = 0; v.instantiationData = null; }
-        foreach (PhotonView v in go.GetComponentsInChildren<PhotonView>(true)) PhotonView.views[v.viewID] = v;
+        foreach (PhotonView v in views) { v.viewIdField = 0; v.ownerId = 0; v.instantiationId = 0; v.instantiationData = null; v.remoteCopy = false; }
+        foreach (PhotonView v in go.GetComponentsInChildren<PhotonView>(true))
+            if (remoteCopy) PhotonView.copies.Add(v); else PhotonView.views[v.viewID] = v;
         instantiated.Add(go);
         PhotonView first = go.GetComponent<PhotonView>() ?? go.GetComponentInChildren<PhotonView>(true);
         var info = new PhotonMessageInfo(local, time, first);
@@ -450,6 +458,15 @@ public static class PhotonNetwork
             r.players.Add(p);
             if (r == current) Later(() => Send("OnPhotonPlayerConnected", p));
             return p;
+        }
+
+        /// The copy another player in the room holds of this client's networked object, made from the same prefab: its
+        /// views keep their ids and owner but are not this client's, and the RPCs this client sends to others run on it.
+        public static GameObject AddCopy(string prefabName, GameObject original)
+        {
+            PhotonView[] views = original.GetComponentsInChildren<PhotonView>(true);
+            return Spawn(Resources.Load<GameObject>(prefabName), original.transform.position, original.transform.rotation, (byte)views[0].group,
+                views[0].instantiationData, views.Select(v => v.viewID).ToArray(), true);
         }
 
         /// A player of that room raises an event to everyone in it; if this client is in it, it hears it on the next frame.

@@ -1,4 +1,4 @@
-// Stand-in for Photon PUN 1 (PhotonView, RPCs back to the local player, PhotonStream and PhotonMessageInfo).
+// Stand-in for Photon PUN 1 (PhotonView, RPCs back to the local player and to other players' copies, PhotonStream and PhotonMessageInfo).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,7 +51,10 @@ public class PhotonView : UnityEngine.MonoBehaviour
 {
     internal const int MaxViewIds = 1000;
     internal static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
+    /// Other players' copies of this client's views (PhotonNetwork.TestServer.AddCopy).
+    internal static readonly List<PhotonView> copies = new List<PhotonView>();
     [SerializeField] internal int viewIdField;
+    [SerializeField] internal bool remoteCopy;
 
     public int ownerId;
     public int group;
@@ -63,12 +66,16 @@ public class PhotonView : UnityEngine.MonoBehaviour
     public int viewID { get { return viewIdField; } set { viewIdField = value; if (value != 0) views[value] = this; } }
     public bool isSceneView { get { return ownerId == 0; } }
     public PhotonPlayer owner { get { return PhotonPlayer.Find(ownerId); } }
-    public bool isMine { get { return PhotonNetwork.inRoom && (ownerId == PhotonNetwork.player.ID || (ownerId == 0 || owner == null) && PhotonNetwork.isMasterClient); } }
+    public bool isMine { get { return !remoteCopy && PhotonNetwork.inRoom && (ownerId == PhotonNetwork.player.ID || (ownerId == 0 || owner == null) && PhotonNetwork.isMasterClient); } }
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         if (!CanSend(methodName)) return;
         bool viaServer = target == PhotonTargets.AllViaServer || target == PhotonTargets.AllBufferedViaServer;
+        // The other players' copies get it from the server, on its next frame.
+        if (!remoteCopy && target != PhotonTargets.MasterClient)
+            foreach (PhotonView copy in copies.Where(c => c != null && c.viewIdField == viewIdField).ToArray())
+                PhotonNetwork.Later(() => { if (copy != null) copy.Execute(methodName, parameters); });
         bool toMe = target == PhotonTargets.All || target == PhotonTargets.AllBuffered || viaServer || (target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient);
         if (!toMe) return;
         if (viaServer) PhotonNetwork.Later(() => { if (this != null) Execute(methodName, parameters); });

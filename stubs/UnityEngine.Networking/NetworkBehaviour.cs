@@ -80,15 +80,16 @@ namespace UnityEngine.Networking
         protected static void RegisterRPCDelegate(Type invokeClass, int cmdHash, CmdDelegate func) { invokers[cmdHash] = (MsgRpc, invokeClass, func); }
         protected static void RegisterEventDelegate(Type invokeClass, int cmdHash, CmdDelegate func) { invokers[cmdHash] = (MsgSyncEvent, invokeClass, func); }
 
-        /// Reads a message's header and runs the registered delegate on the target object's script.
-        internal static void Dispatch(byte[] bytes)
+        /// Reads a message's header and runs the registered delegate on the target object's script (or on that copy).
+        internal static void Dispatch(byte[] bytes, NetworkIdentity copy = null)
         {
             var reader = new NetworkReader(bytes);
             reader.ReadUInt16();
             short kind = reader.ReadInt16();
             int hash = (int)reader.ReadPackedUInt32();
             NetworkInstanceId id = reader.ReadNetworkId();
-            GameObject target = NetworkServer.FindLocalObject(id);
+            if (copy != null && copy.id != id) return;
+            GameObject target = copy != null ? copy.gameObject : NetworkServer.FindLocalObject(id);
             if (target == null) { Debug.LogWarning("Did not find target for message type " + kind + " for netId " + id); return; }
             if (!invokers.TryGetValue(hash, out var inv) || inv.kind != kind) { Debug.LogError("Found no receiver for incoming message type " + kind + " [" + hash + "] on " + target + ", the server and client should have the same NetworkBehaviour instances [netId=" + id + "]."); return; }
             NetworkBehaviour behaviour = target.GetComponents<NetworkBehaviour>().FirstOrDefault(b => inv.type.IsInstanceOfType(b));
@@ -129,13 +130,15 @@ namespace UnityEngine.Networking
         internal NetworkConnection owner;
         internal bool localPlayer, sceneObject;
         internal short controllerId = -1;
+        /// Another client's copy of a spawned object (NetworkServer.TestClient.AddCopy).
+        internal bool remoteCopy;
 
         /// Spawned on this process's server: Instantiate copies the fields, so a copy is not spawned until it is.
         internal bool Spawned { get { return !id.IsEmpty() && NetworkServer.objects.TryGetValue(id, out var x) && ReferenceEquals(x, this); } }
 
-        public NetworkInstanceId netId { get { return Spawned ? id : NetworkInstanceId.Zero; } }
+        public NetworkInstanceId netId { get { return Spawned || remoteCopy ? id : NetworkInstanceId.Zero; } }
         public bool isServer { get { return Spawned && NetworkServer.active; } }
-        public bool isClient { get { return Spawned && NetworkServer.localClientActive && !m_ServerOnly; } }
+        public bool isClient { get { return remoteCopy || Spawned && NetworkServer.localClientActive && !m_ServerOnly; } }
         public bool isLocalPlayer { get { return isClient && localPlayer; } }
         public bool hasAuthority { get { return Spawned && (m_LocalPlayerAuthority ? owner != null && owner.isLocal : NetworkServer.active); } }
         public bool localPlayerAuthority { get { return m_LocalPlayerAuthority; } set { m_LocalPlayerAuthority = value; } }

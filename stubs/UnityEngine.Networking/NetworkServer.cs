@@ -111,6 +111,7 @@ namespace UnityEngine.Networking
     {
         static readonly List<NetworkConnection> conns = new List<NetworkConnection>();
         static readonly Dictionary<NetworkInstanceId, NetworkIdentity> spawned = new Dictionary<NetworkInstanceId, NetworkIdentity>();
+        static readonly List<NetworkIdentity> copies = new List<NetworkIdentity>();
         static uint nextNetId = 1;
 
         public static bool active { get; private set; }
@@ -123,7 +124,7 @@ namespace UnityEngine.Networking
             EngineLoop.OnLateUpdate += SerializeDirty;
             EngineLoop.OnReset += () =>
             {
-                active = localClientActive = false; conns.Clear(); spawned.Clear(); nextNetId = 1;
+                active = localClientActive = false; conns.Clear(); spawned.Clear(); copies.Clear(); nextNetId = 1;
                 ClientScene.readyConnection = null;
             };
         }
@@ -152,6 +153,8 @@ namespace UnityEngine.Networking
                 if (!id.sceneObject) Object.Destroy(id.gameObject);
             }
             spawned.Clear();
+            foreach (NetworkIdentity copy in copies) if (copy != null) Object.Destroy(copy.gameObject);
+            copies.Clear();
             foreach (NetworkConnection c in conns) { c.isConnected = false; c.isReady = false; }
             conns.Clear();
             active = localClientActive = false;
@@ -256,10 +259,31 @@ namespace UnityEngine.Networking
             return spawned.TryGetValue(netId, out var id) && id != null ? id.gameObject : null;
         }
 
-        /// To every ready client: in one process that is the host's own client.
+        /// To every ready client: in one process that is the host's own client, and the copies another client holds.
         internal static void SendToReady(byte[] bytes)
         {
             foreach (NetworkConnection c in conns) if (c.isReady) c.Deliver(bytes);
+            copies.RemoveAll(c => c == null);
+            foreach (NetworkIdentity copy in copies.ToArray()) NetworkClient.Later(() => { if (copy != null) NetworkBehaviour.Dispatch(bytes, copy); });
+        }
+
+        /// The test hook: another client on the LAN, holding its copy of a spawned object.
+        public static class TestClient
+        {
+            /// That client's copy of the object, made from the same prefab: it has the object's netId, is no local player
+            /// and has no authority, and the RPCs and events the server sends run on it.
+            public static GameObject AddCopy(GameObject prefab, GameObject original)
+            {
+                NetworkIdentity from = prefab.GetComponent<NetworkIdentity>();
+                NetworkInstanceId keep = from.id;
+                from.id = original.GetComponent<NetworkIdentity>().netId; from.remoteCopy = true;
+                GameObject go = Object.Instantiate(prefab, original.transform.position, original.transform.rotation);
+                from.id = keep; from.remoteCopy = false;
+                NetworkIdentity copy = go.GetComponent<NetworkIdentity>();
+                copies.Add(copy);
+                CallAll(copy, b => b.OnStartClient());
+                return go;
+            }
         }
 
         /// Each frame, the scripts with dirty SyncVars write their changes, as for remote clients. The host's client

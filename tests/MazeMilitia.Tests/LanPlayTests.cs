@@ -27,6 +27,19 @@ namespace MazeMilitia.Tests
             return game;
         }
 
+        /// The owner is hit; its twin sends the health, which reaches the copy another game holds.
+        internal static void CopyTakesTheOwnersDamage(GameRun game, PlayerManager owner, GameObject copyObject)
+        {
+            PlayerManager copy = copyObject.GetComponent<PlayerManager>();
+            game.Run("wait 1");
+            Assert.False(copy.IsLocalPlayer());
+            owner.Damage(new DamageParameters { damage = 100, damageType = DamageParameters.DamageType.projectile, originalSource = owner.transform });
+            game.Run("wait 0.1");
+            Assert.Equal(95f, owner.playerHealth.Health, 2);
+            // The owner sends its share (95 %), which PlayerHealth.SetHealth keeps as points of the copy's 200.
+            Assert.Equal(47.5f, copy.playerHealth.Health, 2);
+        }
+
         [Fact]
         public void LanButtonLoadsTheLobbySceneAndOpensTheCreateJoinPanel()
         {
@@ -88,7 +101,7 @@ namespace MazeMilitia.Tests
         }
 
         [Fact]
-        public void InTheMatchTheTwinsCarryTheTransformAndTheProPackThroughUnet()
+        public void InTheMatchTheTwinsCarryTheTransformTheProPackAndDamageToACopyThroughUnet()
         {
             var game = Hosting();
             game.Run("click readyButton", "wait 15");
@@ -111,6 +124,9 @@ namespace MazeMilitia.Tests
             propack.SendPropackStatus(true);
             Assert.True(propack.Network_isPropackEnabled);
             game.Run("wait 1");
+
+            // The copy another device holds of the player takes the damage the owner's twin sends through the server.
+            CopyTakesTheOwnersDamage(game, player, NetworkServer.TestClient.AddCopy(LobbyManager.s_Singleton.gamePlayerPrefab, player.gameObject));
             // None of the LAN scripts threw (the menu's other parts are not this test's).
             Assert.DoesNotContain(EngineLoop.Exceptions, e => new[] { "Unet", "Lobby", "Discovery", "Networking" }.Any(e.ToString().Contains));
         }

@@ -20,7 +20,7 @@ namespace MazeMilitia.Tests
         }
 
         [Fact]
-        public void QuickPlayWithNoRoomCreatesAPublicRoomOnTheRemoteMapAndSpawnsThePlayerInIt()
+        public void QuickPlayWithNoRoomCreatesAPublicRoomOnTheRemoteMapAndSpawnsThePlayerInItWhoseTwinsSendItsDamage()
         {
             var game = AtMainMenuOnline();
             string screen = game.Run("press MainMenuManager.OnQuickPlayButtonClicked", "wait 3", "screen");
@@ -37,6 +37,12 @@ namespace MazeMilitia.Tests
             // The local player, spawned through Photon with its twins.
             Assert.Contains("panel PhotonPlayerInstantiation", screen);
             Assert.Contains("panel PlayerManagerPhoton at Player", screen);
+
+            // The copy another player's game holds of the local player takes the damage the owner's twin sends.
+            game.Run("wait 20");
+            PlayerManager local = GameManager.Instance.LocalPlayer;
+            LanPlayTests.CopyTakesTheOwnersDamage(game, local, PhotonNetwork.TestServer.AddCopy("PlayerPrefab", local.gameObject));
+            Assert.Empty(EngineLoop.Exceptions);
         }
     
 
