@@ -29,28 +29,23 @@ namespace Amazon
     /// The "cloud" (aws/cloud) and the device cache (aws/device) in the data folder, and the next-frame answers.
     static class LocalAws
     {
-        static readonly List<(int frame, Action action)> queue = new List<(int, Action)>();
         static readonly List<Action> whenOnline = new List<Action>();
 
         static LocalAws()
         {
             EngineLoop.OnUpdate += Run;
-            EngineLoop.OnReset += () => { lock (queue) { queue.Clear(); whenOnline.Clear(); } };
+            EngineLoop.OnReset += () => whenOnline.Clear();
         }
 
         internal static bool Offline { get { return Application.internetReachability == NetworkReachability.NotReachable; } }
-        internal static void Later(Action a) { lock (queue) queue.Add((EngineLoop.Frame, a)); }
-        internal static void WhenOnline(Action a) { lock (queue) whenOnline.Add(a); }
+        internal static void Later(Action a) { EngineLoop.Delay(0f, a); }
+        internal static void WhenOnline(Action a) { whenOnline.Add(a); }
 
         static void Run()
         {
-            List<Action> due;
-            lock (queue)
-            {
-                due = queue.Where(q => q.frame < EngineLoop.Frame).Select(q => q.action).ToList();
-                queue.RemoveAll(q => q.frame < EngineLoop.Frame);
-                if (!Offline) { due.AddRange(whenOnline); whenOnline.Clear(); }
-            }
+            if (Offline || whenOnline.Count == 0) return;
+            Action[] due = whenOnline.ToArray();
+            whenOnline.Clear();
             foreach (Action a in due)
             {
                 try { a(); }

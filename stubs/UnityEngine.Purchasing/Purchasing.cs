@@ -101,23 +101,11 @@ namespace UnityEngine.Purchasing
     /// The store behind the controller: no purchase is paid unless a test approved it.
     class LocalStore : IStoreController
     {
-        static readonly List<(int frame, Action action)> queue = new List<(int, Action)>();
         static LocalStore()
         {
-            EngineLoop.OnUpdate += Run;
-            EngineLoop.OnReset += () => { lock (queue) queue.Clear(); lock (StandardPurchasingModule.approved) StandardPurchasingModule.approved.Clear(); };
+            EngineLoop.OnReset += () => { lock (StandardPurchasingModule.approved) StandardPurchasingModule.approved.Clear(); };
         }
-        internal static void Later(Action a) { lock (queue) queue.Add((EngineLoop.Frame, a)); }
-        static void Run()
-        {
-            List<Action> due;
-            lock (queue) { due = queue.Where(q => q.frame < EngineLoop.Frame).Select(q => q.action).ToList(); queue.RemoveAll(q => q.frame < EngineLoop.Frame); }
-            foreach (Action a in due)
-            {
-                try { a(); }
-                catch (Exception e) { EngineLoop.ReportException(e); }
-            }
-        }
+        internal static void Later(Action a) { EngineLoop.Delay(0f, a); }
 
         readonly IStoreListener listener;
         readonly ProductCollection collection;

@@ -136,7 +136,6 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToArray())
                 if (c.stack.Contains(routine)) StopCoroutine(c);
         }
-        public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines) c.done = true;

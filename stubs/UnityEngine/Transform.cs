@@ -37,7 +37,6 @@ namespace UnityEngine
             parentInternal = p;
             p?.children.Add(this);
             if (worldPositionStays) { position = wp; rotation = wr; SetLossyScale(ws); }
-            if (p != null && gameObject.registered && !p.gameObject.registered) { }
             if (p != null && !gameObject.registered && p.gameObject.registered) gameObject.RegisterTree();
             if (p != null) gameObject.SetScene(p.gameObject.scene);
             bool nowActive = gameObject.activeInHierarchy;
