@@ -10,17 +10,14 @@ namespace Facebook.Unity
 {
     public static class FB
     {
-        /// Host setting: the local user a login signs in as, "id:Name" (environment MM_FB_USER); none: every login is cancelled.
-        public static string LocalUser = Environment.GetEnvironmentVariable("MM_FB_USER");
-        /// Host setting: the local user's friends, "id:Name,id:Name" (environment MM_FB_FRIENDS); none: no friends.
-        public static string Friends = Environment.GetEnvironmentVariable("MM_FB_FRIENDS");
-
-        static readonly List<(int frame, Action action)> queue = new List<(int, Action)>();
+        /// Host setting: the local user a login signs in as, "id:Name"; none: every login is cancelled.
+        public static string LocalUser;
+        /// Host setting: the local user's friends, "id:Name,id:Name"; none: no friends.
+        public static string Friends;
 
         static FB()
         {
-            EngineLoop.OnUpdate += Run;
-            EngineLoop.OnReset += () => { lock (queue) queue.Clear(); IsInitialized = false; AccessToken.CurrentAccessToken = null; };
+            EngineLoop.OnReset += () => { IsInitialized = false; AccessToken.CurrentAccessToken = null; };
         }
 
         public static bool IsInitialized { get; private set; }
@@ -109,18 +106,7 @@ namespace Facebook.Unity
             if (!IsInitialized) throw new InvalidOperationException("Facebook object is not yet loaded. Did you call FB.Init()?");
         }
 
-        static void Later(Action a) { lock (queue) queue.Add((EngineLoop.Frame, a)); }
-
-        static void Run()
-        {
-            List<Action> due;
-            lock (queue) { due = queue.Where(q => q.frame < EngineLoop.Frame).Select(q => q.action).ToList(); queue.RemoveAll(q => q.frame < EngineLoop.Frame); }
-            foreach (Action a in due)
-            {
-                try { a(); }
-                catch (Exception e) { EngineLoop.ReportException(e); }
-            }
-        }
+        static void Later(Action a) { EngineLoop.Delay(0f, a); }
 
         /// The login kept on the device between runs, in the data folder.
         class Session

@@ -8,8 +8,8 @@ namespace Heyzap
 {
     public static class HeyzapAds
     {
-        /// Host setting: whether the ad network has ads to give (environment MM_ADS=1 at start, or set by the host or a test).
-        public static bool AdsAvailable = Environment.GetEnvironmentVariable("MM_ADS") == "1";
+        /// Host setting: whether the ad network has ads to give (set by the host or a test).
+        public static bool AdsAvailable;
 
         public static void Start(string publisherId, int options)
         {
@@ -53,37 +53,19 @@ namespace Heyzap
     {
         const float FetchSeconds = 1f;  // a fetch is a network round trip: its answer comes after a second of game time
         static readonly List<AdUnit> all = new List<AdUnit>();
-        static readonly List<(int frame, float time, Action action)> queue = new List<(int, float, Action)>();
         readonly bool rewarded;
         internal Action<string, string> listener;
         bool showing;
 
-        static AdUnit() { EngineLoop.OnUpdate += Run; EngineLoop.OnReset += Clear; }
+        static AdUnit() { EngineLoop.OnReset += Clear; }
         internal AdUnit(bool rewarded) { this.rewarded = rewarded; lock (all) all.Add(this); }
 
         static void Clear()
         {
-            lock (queue) queue.Clear();
             lock (all) foreach (AdUnit a in all) { a.listener = null; a.showing = false; }
         }
 
-        static void Later(Action a, int frames = 1, float seconds = 0f) { lock (queue) queue.Add((EngineLoop.Frame + frames - 1, Time.time + seconds, a)); }
-
-        static void Run()
-        {
-            List<Action> due;
-            lock (queue)
-            {
-                Func<(int frame, float time, Action action), bool> ready = q => q.frame < EngineLoop.Frame && q.time <= Time.time + 1e-4f;
-                due = queue.Where(ready).Select(q => q.action).ToList();
-                queue.RemoveAll(q => ready(q));
-            }
-            foreach (Action a in due)
-            {
-                try { a(); }
-                catch (Exception e) { EngineLoop.ReportException(e); }
-            }
-        }
+        static void Later(Action a, int frames = 1, float seconds = 0f) { EngineLoop.Delay(seconds + (frames - 1) * EngineLoop.FrameTime, a); }
 
         void Report(string state, string tag) { listener?.Invoke(state, tag); }
 

@@ -14,7 +14,6 @@ public static class PhotonNetwork
     const float TimeoutSeconds = 10f;
     static readonly List<Room> rooms = new List<Room>();
     static readonly List<GameObject> instantiated = new List<GameObject>();
-    static List<Action> queue = new List<Action>();
     static ClientState state;
     static bool connectedFlag, inLobby;
     static int session, nextViewSub, serializeFrame;
@@ -40,7 +39,7 @@ public static class PhotonNetwork
 
     static void ResetAll()
     {
-        rooms.Clear(); instantiated.Clear(); queue.Clear(); PhotonView.views.Clear(); PhotonView.copies.Clear();
+        rooms.Clear(); instantiated.Clear(); PhotonView.views.Clear(); PhotonView.copies.Clear();
         state = ClientState.PeerCreated; connectedFlag = inLobby = false;
         session++; nextViewSub = serializeFrame = 0; unreachableSince = -1f; current = null;
         local = new PhotonPlayer(true, -1, "");
@@ -381,7 +380,7 @@ public static class PhotonNetwork
     internal static void Later(Action a)
     {
         int s = session;
-        queue.Add(() => { if (s == session) a(); });
+        EngineLoop.Delay(0f, () => { if (s == session) a(); });
     }
 
     static void Update()
@@ -398,12 +397,6 @@ public static class PhotonNetwork
             }
         }
         else unreachableSince = -1f;
-        if (queue.Count > 0)
-        {
-            List<Action> now = queue;
-            queue = new List<Action>();
-            foreach (Action a in now) a();
-        }
         if (inRoom && sendRateOnSerialize > 0 && ++serializeFrame >= Math.Max(1, (int)Math.Round(1f / (sendRateOnSerialize * EngineLoop.FrameTime))))
         {
             serializeFrame = 0;

@@ -33,7 +33,6 @@ namespace UnityEngine.Networking
     {
         const float ConnectTimeout = 20f; // UNET's 2000 ms times its 10 attempts
         static readonly List<NetworkClient> clients = new List<NetworkClient>();
-        static List<Action> queue = new List<Action>();
 
         public static bool active { get; internal set; }
         public NetworkConnection connection { get; internal set; }
@@ -41,19 +40,12 @@ namespace UnityEngine.Networking
 
         static NetworkClient()
         {
-            EngineLoop.OnUpdate += () =>
-            {
-                if (queue.Count == 0) return;
-                List<Action> now = queue;
-                queue = new List<Action>();
-                foreach (Action a in now) a();
-            };
-            EngineLoop.OnReset += () => { queue.Clear(); clients.Clear(); active = false; };
+            EngineLoop.OnReset += () => { clients.Clear(); active = false; };
         }
 
         public NetworkClient() { clients.Add(this); active = true; }
 
-        internal static void Later(Action a) { queue.Add(a); }
+        internal static void Later(Action a) { EngineLoop.Delay(0f, a); }
 
         /// Nothing leaves this machine: no host answers a remote address, so the attempt ends in a disconnect.
         public void Connect(string serverIp, int serverPort)

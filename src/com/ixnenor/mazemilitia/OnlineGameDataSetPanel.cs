@@ -93,6 +93,15 @@ namespace com.ixnenor.mazemilitia
             }
         }
 
+        public void OnCreatePublicRoomButtonClicked()
+        {
+            if (ApplyMatchSettings())
+            {
+                GameManager.Instance.roomtype = RoomType.Public;
+                NetworkManager.Instance.CreatePublicRoom();
+            }
+        }
+
         /// <summary>
         /// Puts the chosen settings into the match data; a room needs a map, so nothing is set
         /// until one is chosen.
