@@ -2,6 +2,8 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace MazeMilitia.Host
 {
@@ -20,6 +22,18 @@ namespace MazeMilitia.Host
             }
             f.SetValue(owner, array);
         }
+
+        /// A new button child (an Image and a Button) whose On Click runs the given call, with a Label text if one is given.
+        public static Button Button(GameObject parent, string name, UnityAction onClick = null, string label = null)
+        {
+            Button button = Child(parent, name, typeof(Image), typeof(Button)).GetComponent<Button>();
+            if (onClick != null) button.onClick.AddListener(onClick);
+            if (label != null) Label(button, label);
+            return button;
+        }
+
+        /// A new Label text child of the button.
+        public static void Label(Button button, string text) { Child(button.gameObject, "Label", typeof(Text)).GetComponent<Text>().text = text; }
 
         /// A new child object carrying the given components.
         public static GameObject Child(GameObject parent, string name, params Type[] components)

@@ -41,8 +41,6 @@ namespace MazeMilitia.Host
             var flash = popup.popupBG.AddComponent<FlashAnimation>();
             flash.callOnEnable = false;
             flash.flashImage = EditorValues.Child(popup.popupBG, "Flash", typeof(Image)).GetComponent<Image>();
-            Resources.Prefabs["GUI/FlashAnimation"] = new SceneDefinition(typeof(Atlas));
-            Resources.Prefabs["GUI/FlashAnimation1"] = new SceneDefinition(typeof(Atlas));
         }
 
         /// The weapon screen's buttons run its handlers and show their prices; the upgrade popup starts closed and
@@ -60,8 +58,7 @@ namespace MazeMilitia.Host
             weapons.skip10Min.onClick.AddListener(weapons.OnSkip10MinButtonPressed);
             GameObject upgradePopup = weapons.gunUpgradePopup;
             upgradePopup.SetActive(false);
-            Button close = EditorValues.Child(upgradePopup, "OkButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            close.onClick.AddListener(() => upgradePopup.SetActive(false));
+            EditorValues.Button(upgradePopup, "OkButton", () => upgradePopup.SetActive(false));
         }
     }
 }

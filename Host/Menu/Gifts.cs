@@ -38,7 +38,7 @@ namespace MazeMilitia.Host
             days.Buttons = new GameObject[20];
             for (int i = 0; i < days.Buttons.Length; i++)
             {
-                GameObject day = EditorValues.Child(days.horizontalScrollSnap.gameObject, i.ToString(), typeof(Image), typeof(Button));
+                GameObject day = EditorValues.Button(days.horizontalScrollSnap.gameObject, i.ToString()).gameObject;
                 var item = day.AddComponent<DailyGiftItem>();
                 item.day = EditorValues.Child(day, "Day", typeof(Text)).GetComponent<Text>();
                 item.day.text = "Day " + (i + 1);
@@ -68,9 +68,8 @@ namespace MazeMilitia.Host
         /// The reward popup's collect button carries its label; the flash plays behind the reward when it opens.
         static void DailyBonusReward(DailyBonusRewardPopup popup)
         {
-            Button collect = EditorValues.Child(popup.gameObject, "CollectButton", typeof(Image), typeof(Button)).GetComponent<Button>();
+            Button collect = EditorValues.Button(popup.gameObject, "CollectButton", popup.OnCollectButtonClicked);
             popup.buttonText.transform.SetParent(collect.transform, false);
-            collect.onClick.AddListener(popup.OnCollectButtonClicked);
             FlashAnimation flash = popup.flashAnimation;
             flash.transform.SetParent(popup.transform, false);
             flash.transform.SetAsFirstSibling();
@@ -107,7 +106,7 @@ namespace MazeMilitia.Host
                 {
                     GameObject overlay = p.Get<Image>().gameObject;
                     overlay.name = path.Substring(path.LastIndexOf('/') + 1);
-                    EditorValues.Child(overlay, button, typeof(Image), typeof(Button));
+                    EditorValues.Button(overlay, button);
                 }
             };
             Object.DestroyImmediate(sceneDefault);

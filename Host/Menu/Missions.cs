@@ -45,19 +45,14 @@ namespace MazeMilitia.Host
             };
             panel.taskPrefab = Resources.Load<MissionTaskPrefab>("Prefabs/MissionTask");
             panel.gunTaskPrefab = Resources.Load<MissionTaskPrefab>("Prefabs/MissionGunTask");
-            ButtonLabel(panel.replayButton, "REPLAY");
+            EditorValues.Label(panel.replayButton, "REPLAY");
             panel.replayButton.onClick.AddListener(panel.OnReplayButtonClick);
-            ButtonLabel(panel.resumeButton, "RESUME");
+            EditorValues.Label(panel.resumeButton, "RESUME");
             panel.resumeButton.onClick.AddListener(panel.OnResumeButtonClicked);
-            ButtonLabel(panel.quickPlayButton, "QUICK PLAY");
+            EditorValues.Label(panel.quickPlayButton, "QUICK PLAY");
             panel.quickPlayButton.onClick.AddListener(panel.OnQuickPlayButtonClicked);
             panel.maxRewardText.text = "MAX REWARD";
             panel.retryRewardText.text = "REPLAY REWARD";
-        }
-
-        static void ButtonLabel(Button button, string text)
-        {
-            EditorValues.Child(button.gameObject, "Label", typeof(Text)).GetComponent<Text>().text = text;
         }
 
         /// The popup shows three stars over three blank ones and an icon for each task (as many as a mission has);
@@ -80,18 +75,13 @@ namespace MazeMilitia.Host
                 icon.gameObject.SetActive(false);
                 popup.taskList.Add(icon);
             }
-            ButtonLabel(popup.twoXBonusBtn, "2X REWARD");
+            EditorValues.Label(popup.twoXBonusBtn, "2X REWARD");
             popup.twoXBonusBtn.onClick.AddListener(popup.On2XCalimPressed);
-            Button close = EditorValues.Child(popup.gameObject, "CloseButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            close.onClick.AddListener(popup.OnCloseButtonClicked);
+            EditorValues.Button(popup.gameObject, "CloseButton", popup.OnCloseButtonClicked);
             GameObject opportunity = popup.opportunityPopup;
             opportunity.SetActive(false);
-            Button watch = EditorValues.Child(opportunity, "WatchVideoButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            ButtonLabel(watch, "2X REWARD");
-            watch.onClick.AddListener(popup.On2XCalimPressed);
-            Button leave = EditorValues.Child(opportunity, "LeaveButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            ButtonLabel(leave, "LEAVE");
-            leave.onClick.AddListener(popup.OnLeaveButtonClick);
+            EditorValues.Button(opportunity, "WatchVideoButton", popup.On2XCalimPressed, "2X REWARD");
+            EditorValues.Button(opportunity, "LeaveButton", popup.OnLeaveButtonClick, "LEAVE");
         }
 
         /// The upgrade popup's overlay points one level deeper: at the popup's close button.
@@ -105,7 +95,7 @@ namespace MazeMilitia.Host
                     GameObject overlay = p.Get<Image>().gameObject;
                     overlay.name = "TutorialCloseButton";
                     GameObject window = EditorValues.Child(overlay, "UpgradePopup", typeof(Image));
-                    EditorValues.Child(window, "UpgradeCloseButton", typeof(Image), typeof(Button));
+                    EditorValues.Button(window, "UpgradeCloseButton");
                 }
             };
             Object.DestroyImmediate(sceneDefault);

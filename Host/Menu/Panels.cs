@@ -27,13 +27,13 @@ namespace MazeMilitia.Host
             string[] names = { "RentCrate", "FreeCrate", "AdCrate" };
             for (int i = 0; i < 3; i++)
             {
-                GameObject crate = EditorValues.Child(window, names[i], typeof(Image), typeof(Button));
+                GameObject crate = EditorValues.Button(window, names[i]).gameObject;
                 // Child 1 and 2 are the unselected and selected looks CrateButtonSelect toggles.
                 EditorValues.Child(crate, "Crate", typeof(Image));
                 EditorValues.Child(crate, "Unselected", typeof(Image));
                 EditorValues.Child(crate, "Selected", typeof(Image));
                 buttons[i] = crate.GetComponent<Button>();
-                GameObject claim = EditorValues.Child(window, names[i] + "Claim", typeof(Image), typeof(Button));
+                GameObject claim = EditorValues.Button(window, names[i] + "Claim").gameObject;
                 claims[i] = claim.GetComponent<Button>();
             }
             // The rent crate shows its price until claimed, then its cooldown.
@@ -47,8 +47,7 @@ namespace MazeMilitia.Host
             free.freeCrateTimerText = EditorValues.Child(buttons[1].gameObject, "Timer", typeof(Text)).GetComponent<Text>();
             crates.CrateButtons = buttons;
             crates.ClaimButtons = claims;
-            Button close = EditorValues.Child(window, "CloseButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            close.onClick.AddListener(() => crates.gameObject.SetActive(false));
+            EditorValues.Button(window, "CloseButton", () => crates.gameObject.SetActive(false));
         }
 
         /// The mission panel holds its mission list (one button a mission, paged by the scroll snap along the panel's
@@ -70,7 +69,7 @@ namespace MazeMilitia.Host
             list.missionButtons = new MissionButtonManager[missions];
             for (int id = 1; id <= missions; id++)
             {
-                GameObject go = EditorValues.Child(content.gameObject, "Mission" + id, typeof(Image), typeof(Button));
+                GameObject go = EditorValues.Button(content.gameObject, "Mission" + id).gameObject;
                 EditorValues.Child(go, "Number", typeof(Text)).GetComponent<Text>().text = id.ToString();
                 var button = go.AddComponent<MissionButtonManager>();
                 button.missionId = id;

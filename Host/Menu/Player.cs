@@ -48,8 +48,7 @@ namespace MazeMilitia.Host
             profile.editButton.onClick.AddListener(profile.OnEditButtonClicked);
             profile.logOutButton.gameObject.AddComponent<Image>();
             profile.logOutButton.onClick.AddListener(profile.OnLogOutButtonPressed);
-            Button connect = EditorValues.Child(profile.gameObject, "FacebookConnectButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            connect.onClick.AddListener(profile.FBConnectButtonPressed);
+            EditorValues.Button(profile.gameObject, "FacebookConnectButton", profile.FBConnectButtonPressed);
 
             var stats = EditorValues.Child(profile.gameObject, "Statistics").AddComponent<PlayerProfileStatistics>();
             TextChildren(stats, "gamePlayedText", "killsText", "deathKillsText", "victoriesText", "missionCompletedText", "bestWeaponNameText", "nobestWeaponText");
@@ -104,7 +103,7 @@ namespace MazeMilitia.Host
             list.content = grid.GetComponent<RectTransform>();
             foreach (string colour in ClothColours)
             {
-                GameObject button = EditorValues.Child(grid, colour, typeof(Image), typeof(Button));
+                GameObject button = EditorValues.Button(grid, colour).gameObject;
                 // Child 0 is the selection highlight, 1 the background, 2 the colour's thumbnail.
                 GameObject selected = EditorValues.Child(button, "Selected", typeof(Image));
                 EditorValues.Child(selected, "Mark", typeof(Text)).GetComponent<Text>().text = "SELECTED";
@@ -115,9 +114,8 @@ namespace MazeMilitia.Host
                 button.GetComponent<Button>().onClick.AddListener(() => colours.OnCharacterSelected(button));
             }
             colours.currentlySelectedCharacter = grid.transform.GetChild(0).gameObject;
-            colours.okButton = EditorValues.Child(colours.gameObject, "OkButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            colours.okButton.onClick.AddListener(colours.OnOkButtonClicked);
-            colours.backButton = EditorValues.Child(colours.gameObject, "BackButton", typeof(Image), typeof(Button)).GetComponent<Button>();
+            colours.okButton = EditorValues.Button(colours.gameObject, "OkButton", colours.OnOkButtonClicked);
+            colours.backButton = EditorValues.Button(colours.gameObject, "BackButton");
         }
 
         /// The holder of the connect and logout confirmations stays up; each opens in it with its two buttons.
@@ -126,11 +124,11 @@ namespace MazeMilitia.Host
             popups.gameObject.SetActive(true);
             popups.logOutPopup.SetActive(false);
             popups.connectFBPopup.SetActive(false);
-            LabelledButton(popups.logOutPopup, "YesButton", "YES").onClick.AddListener(popups.OnYesButtonClicked);
-            LabelledButton(popups.logOutPopup, "NoButton", "NO").onClick.AddListener(popups.OnNoButtonClicked);
+            EditorValues.Button(popups.logOutPopup, "YesButton", popups.OnYesButtonClicked, "YES");
+            EditorValues.Button(popups.logOutPopup, "NoButton", popups.OnNoButtonClicked, "NO");
             popups.Earn5DiamondIcon.transform.SetParent(popups.connectFBPopup.transform, false);
-            LabelledButton(popups.connectFBPopup, "ConnectButton", "CONNECT").onClick.AddListener(popups.OnConnectButtonClicked);
-            LabelledButton(popups.connectFBPopup, "LeaveButton", "LATER").onClick.AddListener(popups.OnLeaveButtonClicked);
+            EditorValues.Button(popups.connectFBPopup, "ConnectButton", popups.OnConnectButtonClicked, "CONNECT");
+            EditorValues.Button(popups.connectFBPopup, "LeaveButton", popups.OnLeaveButtonClicked, "LATER");
         }
 
         /// The leaderboard's rows are prefabs: a background, a medal (child 1), the picture and the texts. The
@@ -174,8 +172,8 @@ namespace MazeMilitia.Host
             invites.friendRowPrefab = Resources.Load<FreeFriendInvite>("Prefabs/FriendInviteRow");
             invites.name = "InviteFriendsPanel";
             GameObject panel = invites.gameObject;
-            LabelledButton(weapons.gameObject, "InviteFriendsButton", "INVITE FRIENDS").onClick.AddListener(() => panel.SetActive(true));
-            LabelledButton(panel, "CloseButton", "CLOSE").onClick.AddListener(() => panel.SetActive(false));
+            EditorValues.Button(weapons.gameObject, "InviteFriendsButton", () => panel.SetActive(true), "INVITE FRIENDS");
+            EditorValues.Button(panel, "CloseButton", () => panel.SetActive(false), "CLOSE");
         }
 
         /// The clan window's header buttons switch its sub-panels; the top clans are listed from a row prefab (a button
@@ -189,11 +187,11 @@ namespace MazeMilitia.Host
             support.ClanLogo = Enumerable.Range(0, 10).Select(i => Sprite.Create(new Texture2D(4, 4) { name = "ClanLogo" + i }, new Rect(0, 0, 4, 4), Vector2.zero)).ToArray();
 
             GameObject header = clans.headerButtonPanel.gameObject;
-            LabelledButton(header, "TopClansButton", "TOP CLANS").onClick.AddListener(() => clans.ChangeClanPanels(false, false, false, false));
-            LabelledButton(header, "JoinClanButton", "JOIN CLAN").onClick.AddListener(() => clans.ChangeClanPanels(true, false, false, false));
-            LabelledButton(header, "MyClanButton", "MY CLAN").onClick.AddListener(() => clans.ChangeClanPanels(false, true, false, false));
-            LabelledButton(header, "CreateClanButton", "CREATE CLAN").onClick.AddListener(() => clans.ChangeClanPanels(false, false, true, false));
-            LabelledButton(header, "ClanWarButton", "CLAN WAR").onClick.AddListener(() => clans.ChangeClanPanels(false, false, false, true));
+            EditorValues.Button(header, "TopClansButton", () => clans.ChangeClanPanels(false, false, false, false), "TOP CLANS");
+            EditorValues.Button(header, "JoinClanButton", () => clans.ChangeClanPanels(true, false, false, false), "JOIN CLAN");
+            EditorValues.Button(header, "MyClanButton", () => clans.ChangeClanPanels(false, true, false, false), "MY CLAN");
+            EditorValues.Button(header, "CreateClanButton", () => clans.ChangeClanPanels(false, false, true, false), "CREATE CLAN");
+            EditorValues.Button(header, "ClanWarButton", () => clans.ChangeClanPanels(false, false, false, true), "CLAN WAR");
 
             TopClanBasePanel top = clans.topClanPanel.topClanBasePanel;
             Resources.Prefabs["Prefabs/TopClanRow"] = new SceneDefinition(typeof(Image))
@@ -215,13 +213,6 @@ namespace MazeMilitia.Host
             detail.topclanDetailMemberPrefab = Resources.Load<GameObject>("Prefabs/TopClanMember");
             detail.loadingPanel.name = "Loading";
             detail.loadingPanel.AddComponent<Text>().text = "LOADING...";
-        }
-
-        static Button LabelledButton(GameObject parent, string name, string label)
-        {
-            Button button = EditorValues.Child(parent, name, typeof(Image), typeof(Button)).GetComponent<Button>();
-            EditorValues.Child(button.gameObject, "Label", typeof(Text)).GetComponent<Text>().text = label;
-            return button;
         }
 
         /// A new Text child for each named Text field of the component.

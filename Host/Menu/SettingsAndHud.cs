@@ -36,11 +36,10 @@ namespace MazeMilitia.Host
             foreach (string region in new[] { "ASIA", "EUROPE", "USA" })
             {
                 string name = region.Substring(0, 1) + region.Substring(1).ToLower() + "Button";
-                Button button = EditorValues.Child(window, name, typeof(Image), typeof(Button)).GetComponent<Button>();
+                Button button = EditorValues.Button(window, name);
                 button.onClick.AddListener(() => settings.OnRegionSelected(region));
             }
-            Button hud = EditorValues.Child(window, "CustomHudButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            hud.onClick.AddListener(() => hudEditor.gameObject.SetActive(true));
+            EditorValues.Button(window, "CustomHudButton", () => hudEditor.gameObject.SetActive(true));
         }
 
         /// Five star buttons, each lighting its filled star; rate now sends the rating.
@@ -50,14 +49,13 @@ namespace MazeMilitia.Host
             for (int i = 0; i < 5; i++)
             {
                 int star = i;
-                Button button = EditorValues.Child(popup.gameObject, "Star" + (i + 1), typeof(Image), typeof(Button)).GetComponent<Button>();
+                Button button = EditorValues.Button(popup.gameObject, "Star" + (i + 1));
                 button.onClick.AddListener(() => popup.ClickOnStart(star));
                 filled[i] = EditorValues.Child(button.gameObject, "FilledStar", typeof(Image)).GetComponent<Image>();
             }
             popup.starImages = filled;
             popup.rateNowButton.onClick.AddListener(popup.RateNowButton);
-            Button later = EditorValues.Child(popup.gameObject, "LaterButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            later.onClick.AddListener(popup.OnNoButtonClicked);
+            EditorValues.Button(popup.gameObject, "LaterButton", popup.OnNoButtonClicked);
         }
 
         /// The heading's exit button opens the popup; its window (child 0) holds the question, the reminder's day and
@@ -72,10 +70,8 @@ namespace MazeMilitia.Host
             DropdownOptions(popup.dayDropDown, "Today", "Tomorrow");
             DropdownOptions(popup.hourDropDown, Enumerable.Range(1, 24).Select(h => h + ":00").ToArray());
             popup.hourDropDown.onValueChanged.AddListener(_ => popup.OnClickHourDropDown());
-            Button yes = EditorValues.Child(window, "YesButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            yes.onClick.AddListener(popup.ClickOnYesButton);
-            Button no = EditorValues.Child(window, "NoButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            no.onClick.AddListener(popup.ClickOnNoButton);
+            EditorValues.Button(window, "YesButton", popup.ClickOnYesButton);
+            EditorValues.Button(window, "NoButton", popup.ClickOnNoButton);
         }
 
         static void DropdownOptions(Dropdown dropdown, params string[] options)
@@ -90,10 +86,8 @@ namespace MazeMilitia.Host
         {
             HudControl(editor, hud.aimButton.gameObject, "AimButton", new Vector3(1150, 200, 0));
             HudControl(editor, hud.reloadButton.gameObject, "ReloadButton", new Vector3(1150, 350, 0));
-            Button reset = EditorValues.Child(editor.gameObject, "ResetButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            reset.onClick.AddListener(editor.OnResetButtonClicked);
-            Button done = EditorValues.Child(editor.gameObject, "DoneButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            done.onClick.AddListener(() => editor.gameObject.SetActive(false));
+            EditorValues.Button(editor.gameObject, "ResetButton", editor.OnResetButtonClicked);
+            EditorValues.Button(editor.gameObject, "DoneButton", () => editor.gameObject.SetActive(false));
         }
 
         static void HudControl(CustomHUDPanel editor, GameObject hudObject, string elementName, Vector3 position)

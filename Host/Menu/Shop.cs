@@ -23,8 +23,8 @@ namespace MazeMilitia.Host
             clans.topClanPanel.topClanBasePanel.transform.SetParent(clans.topClanPanel.transform, false);
             clans.topClanPanel.topClanDetailPanel.transform.SetParent(clans.topClanPanel.transform, false);
             // The profile and ranking windows close by their close buttons' On Click: the panel's SetActive(false).
-            HeadingCloseButton(profileWindow, menu.profilePanel.gameObject);
-            HeadingCloseButton(heading.fbLeaderboard.gameObject, heading.fbLeaderboard.gameObject);
+            EditorValues.Button(profileWindow, "CloseButton", () => menu.profilePanel.gameObject.SetActive(false));
+            EditorValues.Button(heading.fbLeaderboard.gameObject, "CloseButton", () => heading.fbLeaderboard.gameObject.SetActive(false));
             // The leaderboard's atlas of rank backgrounds and medals, loaded when the ranking opens.
             Resources.Prefabs["GUI/LeaderBoard"] = new SceneDefinition(typeof(Atlas));
         }
@@ -34,12 +34,6 @@ namespace MazeMilitia.Host
             GameObject window = EditorValues.Child(panel.gameObject, "Panel");
             window.transform.SetAsFirstSibling();
             return window;
-        }
-
-        static void HeadingCloseButton(GameObject parent, GameObject panel)
-        {
-            var button = EditorValues.Child(parent, "CloseButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            button.onClick.AddListener(() => panel.SetActive(false));
         }
     }
 }

@@ -22,8 +22,6 @@ namespace MazeMilitia.Host
             DiamondOffer(menu.claimDiamondOfferPopup);
             TwoXBonus(b, menu.twoXBonusPanel);
             NewsSlides(menu.newsFeedUiPanel);
-            // The news feed's gun cards open the weapon screen through the menu's recommender.
-            if (!b.All<MainMenuRecommendItem>().Any()) b.Get<StartScreenUIManager>().gameObject.AddComponent<MainMenuRecommendItem>();
         }
 
         // The packs sold for money, in the order IAPurchaser's Get...() methods index them.
@@ -70,10 +68,8 @@ namespace MazeMilitia.Host
         /// A button whose On Click calls the named method of the target.
         static Button StoreButton(Transform list, string name, Component target, string method)
         {
-            Button button = EditorValues.Child(list.gameObject, name, typeof(Image), typeof(Button)).GetComponent<Button>();
             var call = (Action)Delegate.CreateDelegate(typeof(Action), target, method);
-            button.onClick.AddListener(() => call());
-            return button;
+            return EditorValues.Button(list.gameObject, name, () => call());
         }
 
         /// The pro pack and XP booster panels sit on the dashboard, each buy button showing its price.
@@ -119,9 +115,7 @@ namespace MazeMilitia.Host
             foreach (GameObject popup in new[] { offer.claimDiamondPopup, offer.opportunityPopup })
             {
                 popup.SetActive(false);
-                Button watch = EditorValues.Child(popup, "WatchVideoButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-                watch.onClick.AddListener(offer.WatchVideoGetFreeDiamond);
-                EditorValues.Child(watch.gameObject, "Label", typeof(Text)).GetComponent<Text>().text = "FREE DIAMOND";
+                EditorValues.Button(popup, "WatchVideoButton", offer.WatchVideoGetFreeDiamond, "FREE DIAMOND");
             }
         }
 
@@ -147,8 +141,7 @@ namespace MazeMilitia.Host
             foreach (Component part in new Component[] { panel.popupCash, panel.popupGold, panel.popupDiamond, panel.popupExp,
                 panel.popupDiamondImage.transform, panel.popupExpImage.transform })
                 part.transform.SetParent(after.transform, false);
-            Button ok = EditorValues.Child(after, "OkButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            ok.onClick.AddListener(() => after.SetActive(false));
+            EditorValues.Button(after, "OkButton", () => after.SetActive(false));
         }
 
         /// Each slide shows one of the remote config's feed pages, its button opening the page's link.
@@ -162,8 +155,7 @@ namespace MazeMilitia.Host
                 news.titleText = EditorValues.Child(slide, "Title", typeof(Text)).GetComponent<Text>();
                 news.descriptionText = EditorValues.Child(slide, "Description", typeof(Text)).GetComponent<Text>();
                 news.youtubLogo = EditorValues.Child(slide, "YoutubeLogo", typeof(Image)).GetComponent<Image>();
-                Button watch = EditorValues.Child(slide, "WatchButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-                watch.onClick.AddListener(news.OnWatchButtonClick);
+                Button watch = EditorValues.Button(slide, "WatchButton", news.OnWatchButtonClick);
                 news.youtubeIcon = EditorValues.Child(watch.gameObject, "YoutubeIcon", typeof(Image)).GetComponent<Image>();
                 news.watchButtonText = EditorValues.Child(watch.gameObject, "Label", typeof(Text)).GetComponent<Text>();
                 news.iconLessWatchButtonText = EditorValues.Child(watch.gameObject, "IconlessLabel", typeof(Text)).GetComponent<Text>();
