@@ -133,8 +133,7 @@ namespace MazeMilitia.Tests
 
             // The copy another device holds of the player takes the damage the owner's twin sends through the server.
             CopyTakesTheOwnersDamage(game, player, NetworkServer.TestClient.AddCopy(LobbyManager.s_Singleton.gamePlayerPrefab, player.gameObject));
-            // None of the LAN scripts threw (the menu's other parts are not this test's).
-            Assert.DoesNotContain(EngineLoop.Exceptions, e => new[] { "Unet", "Lobby", "Discovery", "Networking" }.Any(e.ToString().Contains));
+            Assert.Empty(EngineLoop.Exceptions);
         }
             [Fact]
         public void TheLanRoundRunsToTheScoreboardListingTheNameTheIdentityTwinCarried()

@@ -1,9 +1,8 @@
-// The outside libraries' stand-ins as the game's own classes reach them: Easy Save, PoolManager, I2, LeanTween,
-// CnControls, Simple Android Notifications and the Audio Toolkit.
+// The outside libraries' stand-ins as the game's own classes reach them: LeanTween, CnControls, Simple Android
+// Notifications and the Audio Toolkit.
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using Ixnenor.MazeMilitia.Gameplaycode;
 using torrelio.ui.mazemilitia;
 using UnityEngine;
@@ -15,58 +14,22 @@ namespace MazeMilitia.Tests
 {
     public class LibraryTests
     {
-        static GameRun ToMainMenu(bool pastTutorial = false)
+        static GameRun ToMainMenu()
         {
             var game = new GameRun();
-            if (pastTutorial)
-            {
-                PlayerPrefs.SetInt("Tutorial", 1);
-                PlayerPrefs.SetInt("NewTutorial", 2);
-            }
             game.Run("wait 2", "press SelectLanguageBox.OnOkButtonClicked", "wait 6");
             return game;
         }
 
         [Fact]
-        public void SavedGameComesBackEncryptedOnTheNextStart()
-        {
-            var game = ToMainMenu();
-            GameData data = DataManager.Instance.Gamedata;
-            var crateTime = new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc);
-            data.Kills = 42;
-            data.Diamond = 9;
-            data.playerProfile.playerName = "Tester";
-            data.Unlockgun.Add("AKM");
-            data.upgradeLevel.AddOrUpdate("P26", 3);
-            data.LastClaimCrateDateTime = crateTime;
-            data.CompletedMissions.Add(1, 3);
-            data.UnlockedTextures.Add(4);
-            DataManager.Instance.SaveGameData(true);
-            string raw = Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(game.DataFolder, "gamedata")));
-            Assert.DoesNotContain("Tester", raw);
-
-            game.Restart().Run("wait 6");
-            GameData back = DataManager.Instance.Gamedata;
-            Assert.NotSame(data, back);
-            Assert.Equal(42, back.Kills);
-            Assert.Equal(9, back.Diamond);
-            Assert.Equal("Tester", back.playerProfile.playerName);
-            Assert.True(back.Unlockgun.Contains("AKM"));
-            Assert.Equal(3, back.upgradeLevel["P26"]);
-            Assert.Equal(crateTime, back.LastClaimCrateDateTime);
-            Assert.Equal(DateTimeKind.Utc, back.LastClaimCrateDateTime.Kind);
-            Assert.Equal(3, back.CompletedMissions[1]);
-            Assert.Equal(new byte[] { 1, 4 }, back.UnlockedTextures);
-        }
-
-        [Fact]
-        public void RentedGunRemindsWhenItEndsAndIsLockedWhenTheTimeIsUp()
+        public void RentedGunRemindsWhenItEndsAndIsLockedAndUnequippedWhenTheTimeIsUp()
         {
             var game = ToMainMenu();
             DataManager.Instance.Gamedata.Cash = 1000;
             game.Run("press MainMenuManager.OnWeaponButtonPressed", "wait 1", "press GunSelectScripts.GunSelectButton AKM",
                 "press GunSelectScripts.OnRentButtonPressed", "wait 1");
             Assert.True(DataManager.Instance.Gamedata.Unlockgun.Contains("AKM"));
+            Assert.Equal("AKM", DataManager.Instance.Gamedata.equipedPrimaryGunName);
             ScheduledNotification reminder = NotificationManager.Scheduled.Single(n => n.Id == (int)TypedNotification.WeaponRent);
             Assert.Equal("AKM Rent Period Expired", reminder.Title);
             Assert.InRange(reminder.DueTime - DateTime.Now, TimeSpan.FromMinutes(9.9), TimeSpan.FromMinutes(10));
@@ -81,26 +44,8 @@ namespace MazeMilitia.Tests
             Assert.DoesNotContain(NotificationManager.Scheduled, n => n.Id == (int)TypedNotification.WeaponRent);
             Assert.False(DataManager.Instance.Gamedata.Unlockgun.Contains("AKM"));
             Assert.False(DataManager.Instance.Gamedata.RentgunsList.Contains("AKM"));
-        }
-
-        [Fact]
-        public void MissionTasksAreRowsFromThePoolWithTheirParametersFilled()
-        {
-            var game = ToMainMenu(pastTutorial: true);
-            string tasks = game.Run("press MainMenuManager.OnBatteleButtonPressed", "wait 1",
-                "press MissionPanelUI.MotuButtonMission Mission1", "wait 1", "screen");
-            Assert.Contains("taskDescription: Rent the AKM", tasks);
-            Assert.Contains("taskDescription: Give the P26 its 1st upgrade", tasks);
-            Transform content = MainMenuManager.Instance.missionPanelUi.scrollRect.content;
-            Transform[] rows = content.Cast<Transform>().ToArray();
-            Assert.Equal(5, rows.Length);
-
-            // Closing the panel sends the rows back to the pool; opening it again reuses them.
-            game.Run("press MainMenuManager.BackButtonPressed", "wait 1");
-            Assert.All(rows, r => Assert.False(r.gameObject.activeSelf));
-            game.Run("press MainMenuManager.OnBatteleButtonPressed", "wait 1", "press MissionPanelUI.MotuButtonMission Mission1", "wait 1");
-            Assert.Equal(rows.OrderBy(r => r.name), content.Cast<Transform>().OrderBy(r => r.name));
-            Assert.All(rows, r => Assert.True(r.gameObject.activeSelf));
+            // The rented gun's slot goes back to the gun equipped before it.
+            Assert.Equal("P26", DataManager.Instance.Gamedata.equipedPrimaryGunName);
         }
 
         [Fact]

@@ -28,11 +28,13 @@ namespace MazeMilitia.Tests
         public void AChangedNameIsSavedAndShownOnTheNextStart()
         {
             var game = ToMainMenu();
-            game.Run("press EnterNamePopup.OpenPopup", "wait 1", "type editBox Rambo", "press EnterNamePopup.OnUpdateUserDisaplyName");
+            game.Run("press EnterNamePopup.OpenPopup", "wait 1", "type editBox Rambo Junior", "press EnterNamePopup.OnUpdateUserDisaplyName");
             game.Run("press EnterNamePopup.OpenPopup", "wait 1", "type editBox", "press EnterNamePopup.OnUpdateUserDisaplyName");
 
             string screen = game.Restart().Run("wait 8", "screen");
-            Assert.True(screen.Contains("mainMenuHeading/playerName: RAMBO"), screen);
+            // The heading shows the name's first word.
+            Assert.Contains("mainMenuHeading/playerName: RAMBO\n", screen);
+            Assert.Equal("Rambo Junior", torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.playerProfile.playerName);
         }
     }
 }

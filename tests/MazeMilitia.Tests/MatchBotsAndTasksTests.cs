@@ -47,7 +47,7 @@ namespace MazeMilitia.Tests
             EnemyHealth sent = after.Single(e => !enemies.Contains(e));
             Assert.Contains(wayPoints, w => w.position == sent.transform.position);
             Assert.Equal(Vector3.one, shot.transform.localScale);
-            Assert.DoesNotContain(EngineLoop.Exceptions, e => e.ToString().Contains("Enemy"));
+            Assert.Empty(EngineLoop.Exceptions);
         }
 
         /// Mission 2 with all its tasks done but the last, 100 XP: the LAN round's XP, granted as the scoreboard

@@ -120,45 +120,7 @@ namespace MazeMilitia.Tests
                 originalSource = from.transform, detectedAccessoryNo = (int)part };
         }
 
-        [Fact]
-        public void BodyHitLowersHealthAndOnlyTheProPacksKevlarTakesItFirst()
-        {
-            // Damage is scaled by a tenth against 200 health, which reads as a percentage.
-            local.Damage(Hit(bot, 100, DetectedAccessory.Body));
-            Assert.Equal(95f, local.playerHealth.Health, 3);
-            Assert.Equal(100f, local.playerHealth.KevlarHealth, 3);
-
-            // With the pro pack the kevlar takes the 10 and health 40% of it.
-            GameSave.Instance.Gamedata.playerProfile.hasPropackPurchased = true;
-            local.Damage(Hit(bot, 100, DetectedAccessory.Body));
-            Assert.Equal(90f, local.playerHealth.KevlarHealth, 3);
-            Assert.Equal(93f, local.playerHealth.Health, 3);
-            Assert.Empty(EngineLoop.Exceptions);
-        }
-
-        [Fact]
-        public void HeadshotIsMultipliedAndGoesPastTheKevlar()
-        {
-            // 100 x 1.5 x 0.1 = 15 of 200, all on health.
-            GameSave.Instance.Gamedata.playerProfile.hasPropackPurchased = true;
-            local.Damage(Hit(bot, 100, DetectedAccessory.Head));
-            Assert.Equal(92.5f, local.playerHealth.Health, 3);
-            Assert.Equal(100f, local.playerHealth.KevlarHealth, 3);
-            Assert.Empty(EngineLoop.Exceptions);
-        }
-
-        [Fact]
-        public void AShotSpendsARoundAndTheRayHurtsThePlayerInFront()
-        {
-            var weapon = local.weaponManager.currentWeapon;
-            Assert.Equal("357Magnum", weapon.weaponName);
-            Shoot(1);
-            Assert.Equal(5, weapon.CurrentAmmo);
-            Assert.Equal(4, weapon.TotalAmmo);
-            Assert.Equal(80f, bot.playerHealth.Health, 3);
-            Assert.Empty(EngineLoop.Exceptions);
-        }
-
+        /// The revolver's own reload, a round at a time from the reserve, and its dry fire once both are spent.
         [Fact]
         public void AnEmptyClipReloadsFromTheReserveAndThenFiresDry()
         {
@@ -178,15 +140,10 @@ namespace MazeMilitia.Tests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
+        /// Killed by another player outside the tutorial, the local player counts the death in its match and its save.
         [Fact]
-        public void TheShooterIsCreditedWithTheKillAndTheVictimWithTheDeath()
+        public void TheVictimOfAnotherPlayerIsCreditedWithTheDeath()
         {
-            Shoot(5);
-            Assert.False(bot.IsAlive());
-            Assert.Equal(1, local.playerMissionProgress.NoOfKills);
-            Assert.Equal(1, GameSave.Instance.Gamedata.Kills);
-            Assert.Equal(1, GameSave.Instance.Gamedata.killCount["357Magnum"]);
-
             local.Damage(Hit(bot, 5000, DetectedAccessory.Body));
             Assert.False(local.IsAlive());
             Assert.Equal(1, local.playerMissionProgress.NoOfDeaths);

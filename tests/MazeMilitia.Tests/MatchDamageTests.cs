@@ -68,6 +68,8 @@ namespace MazeMilitia.Tests
             Assert.Equal(98f, Local.playerHealth.Health, 2);
 
             while (Local.IsAlive()) BotShoots(400, head: true);
+            // The headshots went past the armour.
+            Assert.Equal(90f, Local.playerHealth.KevlarHealth, 2);
             string dead = game.Run("wait 4", "screen");
             Assert.Contains("panel RespawningUIPanel at Canvas/respawningUiPanel", dead);
             Assert.Contains("inGameRespawn/killerName: Bot", dead);

@@ -34,6 +34,7 @@ namespace MazeMilitia.Tests
             Assert.Contains("KillFeed/Rows/DeadInformation001/victimPlayerNameText: Bot", screen);
             Assert.Contains("KillAnnouncements/Announcement/Picture/Name: FIRST BLOOD", screen);
             Assert.Equal(1, GameSave.Instance.Gamedata.Kills);
+            Assert.Equal(1, GameSave.Instance.Gamedata.killCount["P26"]);
             Assert.Empty(UnityEngine.EngineLoop.Exceptions);
         }
 

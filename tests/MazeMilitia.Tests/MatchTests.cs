@@ -49,7 +49,7 @@ namespace MazeMilitia.Tests
             int left = GameManager.Instance.secondsRemainingInRound;
             game.Run("wait 3");
             Assert.InRange(GameManager.Instance.secondsRemainingInRound, left - 4, left - 2);
-            Assert.DoesNotContain(EngineLoop.Exceptions, e => !e.StackTrace.Contains("InGamePlayUi"));
+            Assert.Empty(EngineLoop.Exceptions);
         }
 
         [Fact]

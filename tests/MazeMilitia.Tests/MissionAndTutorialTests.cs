@@ -153,5 +153,21 @@ namespace MazeMilitia.Tests
             Assert.True(MainMenuManager.Instance.isFromMission);
             Assert.Contains("no button BattleButton", game.Restart().Run("wait 8", "click BattleButton"));
         }
+
+        /// A player who left in the weapon tutorial after its MK18 upgrade starts again: the tutorial undoes the
+        /// upgrade and gives its gold back.
+        [Fact]
+        public void AStartInTheWeaponTutorialUndoesItsUpgradeAndRefundsTheGold()
+        {
+            var game = new GameRun();
+            game.Run("wait 2", "press SelectLanguageBox.OnOkButtonClicked", "wait 6");
+            PlayerPrefs.SetInt("NewTutorial", 1);
+            Data.upgradeLevel.AddOrUpdate("MK18", 1);
+            Data.Gold = 0;
+            DataManager.Instance.SaveGameData(true);
+            game.Restart().Run("wait 8");
+            Assert.Equal(0, Data.upgradeLevel["MK18"]);
+            Assert.Equal(200, Data.Gold);
+        }
     }
 }

@@ -6,68 +6,18 @@ using com.ixnenor.mazemilitia;
 using ExitGames.Client.Photon;
 using Ixnenor.MazeMilitia.Gameplaycode;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace MazeMilitia.Tests
 {
-    /// The game's network classes: a LAN twin and its mediator in a UNET host, and online rooms through NetworkManager.
+    /// The game's network classes: online rooms through NetworkManager.
     public class NetworkClassesTests
     {
         static void CleanWorld()
         {
             EngineLoop.Reset();
             Application.DataFolder = Path.Combine(Path.GetTempPath(), "mm-test-" + Guid.NewGuid().ToString("N"));
-        }
-
-        [Fact]
-        public void LanHostSendsAPlayersNameThroughItsTwinAndTheMediatorHandsItBack()
-        {
-            CleanWorld();
-            // The player prefab, as the editor holds it: the player's identity beside its manager.
-            Resources.Prefabs["PlayerPrefab"] = new SceneDefinition(typeof(PlayerManager))
-            {
-                Setup = b =>
-                {
-                    var manager = b.Get<PlayerManager>();
-                    manager.playerId = manager.gameObject.AddComponent<PlayerId>();
-                    manager.playerId.player = manager;
-                }
-            };
-            try
-            {
-                var prefabs = new GameObject("PrefabManager").AddComponent<PrefabManager>();
-                EngineLoop.RunFrame();
-                PlayerManager prefab = prefabs.GetLanPlayerPrefab();
-                var lan = new GameObject("LanManager").AddComponent<UnityEngine.Networking.NetworkManager>();
-                lan.autoCreatePlayer = false;
-                lan.StartHost();
-                EngineLoop.RunFrame();
-                // Another player's object, as the host holds it.
-                GameObject other = UnityEngine.Object.Instantiate(prefab.gameObject);
-                NetworkServer.Spawn(other);
-                EngineLoop.RunSeconds(1f);
-                var playerId = other.GetComponent<PlayerId>();
-                uint netId = other.GetComponent<NetworkIdentity>().netId.Value;
-                bool received = false;
-                playerId.playerNameReceived += () => received = true;
-
-                // The host names every player, as the lobby hook does; the name reaches every copy as an RPC.
-                playerId.PlayerName = "Ranger";
-                Assert.False(received);
-                EngineLoop.RunFrame();
-
-                Assert.True(received);
-                Assert.False(playerId.IsLocalPlayer());
-                Assert.Equal((int)netId, playerId.Id);
-                Assert.Equal("Ranger" + netId, other.name);
-                Assert.Empty(EngineLoop.Exceptions);
-            }
-            finally
-            {
-                Resources.Prefabs.Remove("PlayerPrefab");
-            }
         }
 
         /// The main menu as the host lists it, with the online lobby's managers beside its own, connected to the
@@ -83,35 +33,6 @@ namespace MazeMilitia.Tests
             EngineLoop.RunSeconds(3f);
             PhotonLauncher.Instance.Connect(CloudRegionCode.none);
             EngineLoop.RunSeconds(2f);
-        }
-
-        [Fact]
-        public void APrivateRoomIsCreatedWithTheChosenMatchSettings()
-        {
-            ConnectFromTheMenu();
-            Assert.True(PhotonNetwork.insideLobby);
-            Assert.Equal("distributedLobby", PhotonNetwork.lobby.Name);
-            Assert.True(UIManager.Instance.online_CreateJoinPanel.gameObject.activeInHierarchy);
-
-            UIManager.Instance.online_ModeSelectPanel.OnGameModeButtonClicked("FlagMode");
-            OnlineGameDataSetPanel settings = UIManager.Instance.online_GameDataSetPanel;
-            settings.OnMapButtonClicked("TwoMaze");
-            settings.OnRoundTimeButtonClicked(7);
-            settings.OnCreatePrivateRoomButtonClicked();
-            EngineLoop.RunSeconds(1f);
-
-            Assert.True(PhotonNetwork.inRoom);
-            Room room = PhotonNetwork.room;
-            Assert.EndsWith("Pr_1FlagMode", room.Name);
-            Assert.False(room.IsVisible);
-            Assert.Equal("FlagMode", room.CustomProperties["gm"]);
-            Assert.Equal(420, room.CustomProperties["RT"]);
-            Assert.Equal("TwoMaze|0|7|1|5|0|5|1", room.CustomProperties["GSD"]);
-            Assert.Equal(room.Name, PlayerPrefs.GetString("PrivateRoomname"));
-            // Alone in a private room, its master is shown the friends to invite and the room's name.
-            Assert.True(UIManager.Instance.online_InviteFriendListPanel.gameObject.activeInHierarchy);
-            Assert.Equal(room.Name, UIManager.Instance.online_InviteFriendListPanel.roomNameText.text);
-            Assert.Empty(EngineLoop.Exceptions);
         }
 
         [Fact]

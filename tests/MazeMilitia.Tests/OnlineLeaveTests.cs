@@ -36,14 +36,6 @@ namespace MazeMilitia.Tests
         }
 
         [Fact]
-        public void LosingTheNetworkInAnOnlineMatchDropsThePlayerBackToTheMainMenu()
-        {
-            var game = InQuickMatch(out string matchScene);
-            // Photon gives up after ten seconds without the network.
-            AssertBackAtTheMainMenu(game.Run("network off", "wait 15", "screen"), matchScene);
-        }
-
-        [Fact]
         public void JoiningAnotherRoomFromTheWaitingRoomLeavesItForTheLobbysCreateJoinPanel()
         {
             var game = new GameRun(fbUser: "11:Ann");

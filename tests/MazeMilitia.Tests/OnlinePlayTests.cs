@@ -22,12 +22,18 @@ namespace MazeMilitia.Tests
         public void QuickPlayWithNoRoomCreatesAPublicRoomOnTheRemoteMapAndSpawnsThePlayerInItWhoseTwinsSendItsDamage()
         {
             var game = AtMainMenuOnline();
+            // A player of 30 kills in 10 games.
+            var data = torrelio.ui.mazemilitia.DataManager.Instance.Gamedata;
+            data.Kills = 30;
+            data.GamesPlayed = 10;
             string screen = game.Run("press MainMenuManager.OnQuickPlayButtonClicked", "wait 3", "screen");
 
             Room room = PhotonNetwork.room;
             Assert.NotNull(room);
             Assert.True(room.IsVisible);
             Assert.EndsWith("Pu_1DeathMatch", room.Name);
+            // The room is in the player's kill bracket, kills per game.
+            Assert.Equal(3, room.CustomProperties["C0"]);
             // The map the remote sequence picked travels in the room's start data, and its online scene is loaded.
             string maze = GameManager.Instance.Mazename;
             Assert.EndsWith("Maze", maze);

@@ -33,7 +33,7 @@ namespace MazeMilitia.Tests
         static GameData Data { get { return DataManager.Instance.Gamedata; } }
 
         [Fact]
-        public void ProfileShowsProgressGunsAndStatisticsAndAnEmptyNameKeepsTheOld()
+        public void ProfileShowsProgressGunsAndStatistics()
         {
             var game = InMenu(new GameRun());
             Data.GamesPlayed = 5;
@@ -52,15 +52,6 @@ namespace MazeMilitia.Tests
             Assert.Contains("Statistics/deathKillsText: 3", profile);
             Assert.Contains("Statistics/victoriesText: 2", profile);
             Assert.Contains("Statistics/bestWeaponNameText: : MK18", profile);
-            game.Run("click CloseButton");
-
-            // The name popup saves what is typed; the heading shows its first word; an empty entry changes nothing.
-            game.Run("press EnterNamePopup.OpenPopup", "wait 1", "type editBox Rambo Junior", "click okBtn");
-            Assert.Equal("Rambo Junior", Data.playerProfile.playerName);
-            game.Run("type editBox ", "click okBtn");
-            Assert.Equal("Rambo Junior", Data.playerProfile.playerName);
-            string named = game.Run("screen");
-            Assert.True(named.Contains("mainMenuHeading/playerName: RAMBO"), named);
             AssertNoNewExceptions();
         }
 
@@ -139,6 +130,8 @@ namespace MazeMilitia.Tests
             // A second login is the same player's: the reward is not paid again.
             string again = game.Run("press MainmenuHeading.OnProfileSelectButtonPressed", "wait 1", "click FacebookConnectButton", "wait 6", "screen");
             Assert.DoesNotContain("diamondYouReceived", again);
+            // The cloud save brings back what changed after the first login: the reward's diamonds.
+            Assert.Equal(5, Data.Diamond);
             AssertNoNewExceptions();
         }
 

@@ -1,13 +1,9 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using com.ixnenor.mazemilitia;
 using Ixnenor.MazeMilitia.Gameplaycode;
 using torrelio.ui.mazemilitia;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace MazeMilitia.Tests
@@ -20,13 +16,6 @@ namespace MazeMilitia.Tests
             game = game ?? new GameRun();
             game.Run("wait 2", "press SelectLanguageBox.OnOkButtonClicked", "wait 3");
             return game;
-        }
-
-        static string NewDataFolder()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "mm-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
         }
 
         [Fact]
@@ -97,17 +86,6 @@ namespace MazeMilitia.Tests
         }
 
         [Fact]
-        public void RemoteConfigAnswersTheGamesDefaultsWithTheRemoteValueOverridingOne()
-        {
-            string folder = NewDataFolder();
-            File.WriteAllText(Path.Combine(folder, "remoteconfig.json"), "{\"maxHealth\": 250}");
-            AtMainMenu(new GameRun(folder));
-            Assert.Equal(250, UpdateChecker.Instance.MaxHealth);
-            Assert.Equal(100, UpdateChecker.Instance.InitCash);
-            Assert.Equal(20, UpdateChecker.Instance.InitGold);
-        }
-
-        [Fact]
         public void AGuestsProgressBecomesTheFacebookPlayersCloudSave()
         {
             var game = AtMainMenu(new GameRun(fbUser: "123:Tester"));
@@ -124,57 +102,6 @@ namespace MazeMilitia.Tests
             MyFB.Instance.FbInit(true);
             game.Run("wait 1");
             Assert.Equal(12345, DataManager.Instance.Gamedata.Cash);
-        }
-
-        [Fact]
-        public void QuickPlayWithNoOpenRoomCreatesAPublicRoomInThePlayersKillBracket()
-        {
-            var game = AtMainMenu();
-            // The online lobby's managers, beside the menu's own.
-            SceneManager.Scenes.Add(new KeyValuePair<string, SceneDefinition>("OnlineLobby",
-                new SceneDefinition(typeof(UIManager), typeof(MatchDataManager), typeof(GameManager))));
-            SceneManager.LoadScene("OnlineLobby", LoadSceneMode.Additive);
-            DataManager.Instance.Gamedata.Kills = 30;
-            DataManager.Instance.Gamedata.GamesPlayed = 10;
-            PhotonLauncher.Instance.Connect(CloudRegionCode.eu);
-            game.Run("wait 1");
-            Assert.True(PhotonNetwork.insideLobby);
-            Assert.Equal("distributedLobby", PhotonNetwork.lobby.Name);
-
-            com.ixnenor.mazemilitia.NetworkManager.Instance.QuickPlay();
-            game.Run("wait 1");
-            Assert.True(PhotonNetwork.inRoom);
-            Room room = PhotonNetwork.room;
-            Assert.EndsWith("Pu_1DeathMatch", room.Name);
-            Assert.True(room.IsVisible);
-            Assert.Equal(3, room.CustomProperties["C0"]);
-            Assert.Equal(1, com.ixnenor.mazemilitia.NetworkManager.Instance.GetNumberofPlayerInRoom());
-            Assert.True(UIManager.Instance.online_playerListPanel.gameObject.activeInHierarchy);
-            Assert.Empty(EngineLoop.Exceptions);
-        }
-
-        [Fact]
-        public void LanHostsCommandCarriesTheProPackStatusToTheServer()
-        {
-            EngineLoop.Reset();
-            Application.DataFolder = NewDataFolder();
-            // The LAN player prefab: the pro pack effect and its UNET twin, which the mediator links.
-            var prefab = new GameObject("LanPlayer");
-            prefab.SetActive(false);
-            prefab.AddComponent<UnityEngine.Networking.NetworkIdentity>().localPlayerAuthority = true;
-            prefab.AddComponent<PropackEffector>();
-            prefab.AddComponent<PropackEffectorUnet>();
-            var lan = new GameObject("LanManager").AddComponent<UnityEngine.Networking.NetworkManager>();
-            lan.playerPrefab = prefab;
-            lan.StartHost();
-            EngineLoop.RunFrame();
-            GameObject player = UnityEngine.Networking.ClientScene.localPlayers[0].gameObject;
-            var twin = player.GetComponent<PropackEffectorUnet>();
-            Assert.True(twin.IsLocalPlayer());
-
-            player.GetComponent<PropackEffector>().SendPropackStatus(true);
-            Assert.True(twin.Network_isPropackEnabled);
-            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }

@@ -124,7 +124,7 @@ namespace MazeMilitia.Tests
             Assert.Equal(home, aim.transform.position);
             Assert.Equal(home, hudAim.position);
             Assert.Equal(1f, hudAim.localScale.x);
-            Assert.DoesNotContain(EngineLoop.Exceptions, e => e.ToString().Contains("CustomHUD"));
+            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }
