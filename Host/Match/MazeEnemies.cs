@@ -19,7 +19,9 @@ namespace MazeMilitia.Host
                 {
                     Setup = e =>
                     {
+                        // Each enemy is a root of its own (the pool does not reparent it), tagged "Enemy".
                         var body = e.Get<CapsuleCollider>();
+                        body.gameObject.tag = "Enemy";
                         body.center = new Vector3(0, 1, 0); body.height = 2; body.radius = 0.5f;
                     }
                 };
@@ -34,6 +36,7 @@ namespace MazeMilitia.Host
             GameObject poolObject = EditorValues.Child(enemies.gameObject, "EnemyPool");
             poolObject.SetActive(false);
             var pool = poolObject.AddComponent<SpawnPool>();
+            pool.dontReparent = true;
             pool._perPrefabPoolOptions.Add(new PrefabPool(Resources.Load<Transform>("Enemy")) { preloadAmount = enemies.noOfEnemiesToSpawn });
             poolObject.SetActive(true);
         }

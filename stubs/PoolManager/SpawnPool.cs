@@ -11,12 +11,15 @@ namespace PathologicalGames
         public string poolName = "";
         /// The prefab pools set up in the editor; made and preloaded when the pool wakes.
         public List<PrefabPool> _perPrefabPoolOptions = new List<PrefabPool>();
+        /// When set, a spawn with no parent given is a root of its own instead of a child of the pool's group.
+        public bool dontReparent;
 
         /// The prefab pools by prefab name.
         public readonly Dictionary<string, PrefabPool> prefabPools = new Dictionary<string, PrefabPool>();
         readonly List<PrefabPool> all = new List<PrefabPool>();
 
         public Transform group { get { return transform; } }
+        Transform Group { get { return dontReparent ? null : group; } }
 
         void Awake()
         {
@@ -57,7 +60,7 @@ namespace PathologicalGames
 
         Transform Spawn(Transform prefab, Vector3? pos, Quaternion? rot, Transform parent)
         {
-            return PoolOf(prefab).SpawnInstance(pos, rot, parent != null ? parent : group);
+            return PoolOf(prefab).SpawnInstance(pos, rot, parent != null ? parent : Group);
         }
 
         public Transform Spawn(Transform prefab) { return Spawn(prefab, null, null, null); }
@@ -74,7 +77,7 @@ namespace PathologicalGames
                 Debug.LogError("SpawnPool " + poolName + ": no prefab pool for " + prefabName);
                 return null;
             }
-            return p.SpawnInstance(pos, rot, group);
+            return p.SpawnInstance(pos, rot, Group);
         }
 
         /// Deactivates the instance and keeps it for reuse; it stays where it is in the hierarchy.

@@ -36,12 +36,15 @@ namespace MazeMilitia.Tests
             Assert.Equal(4, enemies.Length);
             Assert.All(enemies, e => Assert.Contains(wayPoints, w => w.position == e.transform.position));
 
-            // A shot that kills, as raycastfire sends it to the root of what it hit.
+            // The enemy steps up three metres in front of the player, whose shot kills it: the kill is the player's.
             EnemyHealth shot = enemies[0];
-            shot.gameObject.SendMessage("Damage", new DamageParameters { damage = 100, damageType = DamageParameters.DamageType.projectile });
-            game.Run("wait 1");
+            Transform player = GameManager.Instance.LocalPlayer.transform;
+            shot.transform.position = player.position + player.forward * 3;
+            string feed = game.Run("press WeaponsInputTrigger.OnFirePressed", "wait 1", "screen");
 
             Assert.False(shot.gameObject.activeSelf);
+            Assert.Contains("KillFeed/Rows/DeadInformation001/victimPlayerNameText: " + shot.name, feed);
+            Assert.Equal(1, DataManager.Instance.Gamedata.Kills);
             EnemyHealth[] after = Object.FindObjectsOfType<EnemyHealth>();
             Assert.Equal(4, after.Length);
             EnemyHealth sent = after.Single(e => !enemies.Contains(e));

@@ -5,7 +5,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 {
     /// <summary>
     /// The health of a pooled enemy. Hits arrive as "Damage" messages on the enemy's root. At
-    /// zero health the enemy stops fighting, EnemyManager shrinks it back into its pool, and
+    /// zero health the enemy stops fighting, the player whose hit killed it is credited with the
+    /// kill and the kill feed shows it, EnemyManager shrinks it back into its pool, and
     /// enemyKilled tells EnemyManager to send a new one. Each spawn starts at full health.
     /// </summary>
     public class EnemyHealth : MonoBehaviour
@@ -28,16 +29,22 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             _health -= damageParameters.damage;
             if (_health <= 0f)
             {
-                Die();
+                Die(damageParameters.originalSource);
             }
         }
 
-        private void Die()
+        private void Die(Transform source)
         {
             _isDead = true;
             if (_enemyAI != null)
             {
                 _enemyAI.enabled = false;
+            }
+            PlayerManager shooter = source != null ? source.GetComponent<PlayerManager>() : null;
+            if (shooter != null)
+            {
+                shooter.YouKilledEnemy(transform);
+                shooter.OnOnePlayerDied(name, shooter.playerId.PlayerName, shooter.weaponManager.currentWeaponName, false);
             }
             if (EnemyManager.Instance)
             {
