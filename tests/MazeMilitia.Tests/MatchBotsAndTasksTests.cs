@@ -50,6 +50,11 @@ namespace MazeMilitia.Tests
             EnemyHealth sent = after.Single(e => !enemies.Contains(e));
             Assert.Contains(wayPoints, w => w.position == sent.transform.position);
             Assert.Equal(Vector3.one, shot.transform.localScale);
+
+            // An enemy at the player's side strikes until the player dies, and the respawn screen opens.
+            after[0].transform.position = player.position + player.right * 1.5f;
+            string dead = game.Run("wait 25", "screen");
+            Assert.Contains("panel RespawningUIPanel", dead);
             Assert.DoesNotContain(EngineLoop.Exceptions, e => e.ToString().Contains("Enemy"));
         }
 

@@ -46,11 +46,12 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             else if (Time.time >= _nextAttackTime)
             {
                 _nextAttackTime = Time.time + attackInterval;
+                // No source: PlayerHealth credits a kill to its shooter as a registered player, which an
+                // enemy is not, so the player stays its own last shooter.
                 _target.Damage(new DamageParameters
                 {
                     damage = attackDamage,
-                    damageType = DamageParameters.DamageType.melee,
-                    originalSource = transform
+                    damageType = DamageParameters.DamageType.melee
                 });
             }
         }
