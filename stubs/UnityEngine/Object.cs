@@ -118,38 +118,40 @@ namespace UnityEngine
             foreach (FieldInfo f in InstanceFields(src.GetType()))
             {
                 if (f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(MonoBehaviour)) continue;
+                // Unity's Instantiate copies only the serialized fields of a game script: the others keep the values the copy was
+                // made with. The stand-ins' own components keep all theirs, which stand for what the engine serializes.
+                if (src.GetType().Assembly != typeof(Object).Assembly && !SceneBuilder.IsSerialized(f)) continue;
                 // Unity serializes no field of a plain class that is not [Serializable]: the copy keeps its own new one.
                 Type ft = f.FieldType;
                 if (ft.IsClass && !ft.IsAbstract && !ft.IsSerializable && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft)
                     && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(IEnumerable).IsAssignableFrom(ft) && f.GetValue(dst) != null) continue;
-                f.SetValue(dst, CopyValue(f.GetValue(src), map, SceneBuilder.IsSerialized(f)));
+                f.SetValue(dst, CopyValue(f.GetValue(src), map));
             }
         }
 
-        static object CopyValue(object v, Dictionary<object, object> map, bool serialized)
+        static object CopyValue(object v, Dictionary<object, object> map)
         {
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : v;
-            if (!serialized) return v;
             Type t = v.GetType();
             if (t.IsArray)
             {
                 var a = (Array)v;
                 var c = Array.CreateInstance(t.GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++) c.SetValue(CopyValue(a.GetValue(i), map, true), i);
+                for (int i = 0; i < a.Length; i++) c.SetValue(CopyValue(a.GetValue(i), map), i);
                 return c;
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var l = (IList)Activator.CreateInstance(t);
-                foreach (object e in (IList)v) l.Add(CopyValue(e, map, true));
+                foreach (object e in (IList)v) l.Add(CopyValue(e, map));
                 return l;
             }
             if (!t.IsValueType && t != typeof(string) && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
             {
                 object c = Activator.CreateInstance(t);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    f.SetValue(c, CopyValue(f.GetValue(v), map, true));
+                    f.SetValue(c, CopyValue(f.GetValue(v), map));
                 return c;
             }
             return v;

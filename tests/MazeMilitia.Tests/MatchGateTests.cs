@@ -52,6 +52,8 @@ namespace MazeMilitia.Tests
             Assert.Contains("panel ScoreboardPanel at Canvas/scoreboardPanel", board);
             Assert.Contains("scoreboardPanel/rewardXpText: 400", board);
             Assert.Contains("killsText: 2", board);
+            // Both kills in one life make the player's double kill; each target keeps its own counters.
+            Assert.Equal(new[] { "1", "0", "0" }, board.Split('\n').Where(l => l.Contains("/doubleKill: ")).Select(l => l.Split(": ")[1].Trim()));
             Assert.Equal(2, DataManager.Instance.Gamedata.Level);
             Assert.Equal(20, DataManager.Instance.Gamedata.Experience);
             Assert.True(MainMenuManager.Instance.scoreboardPanel.levelUpPopup.activeSelf);
