@@ -94,7 +94,10 @@ namespace UnityEngine.SceneManagement
         static void Unload(Scene scene)
         {
             if (!scene.isLoaded) return;
-            foreach (GameObject go in scene.GetRootGameObjects()) go.DestroyNow();
+            GameObject[] roots = scene.GetRootGameObjects();
+            // Unity disables every object of the unloading scene before it destroys any.
+            foreach (GameObject go in roots) if (go.activeInHierarchy) go.Deactivate();
+            foreach (GameObject go in roots) go.DestroyNow();
             loaded.RemoveAll(s => s.handle == scene.handle);
             if (active.handle == scene.handle) active = loaded.FirstOrDefault();
             sceneUnloaded?.Invoke(scene);

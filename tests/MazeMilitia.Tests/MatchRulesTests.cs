@@ -65,6 +65,8 @@ namespace MazeMilitia.Tests
         public void ThePauseMenuContinuesOpensTheSettingsAndLeavesTheMatchForTheMenu()
         {
             var game = StartBattle();
+            // A kill leaves a row in the kill feed, which goes back to its pool as the match is left.
+            ShootTheFirstTarget(game);
             Assert.Contains("panel OptionMenuPanel at Canvas/PauseMenu", game.Run("click PauseButton", "screen"));
             Assert.DoesNotContain("PauseMenu", game.Run("click ContinueButton", "screen"));
             Assert.Contains("panel SettingScript", game.Run("click PauseButton", "click SettingsButton", "wait 1", "screen"));
