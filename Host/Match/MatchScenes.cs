@@ -84,7 +84,8 @@ namespace MazeMilitia.Host
             };
         }
 
-        /// A maze's spawn points, one metre above the floor and eight apart along its length, and its gate at the far end.
+        /// A maze's spawn points, one metre above the floor and eight apart along its length, its gate at the far end, and
+        /// its floor.
         static void MazeLayout(Maze maze, string name, int spawnPoints)
         {
             maze.mazeName = name;
@@ -101,6 +102,9 @@ namespace MazeMilitia.Host
             gate.GetComponent<GateController>().door = EditorValues.Child(gate, "Door");
             maze.gate = gate.transform;
             maze.gate.localPosition = new Vector3(0, 0, spawnPoints * 8 + 8);
+            // The ground a thrown grenade lands on.
+            var floor = EditorValues.Child(maze.gameObject, "Floor", typeof(BoxCollider)).GetComponent<BoxCollider>();
+            floor.center = new Vector3(0, -0.5f, 0); floor.size = new Vector3(200, 1, 200);
         }
 
         /// What the player prefab's author set: the body and head colliders, and a revolver in hand (clip 6, 4 in
@@ -131,6 +135,8 @@ namespace MazeMilitia.Host
             head.transform.SetParent(player.transform, false);
             head.transform.localPosition = new Vector3(0, 1.8f, 0);
             head.GetComponent<SphereCollider>().radius = 0.2f;
+            // The head's body goes with the animated character: the ragdoll's own body is the hips'.
+            head.GetComponent<Rigidbody>().isKinematic = true;
             b.Get<PlayerBoneColliderManager>().boneColliders.Add(head.GetComponent<SphereCollider>());
             // The outfits the model carries, shown when worn: a new player's and the one with a perk.
             var config = b.Get<PlayerConfig>();
@@ -140,7 +146,7 @@ namespace MazeMilitia.Host
                 renderer.gameObject.SetActive(false);
                 config.bodyItems.Add(new PlayerItem { itemId = id, item = renderer });
             }
-            b.Get<RagdollController>().bodies.Add(head.GetComponent<Rigidbody>());
+            b.Get<RagdollController>().bodies.Add(EditorValues.Child(player.gameObject, "Hips", typeof(Rigidbody)).GetComponent<Rigidbody>());
             // A hit's arrow on the HUD, pointing to the shooter: the pool copies the hidden pivot, its child the picture.
             GameObject arrow = player.playerUiManager.damageHud.referenceImage;
             EditorValues.Child(arrow, "Arrow", typeof(UnityEngine.UI.Image));

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine (physics: not simulated; queries test collider bounds, triggers by overlap).
+// Stand-in for UnityEngine (physics: bodies move by velocity and gravity, with no collision response; queries test
+// collider bounds, triggers by overlap).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +10,21 @@ namespace UnityEngine
     {
         const int IgnoreRaycastLayer = 1 << 2, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
 
-        internal static void Step() { StepContacts(); }
+        internal static void Step() { MoveBodies(); StepContacts(); }
+
+        // An awake, non-kinematic body moves by its velocity, which gravity pulls down; nothing but the game's own answer to
+        // its contacts stops it. A body is found through its colliders: one with none touches nothing.
+        static void MoveBodies()
+        {
+            var moved = new HashSet<Rigidbody>();
+            foreach (Collider c in LiveColliders())
+            {
+                Rigidbody r = c.attachedRigidbody;
+                if (r == null || r.isKinematic || r.IsSleeping() || !moved.Add(r)) continue;
+                if (r.useGravity) r.velocity += new Vector3(0f, -9.81f, 0f) * Time.deltaTime;
+                r.position += r.velocity * Time.deltaTime;
+            }
+        }
 
         // Every enabled collider on an active, live GameObject, in hierarchy order.
         internal static List<Collider> LiveColliders()

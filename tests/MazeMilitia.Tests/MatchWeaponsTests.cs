@@ -65,6 +65,11 @@ namespace MazeMilitia.Tests
             Assert.Contains("FragGrenadeButton/fragGranadeText: 4", screen);
             // The grenade flies from the player's hand, credited to its thrower.
             Assert.Contains(Object.FindObjectsOfType<rocket>(), g => g.owner == Local.gameObject && g.gameObject.activeInHierarchy);
+            // It lands some metres ahead and explodes, hurting the first target within its radius.
+            PlayerManager target = GameManager.Instance.playerList.Values.Where(p => p.IsAI).OrderBy(p => p.transform.position.z).First();
+            game.Run("wait 1");
+            Assert.Empty(Object.FindObjectsOfType<rocket>());
+            Assert.True(target.playerHealth.Health < 100f);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
