@@ -2,6 +2,8 @@
 // player prefab PrefabManager rewires for offline, AI, online and LAN play, its guns' models and pickups, and the
 // mazes by name. Only what the jobs need of what the scenes' and prefabs' author set in the editor.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using torrelio.ui.mazemilitia;
 using Ixnenor.MazeMilitia.Gameplaycode;
@@ -55,9 +57,9 @@ namespace MazeMilitia.Host
                 Setup = PlayerPrefab
             };
             // Each gun the player holds: its model (GunPrefabInstantiator) and the pickup it drops (GunPickupManager).
-            foreach (string gun in HeldGuns)
+            foreach (string gun in EquippableGuns().Select(w => w.name))
             {
-                bool magazine = gun != "357Magnum";
+                bool magazine = !gun.EndsWith("357Magnum");
                 Resources.Prefabs[gun + "Prefab"] = new SceneDefinition(typeof(GunData), typeof(Animation))
                 {
                     Setup = b => GunModel(b, magazine)
@@ -159,32 +161,41 @@ namespace MazeMilitia.Host
             reach.isTrigger = true; reach.center = body.center; reach.radius = 0.5f;
             player.playerCollisionResponse = detector;
 
-            // The equipped primary and secondary of a new player, and the revolver.
-            var p26 = Gun<machinegunThirdPerson>(b, "P26", 1, new Vector3(0, 0.6f, 0));
-            p26.weaponfirer = p26.GetComponent<raycastfire>();
-            p26.clipSize = 30; p26.currentammo = 30; p26.ammo = 120; p26.range = 100; p26.damage = 100;
-            p26.recoilCamera = p26.muzzle = p26.shellPos = p26.transform;
-            p26.shell = Shell(p26.gameObject);
-            p26.gunClipTransform = EditorValues.Child(p26.gameObject, "HandClip").transform;
-            p26.inventory = b.Get<weaponselector>(); p26.playercontrol = b.Get<playercontroller>();
-            p26.thirdPersonAnimationController = b.Get<ThirdPersonAnimationController>();
-            p26.fireAnim = new AnimationClip { name = "fire" };
-            p26.reloadAnim = new AnimationClip { name = "reload" };
-            p26.reload2Anim = new AnimationClip { name = "reload2" };
+            // Every gun the catalogue lets a player equip: the revolvers as the 357 Magnum, any other primary as the P26 a
+            // new player starts with (clip 30, 120 in reserve), any other secondary as the Glock 19 (clip 15, 85 in reserve).
+            var firers = new List<raycastfire>();
+            foreach (WeaponUpgradeData data in EquippableGuns())
+            {
+                bool primary = data.weaponCategory == WeaponCategory.Primary;
+                WeaponCommonProperties held;
+                if (data.name.EndsWith("357Magnum")) held = Revolver(b, data);
+                else
+                {
+                    var gun = Gun<machinegunThirdPerson>(b, data.name, data.weaponId, new Vector3(0, 0.6f, 0));
+                    gun.weaponfirer = gun.GetComponent<raycastfire>();
+                    gun.clipSize = gun.currentammo = primary ? 30 : 15; gun.ammo = primary ? 120 : 85;
+                    gun.range = primary ? 100 : 60; gun.damage = primary ? 100 : 150;
+                    gun.recoilCamera = gun.muzzle = gun.shellPos = gun.transform;
+                    gun.shell = Shell(gun.gameObject);
+                    gun.gunClipTransform = EditorValues.Child(gun.gameObject, "HandClip").transform;
+                    gun.inventory = b.Get<weaponselector>(); gun.playercontrol = b.Get<playercontroller>();
+                    gun.thirdPersonAnimationController = b.Get<ThirdPersonAnimationController>();
+                    gun.fireAnim = new AnimationClip { name = "fire" };
+                    gun.reloadAnim = new AnimationClip { name = "reload" };
+                    gun.reload2Anim = new AnimationClip { name = "reload2" };
+                    gun.grenadethrower = GrenadeThrower(gun.gameObject);
+                    held = gun.GetComponent<WeaponCommonProperties>();
+                }
+                firers.Add(held.GetComponent<raycastfire>());
+            }
+            b.Get<PlayerInjector>().raycastfirer = firers.ToArray();
+            RemoteC4(b);
+        }
 
-            var glock = Gun<machinegunThirdPerson>(b, "Glock19", 24, new Vector3(0, 0.6f, 0));
-            glock.weaponfirer = glock.GetComponent<raycastfire>();
-            glock.clipSize = 15; glock.currentammo = 15; glock.ammo = 85; glock.range = 60; glock.damage = 150;
-            glock.recoilCamera = glock.muzzle = glock.shellPos = glock.transform;
-            glock.shell = Shell(glock.gameObject);
-            glock.gunClipTransform = EditorValues.Child(glock.gameObject, "HandClip").transform;
-            glock.inventory = b.Get<weaponselector>(); glock.playercontrol = b.Get<playercontroller>();
-            glock.thirdPersonAnimationController = b.Get<ThirdPersonAnimationController>();
-            glock.fireAnim = new AnimationClip { name = "fire" };
-            glock.reloadAnim = new AnimationClip { name = "reload" };
-            glock.reload2Anim = new AnimationClip { name = "reload2" };
-
-            var revolver = Gun<revolverThirdPerson>(b, "357Magnum", 27, new Vector3(0, 0.6f, 0));
+        /// A revolver (clip 6, 4 in reserve, 400 damage a shot).
+        static WeaponCommonProperties Revolver(SceneBuilder b, WeaponUpgradeData data)
+        {
+            var revolver = Gun<revolverThirdPerson>(b, data.name, data.weaponId, new Vector3(0, 0.6f, 0));
             revolver.weaponfirer = revolver.GetComponent<raycastfire>();
             revolver.recoilCamera = revolver.muzzle = revolver.shellPos = revolver.transform;
             revolver.shell = Shell(revolver.gameObject);
@@ -198,14 +209,16 @@ namespace MazeMilitia.Host
             revolver.reloadlastAnim = new AnimationClip { name = "reloadlast" };
             revolver.readyAnim = new AnimationClip { name = "ready" };
             revolver.hideAnim = new AnimationClip { name = "hide" };
-            p26.grenadethrower = GrenadeThrower(p26.gameObject);
-            glock.grenadethrower = GrenadeThrower(glock.gameObject);
             revolver.grenadethrower = GrenadeThrower(revolver.gameObject);
-            b.Get<PlayerInjector>().raycastfirer = new[] { p26.weaponfirer, glock.weaponfirer, revolver.weaponfirer };
-            RemoteC4(b);
+            return revolver.GetComponent<WeaponCommonProperties>();
         }
 
-        static readonly string[] HeldGuns = { "P26", "Glock19", "357Magnum" };
+        /// The primary and secondary guns of the weapon catalogue.
+        static IEnumerable<WeaponUpgradeData> EquippableGuns()
+        {
+            return Resources.Load<WeaponUpgradeDataHolder>("WeaponUpgradeDataHolder").weaponUpgradeDataList
+                .Where(w => w.weaponCategory == WeaponCategory.Primary || w.weaponCategory == WeaponCategory.Secondary);
+        }
 
         /// A gun the player holds: a hidden child with its common properties, its script, its ray and its model.
         static T Gun<T>(SceneBuilder b, string name, int id, Vector3 position) where T : Component

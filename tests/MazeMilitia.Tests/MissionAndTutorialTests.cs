@@ -150,6 +150,10 @@ namespace MazeMilitia.Tests
             Assert.Contains("clicked PlayButton", game.Run("click PlayButton", "wait 1"));
             Assert.Equal(new[] { 1, 2 }, new[] { PlayerPrefs.GetInt("Tutorial"), PlayerPrefs.GetInt("NewTutorial") });
             Assert.True(MainMenuManager.Instance.isFromMission);
+            // The match puts the equipped MK18 in the player's hands, with its ammo shown.
+            string match = game.Run("wait 20", "screen");
+            Assert.Equal("MK18", GameManager.Instance.LocalPlayer.weaponManager.currentWeaponName);
+            Assert.Contains("gunStatus/currentGunAmmoText: 30/120", match);
             Assert.Contains("no button BattleButton", game.Restart().Run("wait 8", "click BattleButton"));
         }
     }

@@ -145,8 +145,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         #region Initialization
 
         /// <summary>
-        /// The local player is known: its weapons take input, get the upgrade levels and grenades
-        /// the save holds, and the equipped primary gun is taken.
+        /// The local player is known: its weapons take input, get the upgrade levels, grenades and
+        /// equipped pair the save holds, and the equipped primary gun is taken.
         /// </summary>
         public void Initialization()
         {
@@ -165,6 +165,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             }
 
             weaponselector.InitializeLocalGrenades();
+            // A match starts from the pair the save holds now, not one read in an earlier match.
+            if (torrelio.ui.mazemilitia.DataManager.Instance != null)
+            {
+                WeaponSetManager.Instance.Initialize();
+            }
             TakeEquippedGun();
         }
 
