@@ -19,6 +19,7 @@ namespace MazeMilitia.Tests
 
             string placed = game.Run("click RemoteC4Button", "wait 1", "screen");
             Assert.Contains("RemoteC4Button/remoterText: 2", placed);
+            Assert.Equal(2, torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.ammoCount["RemoteC4"]);
             Assert.Contains("panel remotebomb at SpawnPool/RemoteBomb", placed);
             remotebomb bomb = Object.FindObjectsOfType<remotebomb>().Single(b => b.gameObject.activeInHierarchy);
             Assert.Same(Local.gameObject, bomb.owner);

@@ -70,6 +70,10 @@ namespace MazeMilitia.Tests
             game.Run("wait 1");
             Assert.Empty(Object.FindObjectsOfType<rocket>());
             Assert.True(target.playerHealth.Health < 100f);
+
+            // The next throw counts down from there, on the button and in the save.
+            Assert.Contains("FragGrenadeButton/fragGranadeText: 3", game.Run("click FragGrenadeButton", "wait 0.2", "screen"));
+            Assert.Equal(3, DataManager.Instance.Gamedata.ammoCount["FragGrenade"]);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }

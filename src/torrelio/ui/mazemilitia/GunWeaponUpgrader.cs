@@ -28,14 +28,18 @@ namespace torrelio.ui.mazemilitia
         }
 
         /// <summary>
-        /// A weapon with no saved ammo count has its default ammo, and one with no saved level is
-        /// at level 0.
+        /// A weapon with no saved ammo count is given its default ammo, stored so that what is spent
+        /// counts down from it; one with no saved level is at level 0.
         /// </summary>
         public void LoadData()
         {
             GameData gamedata = DataManager.Instance.Gamedata;
             upgradeLevel = gamedata.upgradeLevel[weaponName];
-            ammo = gamedata.ammoCount.Contains(weaponName) ? gamedata.ammoCount[weaponName] : ammoParameters.defaultAmmo;
+            if (!gamedata.ammoCount.Contains(weaponName))
+            {
+                gamedata.ammoCount.AddOrUpdate(weaponName, ammoParameters.defaultAmmo);
+            }
+            ammo = gamedata.ammoCount[weaponName];
         }
 
         /// <summary>
