@@ -35,6 +35,12 @@ namespace MazeMilitia.Tests
             EnemyHealth[] enemies = Object.FindObjectsOfType<EnemyHealth>();
             Assert.Equal(4, enemies.Length);
             Assert.All(enemies, e => Assert.Contains(wayPoints, w => w.position == e.transform.position));
+            // With the enemies standing, walking into the gate wins nothing; back at the start.
+            PlayerManager local = GameManager.Instance.LocalPlayer;
+            game.Run("axis Vertical 1", "wait 7", "axis Vertical 0", "wait 0.1");
+            Assert.True(local.transform.position.z > 40);
+            Assert.False(local.HasWonRound());
+            local.ResetPlayerPosition(0);
 
             // The enemy steps up three metres in front of the player, whose shot kills it: the kill is the player's.
             EnemyHealth shot = enemies[0];

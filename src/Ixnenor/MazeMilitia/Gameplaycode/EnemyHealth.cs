@@ -19,6 +19,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         private bool _isDead;
         private EnemyAI _enemyAI;
 
+        public bool IsAlive
+        {
+            get { return !_isDead; }
+        }
+
         public void Damage(DamageParameters damageParameters)
         {
             if (_isDead || damageParameters.damage <= 0f)

@@ -223,7 +223,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         /// <summary>
         /// The gate opens only for a player whose opponents are all dead, i.e. when at most one
-        /// player of the match is alive.
+        /// player of the match is alive and none of the maze's enemies is.
         /// </summary>
         public bool IsPlayerAllowedToOpenGate()
         {
@@ -231,6 +231,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             foreach (PlayerManager player in playerList.Values)
             {
                 if (player != null && player.IsAlive())
+                {
+                    alivePlayers++;
+                }
+            }
+            foreach (EnemyHealth enemy in FindObjectsOfType<EnemyHealth>())
+            {
+                if (enemy.IsAlive)
                 {
                     alivePlayers++;
                 }
