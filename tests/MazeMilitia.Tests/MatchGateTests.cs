@@ -56,6 +56,9 @@ namespace MazeMilitia.Tests
             Assert.Equal(new[] { "1", "0", "0" }, board.Split('\n').Where(l => l.Contains("/doubleKill: ")).Select(l => l.Split(": ")[1].Trim()));
             Assert.Equal(2, DataManager.Instance.Gamedata.Level);
             Assert.Equal(20, DataManager.Instance.Gamedata.Experience);
+            // A game played and won, and one towards the diamond offer.
+            Assert.Equal(new[] { 1, 1, 1 }, new[] { DataManager.Instance.Gamedata.GamesPlayed, DataManager.Instance.Gamedata.Victories,
+                PlayerPrefs.GetInt("gamesForBonus") });
             Assert.True(MainMenuManager.Instance.scoreboardPanel.levelUpPopup.activeSelf);
             Assert.Empty(EngineLoop.Exceptions);
         }

@@ -53,6 +53,8 @@ namespace MazeMilitia.Tests
             Assert.Contains("scoreboardPanel/rewardXpText: 240", board);
             Assert.Equal(240, GameSave.Instance.Gamedata.Experience);
             Assert.Equal(250, GameSave.Instance.Gamedata.Cash);
+            // A game played, not won at the gate.
+            Assert.Equal(new[] { 1, 0 }, new[] { GameSave.Instance.Gamedata.GamesPlayed, GameSave.Instance.Gamedata.Victories });
 
             string doubled = game.Run("click TwoXClaimButton", "wait 1", "screen");
             Assert.Contains("scoreboardPanel/rewardXpText: 480", doubled);

@@ -516,6 +516,17 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             }
 
             bool isWinner = IsLocalPlayerWinner();
+            // The match counts as a game played (and, won, a victory) in the profile, and towards the diamond offer
+            // that comes every ten games.
+            if (DataManager.Instance != null)
+            {
+                DataManager.Instance.Gamedata.GamesPlayed++;
+                if (isWinner)
+                {
+                    DataManager.Instance.Gamedata.Victories++;
+                }
+                PlayerPrefs.SetInt("gamesForBonus", PlayerPrefs.GetInt("gamesForBonus", 0) + 1);
+            }
             if (winMission != null)
             {
                 winMission(isWinner);
