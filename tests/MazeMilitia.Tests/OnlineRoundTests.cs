@@ -30,6 +30,17 @@ namespace MazeMilitia.Tests
             // Nothing sets a global rank, so the board goes straight to its restart countdown.
             Assert.False(MainMenuManager.Instance.globalRank.gameObject.activeSelf);
             Assert.Contains("scoreboardPanel/RestartCountdown/gameRestartText: 00:", board);
+            // The room's round time followed the clock to its end, which hid the room, and the room counts the round.
+            Room room = PhotonNetwork.room;
+            Assert.Equal(0, room.CustomProperties["RT"]);
+            Assert.False(room.IsVisible);
+            Assert.Equal(1, room.CustomProperties["RP"]);
+
+            // After the second round in a row the player leaves the room and is offered to play again.
+            string again = game.Run("wait 350", "screen");
+            Assert.False(PhotonNetwork.inRoom);
+            Assert.True(MainMenuManager.Instance.scoreboardPanel.playAgainButton.gameObject.activeInHierarchy);
+            Assert.DoesNotContain("RestartCountdown", again);
         }
     }
 }

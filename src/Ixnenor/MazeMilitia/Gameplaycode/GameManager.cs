@@ -456,6 +456,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 yield return Timing.WaitForSeconds(1f);
                 secondsRemainingInRound--;
+                // The online room's round time follows the match's clock; a quick room hides near its end.
+                if (com.ixnenor.mazemilitia.NetworkManager.Instance != null)
+                {
+                    com.ixnenor.mazemilitia.NetworkManager.Instance.UpdateRoundTime(TimeSpan.FromSeconds(secondsRemainingInRound));
+                }
             }
 
             OnRoundLimitReached();
@@ -513,6 +518,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             if (MissionsManager.Instance)
             {
                 MissionsManager.Instance.RoundPlayed();
+            }
+            // The online room counts the rounds played to their results, after which a quick player moves on.
+            if (PhotonNetwork.inRoom && PhotonNetwork.isMasterClient)
+            {
+                PhotonPropertiesHelper.SetNoOfRoundsPlayedProperty(PhotonPropertiesHelper.GetNoOfRoundsPlayedProperty() + 1);
             }
 
             bool isWinner = IsLocalPlayerWinner();

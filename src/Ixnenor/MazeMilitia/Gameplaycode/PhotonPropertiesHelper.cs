@@ -18,12 +18,25 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// </summary>
         public static void SetRoundTimeProperty(int seconds)
         {
+            SetProperty(RoundTimeKey, seconds);
+        }
+
+        /// <summary>
+        /// Stores the rounds played in this room. Outside a room nothing is stored.
+        /// </summary>
+        public static void SetNoOfRoundsPlayedProperty(int rounds)
+        {
+            SetProperty(RoundsPlayedKey, rounds);
+        }
+
+        private static void SetProperty(string key, int value)
+        {
             if (!PhotonNetwork.inRoom)
             {
                 return;
             }
             Hashtable properties = new Hashtable();
-            properties.Add(RoundTimeKey, seconds);
+            properties.Add(key, value);
             PhotonNetwork.room.SetCustomProperties(properties);
         }
 
