@@ -152,6 +152,8 @@ namespace MazeMilitia.Tests
             saw.setOn = true;
             var player = new GameObject("Player", typeof(BoxCollider), typeof(Rigidbody));
             player.tag = "Player";
+            // It stands where it is (no floor holds a falling body here).
+            player.GetComponent<Rigidbody>().isKinematic = true;
 
             EngineLoop.RunSeconds(2.5f);
             Assert.Single(AudioController.Playing, o => o.audioID == "sawimpact");
