@@ -10,14 +10,14 @@ namespace UnityEngine
     {
         const int IgnoreRaycastLayer = 1 << 2, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
 
-        internal static void Step() { MoveBodies(); StepContacts(); }
+        internal static void Step() { List<Collider> live = LiveColliders(); MoveBodies(live); StepContacts(live); }
 
         // An awake, non-kinematic body moves by its velocity, which gravity pulls down; nothing but the game's own answer to
         // its contacts stops it. A body is found through its colliders: one with none touches nothing.
-        static void MoveBodies()
+        static void MoveBodies(List<Collider> live)
         {
             var moved = new HashSet<Rigidbody>();
-            foreach (Collider c in LiveColliders())
+            foreach (Collider c in live)
             {
                 Rigidbody r = c.attachedRigidbody;
                 if (r == null || r.isKinematic || r.IsSleeping() || !moved.Add(r)) continue;

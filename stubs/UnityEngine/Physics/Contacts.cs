@@ -13,9 +13,8 @@ namespace UnityEngine
         // Unity's rule: a pair reports only if one side is on (or under) a Rigidbody or CharacterController.
         static bool Moves(Collider c) { return c.GetComponentInParent<Rigidbody>() != null || c.GetComponentInParent<CharacterController>() != null; }
 
-        static void StepContacts()
+        static void StepContacts(List<Collider> live)
         {
-            List<Collider> live = LiveColliders();
             int n = live.Count;
             var bounds = new Bounds[n];
             var bodies = new Rigidbody[n];
