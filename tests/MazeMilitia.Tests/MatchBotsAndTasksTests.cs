@@ -35,18 +35,32 @@ namespace MazeMilitia.Tests
             EnemyHealth[] enemies = Object.FindObjectsOfType<EnemyHealth>();
             Assert.Equal(4, enemies.Length);
             Assert.All(enemies, e => Assert.Contains(wayPoints, w => w.position == e.transform.position));
+            // With the enemies standing, walking into the gate wins nothing; back at the start.
+            PlayerManager local = GameManager.Instance.LocalPlayer;
+            game.Run("axis Vertical 1", "wait 7", "axis Vertical 0", "wait 0.1");
+            Assert.True(local.transform.position.z > 40);
+            Assert.False(local.HasWonRound());
+            local.ResetPlayerPosition(0);
 
-            // A shot that kills, as raycastfire sends it to the root of what it hit.
+            // The enemy steps up three metres in front of the player, whose shot kills it: the kill is the player's.
             EnemyHealth shot = enemies[0];
-            shot.gameObject.SendMessage("Damage", new DamageParameters { damage = 100, damageType = DamageParameters.DamageType.projectile });
-            game.Run("wait 1");
+            Transform player = GameManager.Instance.LocalPlayer.transform;
+            shot.transform.position = player.position + player.forward * 3;
+            string feed = game.Run("press WeaponsInputTrigger.OnFirePressed", "wait 1", "screen");
 
             Assert.False(shot.gameObject.activeSelf);
+            Assert.Contains("KillFeed/Rows/DeadInformation001/victimPlayerNameText: " + shot.name, feed);
+            Assert.Equal(1, DataManager.Instance.Gamedata.Kills);
             EnemyHealth[] after = Object.FindObjectsOfType<EnemyHealth>();
             Assert.Equal(4, after.Length);
             EnemyHealth sent = after.Single(e => !enemies.Contains(e));
             Assert.Contains(wayPoints, w => w.position == sent.transform.position);
             Assert.Equal(Vector3.one, shot.transform.localScale);
+
+            // An enemy at the player's side strikes until the player dies, and the respawn screen opens.
+            after[0].transform.position = player.position + player.right * 1.5f;
+            string dead = game.Run("wait 25", "screen");
+            Assert.Contains("panel RespawningUIPanel", dead);
             Assert.Empty(EngineLoop.Exceptions);
         }
 

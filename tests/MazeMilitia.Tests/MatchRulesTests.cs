@@ -54,6 +54,8 @@ namespace MazeMilitia.Tests
             Assert.Contains("scoreboardPanel/rewardXpText: 240", board);
             Assert.Equal(240, GameSave.Instance.Gamedata.Experience);
             Assert.Equal(250, GameSave.Instance.Gamedata.Cash);
+            // A game played, not won at the gate.
+            Assert.Equal(new[] { 1, 0 }, new[] { GameSave.Instance.Gamedata.GamesPlayed, GameSave.Instance.Gamedata.Victories });
 
             string doubled = game.Run("click TwoXClaimButton", "wait 1", "screen");
             Assert.Contains("scoreboardPanel/rewardXpText: 480", doubled);
@@ -66,6 +68,8 @@ namespace MazeMilitia.Tests
         public void ThePauseMenuContinuesOpensTheSettingsAndLeavesTheMatchForTheMenu()
         {
             var game = StartBattle();
+            // A kill leaves a row in the kill feed, which goes back to its pool as the match is left.
+            ShootTheFirstTarget(game);
             Assert.Contains("panel OptionMenuPanel at Canvas/PauseMenu", game.Run("click PauseButton", "screen"));
             Assert.DoesNotContain("PauseMenu", game.Run("click ContinueButton", "screen"));
             Assert.Contains("panel SettingScript", game.Run("click PauseButton", "click SettingsButton", "wait 1", "screen"));

@@ -65,6 +65,15 @@ namespace MazeMilitia.Tests
             Assert.Contains("FragGrenadeButton/fragGranadeText: 4", screen);
             // The grenade flies from the player's hand, credited to its thrower.
             Assert.Contains(Object.FindObjectsOfType<rocket>(), g => g.owner == Local.gameObject && g.gameObject.activeInHierarchy);
+            // It lands some metres ahead and explodes, hurting the first target within its radius.
+            PlayerManager target = GameManager.Instance.playerList.Values.Where(p => p.IsAI).OrderBy(p => p.transform.position.z).First();
+            game.Run("wait 1");
+            Assert.Empty(Object.FindObjectsOfType<rocket>());
+            Assert.True(target.playerHealth.Health < 100f);
+
+            // The next throw counts down from there, on the button and in the save.
+            Assert.Contains("FragGrenadeButton/fragGranadeText: 3", game.Run("click FragGrenadeButton", "wait 0.2", "screen"));
+            Assert.Equal(3, DataManager.Instance.Gamedata.ammoCount["FragGrenade"]);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }

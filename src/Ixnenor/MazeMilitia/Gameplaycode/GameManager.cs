@@ -223,7 +223,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         /// <summary>
         /// The gate opens only for a player whose opponents are all dead, i.e. when at most one
-        /// player of the match is alive.
+        /// player of the match is alive and none of the maze's enemies is.
         /// </summary>
         public bool IsPlayerAllowedToOpenGate()
         {
@@ -231,6 +231,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             foreach (PlayerManager player in playerList.Values)
             {
                 if (player != null && player.IsAlive())
+                {
+                    alivePlayers++;
+                }
+            }
+            foreach (EnemyHealth enemy in FindObjectsOfType<EnemyHealth>())
+            {
+                if (enemy.IsAlive)
                 {
                     alivePlayers++;
                 }
@@ -449,6 +456,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 yield return Timing.WaitForSeconds(1f);
                 secondsRemainingInRound--;
+                // The online room's round time follows the match's clock; a quick room hides near its end.
+                if (com.ixnenor.mazemilitia.NetworkManager.Instance != null)
+                {
+                    com.ixnenor.mazemilitia.NetworkManager.Instance.UpdateRoundTime(TimeSpan.FromSeconds(secondsRemainingInRound));
+                }
             }
 
             OnRoundLimitReached();
@@ -507,8 +519,24 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 MissionsManager.Instance.RoundPlayed();
             }
+            // The online room counts the rounds played to their results, after which a quick player moves on.
+            if (PhotonNetwork.inRoom && PhotonNetwork.isMasterClient)
+            {
+                PhotonPropertiesHelper.SetNoOfRoundsPlayedProperty(PhotonPropertiesHelper.GetNoOfRoundsPlayedProperty() + 1);
+            }
 
             bool isWinner = IsLocalPlayerWinner();
+            // The match counts as a game played (and, won, a victory) in the profile, and towards the diamond offer
+            // that comes every ten games.
+            if (DataManager.Instance != null)
+            {
+                DataManager.Instance.Gamedata.GamesPlayed++;
+                if (isWinner)
+                {
+                    DataManager.Instance.Gamedata.Victories++;
+                }
+                PlayerPrefs.SetInt("gamesForBonus", PlayerPrefs.GetInt("gamesForBonus", 0) + 1);
+            }
             if (winMission != null)
             {
                 winMission(isWinner);
