@@ -37,9 +37,11 @@ namespace MazeMilitia.Host
                 var resolutions = hud.transform.parent.gameObject.AddComponent<CanvasResolutions>();
                 resolutions.canvas = hud.transform.parent.gameObject.AddComponent<CanvasScaler>();
             }
-            ItemButton(hud.explosiveMenu, hud.fragGranadeText, "FragGrenadeButton", () => hud.NonLauncherWeaponButtonClicked("FragGrenade"));
-            ItemButton(hud.explosiveMenu, hud.remoterText, "RemoteC4Button", () => hud.NonLauncherWeaponButtonClicked("RemoteC4"));
-            ItemButton(hud.explosiveMenu, hud.pulsepistolText, "PulsePistolButton", () => hud.NonLauncherWeaponButtonClicked("PulsePistol"));
+            foreach (var (count, weapon) in new[] { (hud.fragGranadeText, "FragGrenade"), (hud.remoterText, "RemoteC4"), (hud.pulsepistolText, "PulsePistol") })
+            {
+                Button button = EditorValues.Button(hud.explosiveMenu, weapon + "Button", () => hud.NonLauncherWeaponButtonClicked(weapon));
+                count.transform.SetParent(button.transform, false);
+            }
             hud.addHealthButton.name = "MedkitButton";
             hud.addHealthButton.onClick.AddListener(hud.OnMedKitButtonClicked);
             hud.medkitGreen.transform.SetParent(hud.addHealthButton.transform, false);
@@ -55,12 +57,6 @@ namespace MazeMilitia.Host
             EditorValues.Child(events.inGamePlayEventImage.gameObject, "Name", typeof(Text));
         }
 
-        static void ItemButton(GameObject menu, Text count, string name, UnityEngine.Events.UnityAction onClick)
-        {
-            Button button = EditorValues.Child(menu, name, typeof(Image), typeof(Button)).GetComponent<Button>();
-            button.onClick.AddListener(onClick);
-            count.transform.SetParent(button.transform, false);
-        }
 
         /// The kill feed: the HUD's list and the respawn screen's own, each filled with rows of the shooter, the gun
         /// and the victim, a headshot marked.
@@ -142,12 +138,9 @@ namespace MazeMilitia.Host
 
             DidNotClaimBonusPopup reminder = board.didNotClaimBonusPopup;
             reminder.transform.SetParent(board.transform, false);
-            Button watch = EditorValues.Child(reminder.opportunityPopup, "WatchVideoButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            watch.onClick.AddListener(reminder.OnClaim2xButtonClicked);
-            Button leave = EditorValues.Child(reminder.opportunityPopup, "LeaveButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            leave.onClick.AddListener(reminder.OnLeaveButtonClick);
-            Button close = EditorValues.Child(reminder.afterClaimBonusPopup, "CloseButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            close.onClick.AddListener(reminder.OnCloseButtonClick);
+            EditorValues.Button(reminder.opportunityPopup, "WatchVideoButton", reminder.OnClaim2xButtonClicked);
+            EditorValues.Button(reminder.opportunityPopup, "LeaveButton", reminder.OnLeaveButtonClick);
+            EditorValues.Button(reminder.afterClaimBonusPopup, "CloseButton", reminder.OnCloseButtonClick);
         }
 
         /// The HUD's pause button opens the pause menu: continue, settings, and leaving the match after the
@@ -155,21 +148,15 @@ namespace MazeMilitia.Host
         static void PauseMenu(InGamePlayUi hud, OptionMenuPanel pause)
         {
             pause.name = "PauseMenu";
-            Button open = EditorValues.Child(hud.fullGameplayControls, "PauseButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            open.onClick.AddListener(() => pause.gameObject.SetActive(true));
-            Button resume = EditorValues.Child(pause.gameObject, "ContinueButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            resume.onClick.AddListener(pause.OnContinueButtonClicked);
-            Button settings = EditorValues.Child(pause.gameObject, "SettingsButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            settings.onClick.AddListener(pause.OnSettingsButtonClicked);
-            Button exit = EditorValues.Child(pause.gameObject, "ExitButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            exit.onClick.AddListener(pause.OnExitButtonClicked);
+            EditorValues.Button(hud.fullGameplayControls, "PauseButton", () => pause.gameObject.SetActive(true));
+            EditorValues.Button(pause.gameObject, "ContinueButton", pause.OnContinueButtonClicked);
+            EditorValues.Button(pause.gameObject, "SettingsButton", pause.OnSettingsButtonClicked);
+            EditorValues.Button(pause.gameObject, "ExitButton", pause.OnExitButtonClicked);
             pause.warningPopup.name = "LeaveWarning";
             pause.warningPopup.SetActive(false);
             EditorValues.Child(pause.warningPopup, "Question", typeof(Text)).GetComponent<Text>().text = "LEAVE THE MATCH?";
-            Button yes = EditorValues.Child(pause.warningPopup, "LeaveButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            yes.onClick.AddListener(pause.OnWarningExitButtonClicked);
-            Button no = EditorValues.Child(pause.warningPopup, "StayButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            no.onClick.AddListener(() => pause.warningPopup.SetActive(false));
+            EditorValues.Button(pause.warningPopup, "LeaveButton", pause.OnWarningExitButtonClicked);
+            EditorValues.Button(pause.warningPopup, "StayButton", () => pause.warningPopup.SetActive(false));
         }
     }
 }

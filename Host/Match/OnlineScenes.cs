@@ -40,8 +40,7 @@ namespace MazeMilitia.Host
             ChatPanel chat = menu.chatPanel;
             menu.inGamePlayui.chatButton.onClick.AddListener(() => chat.gameObject.SetActive(true));
             menu.inGameRespawn.chatButton.onClick.AddListener(() => chat.gameObject.SetActive(true));
-            var send = EditorValues.Child(chat.gameObject, "SendButton", typeof(Image), typeof(Button)).GetComponent<Button>();
-            send.onClick.AddListener(chat.SendMessageButtonClicked);
+            EditorValues.Button(chat.gameObject, "SendButton", chat.SendMessageButtonClicked);
             foreach (GameObject prefab in new[] { chat.commanMessagePrefab, chat.broadcastMessagePrefab, chat.myBroadcastMessagePrefab, chat.myMessagePrefab })
             {
                 prefab.SetActive(false);
