@@ -39,7 +39,6 @@ namespace Amazon
 
         internal static bool Offline { get { return Application.internetReachability == NetworkReachability.NotReachable; } }
         internal static void Later(Action a) { EngineLoop.Delay(0f, a); }
-        internal static void WhenOnline(Action a) { whenOnline.Add(a); }
 
         static void Run()
         {

@@ -17,7 +17,6 @@ namespace Amazon.Runtime
 
     public abstract class AmazonWebServiceResponse
     {
-        public HttpStatusCode HttpStatusCode { get; set; } = HttpStatusCode.OK;
     }
 
     public class AmazonServiceResult<TRequest, TResponse> where TRequest : AmazonWebServiceRequest where TResponse : AmazonWebServiceResponse

@@ -20,7 +20,6 @@ namespace Amazon.CognitoSync.SyncManager
         public long SyncCount { get; private set; }
         public DateTime? LastModifiedDate { get; private set; }
         public bool IsModified { get; private set; }
-        public bool IsDeleted { get { return Value == null; } }
     }
 
     public class SyncSuccessEventArgs : EventArgs
@@ -96,16 +95,9 @@ namespace Amazon.CognitoSync.SyncManager
             Save();
         }
 
-        public void Remove(string key) { if (Get(key) != null) Put(key, null); }
-
         public void SynchronizeAsync() { LocalAws.Later(Synchronize); }
 
-        /// Syncs now if the network is reachable, else as soon as it is.
-        public void SynchronizeOnConnectivity()
-        {
-            if (LocalAws.Offline) LocalAws.WhenOnline(Synchronize);
-            else SynchronizeAsync();
-        }
+        ///
 
         internal void Forget() { identity = null; records = null; }
 

@@ -116,12 +116,9 @@ public class AudioObject
     internal bool isMusic, paused, stopped;
     internal float playedTime;
 
-    public AudioCategory category { get { return item.category; } }
-    /// What the player hears: the item's category volume times the global volume.
-    public float volume { get { return item.category.Volume * AudioController.GlobalVolume; } }
+    ///
 
     public bool IsPlaying() { return !stopped && !paused; }
-    public bool IsPaused() { return !stopped && paused; }
 
     public void Stop()
     {

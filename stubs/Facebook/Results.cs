@@ -31,10 +31,9 @@ namespace Facebook.Unity
         string Error { get; }
         IDictionary<string, object> ResultDictionary { get; }
         string RawResult { get; }
-        bool Cancelled { get; }
     }
 
-    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+    public interface ILoginResult : IResult { }
 
     public interface IGraphResult : IResult { Texture2D Texture { get; } }
 

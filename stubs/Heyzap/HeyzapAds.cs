@@ -32,7 +32,6 @@ namespace Heyzap
         public static void SetDisplayListener(AdDisplayListener listener) { ads.listener = listener == null ? null : new Action<string, string>(listener); }
         public static void Fetch() { ads.Fetch(); }
         public static bool IsAvailable() { return ads.IsAvailable(); }
-        public static void Show() { ads.Show("default"); }
         public static void ShowWithOptions(HZIncentivizedShowOptions options) { ads.Show(options?.Tag ?? "default"); }
     }
 

@@ -50,17 +50,6 @@ namespace I2.Loc
             set { SetLanguageAndCode(value, CodeOf(value)); }
         }
 
-        public static string CurrentLanguageCode
-        {
-            get { Load(); return languageCode; }
-            set
-            {
-                string name = value;
-                foreach (var pair in codes) if (string.Equals(pair.Value, value, StringComparison.OrdinalIgnoreCase)) name = pair.Key;
-                SetLanguageAndCode(name, value);
-            }
-        }
-
         static void Load() { if (language == null) languageCode = CodeOf(language = PlayerPrefs.GetString("I2 Language", "English")); }
 
         static string CodeOf(string name) { return codes.TryGetValue(name ?? "", out string c) ? c : (name ?? "").ToLowerInvariant(); }

@@ -8,7 +8,6 @@ namespace ExitGames.Client.Photon
     public class Hashtable : Dictionary<object, object>
     {
         public Hashtable() { }
-        public Hashtable(int capacity) : base(capacity) { }
 
         /// A missing key reads as null, as Photon's table does.
         public new object this[object key]

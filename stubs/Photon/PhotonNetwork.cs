@@ -64,9 +64,6 @@ public static class PhotonNetwork
     public static double time { get { return Time.unscaledTime; } }
     static bool OnMaster { get { return connectedFlag && (state == ClientState.ConnectedToMaster || state == ClientState.JoinedLobby); } }
 
-    // Connection
-    // Every region is this machine.
-    public static bool ConnectUsingSettings(string gameVersion) { return Connect(gameVersion); }
     public static bool ConnectToBestCloudServer(string gameVersion) { return Connect(gameVersion); }
     public static bool ConnectToRegion(CloudRegionCode region, string gameVersion) { return Connect(gameVersion); }
 
@@ -116,8 +113,6 @@ public static class PhotonNetwork
         inLobby = false; connectedFlag = false; state = ClientState.Disconnected;
     }
 
-    // Lobby
-    public static bool JoinLobby() { return JoinLobby(null); }
     public static bool JoinLobby(TypedLobby typedLobby)
     {
         if (!OnMaster) { Debug.LogError("JoinLobby failed. Client is not on Master Server or not yet ready to call operations."); return false; }
@@ -131,13 +126,6 @@ public static class PhotonNetwork
         lobby = target; inLobby = true; state = ClientState.JoinedLobby;
         Send("OnJoinedLobby");
         if (target.Type == LobbyType.Default) Send("OnReceivedRoomListUpdate");
-    }
-
-    public static bool LeaveLobby()
-    {
-        if (!inLobby || !OnMaster) return false;
-        Later(() => { inLobby = false; state = ClientState.ConnectedToMaster; Send("OnLeftLobby"); });
-        return true;
     }
 
     /// The rooms the current lobby lists; only lobbies of the default type send a room list.
@@ -160,19 +148,6 @@ public static class PhotonNetwork
             var r2 = new Room(name, roomOptions, target);
             rooms.Add(r2);
             Enter(r2, true);
-        });
-        return true;
-    }
-
-    public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby, string[] expectedUsers = null)
-    {
-        if (!StartOperation("JoinOrCreateRoom")) return false;
-        TypedLobby target = typedLobby ?? (inLobby ? lobby : TypedLobby.Default);
-        Later(() =>
-        {
-            Room r = rooms.FirstOrDefault(x => x.Name == roomName);
-            if (r == null) { r = new Room(roomName, roomOptions, target); rooms.Add(r); Enter(r, true); return; }
-            if (CanJoin(r, "OnPhotonJoinRoomFailed")) Enter(r, false);
         });
         return true;
     }
@@ -351,17 +326,6 @@ public static class PhotonNetwork
         var info = new PhotonMessageInfo(local, time, first);
         foreach (var mb in go.GetComponents<UnityEngine.MonoBehaviour>()) PunReflection.Invoke(mb, "OnPhotonInstantiate", new object[] { info });
         return go;
-    }
-
-    public static void Destroy(PhotonView targetView) { if (targetView != null) Destroy(targetView.gameObject); }
-    public static void Destroy(GameObject targetGo)
-    {
-        if (targetGo == null) return;
-        PhotonView view = targetGo.GetComponent<PhotonView>();
-        if (view == null || (!view.isMine && !isMasterClient)) { Debug.LogError("Failed to 'network-remove' GameObject. Client is neither owner nor masterClient taking over for owner who left: " + view); return; }
-        foreach (PhotonView v in targetGo.GetComponentsInChildren<PhotonView>(true)) PhotonView.views.Remove(v.viewID);
-        instantiated.Remove(targetGo);
-        UnityEngine.Object.Destroy(targetGo);
     }
 
     // Events

@@ -33,8 +33,6 @@ public class PhotonStream
         data = incomingData == null ? new List<object>() : new List<object>(incomingData);
     }
     public bool isWriting { get; private set; }
-    public bool isReading { get { return !isWriting; } }
-    public int Count { get { return data.Count; } }
     public void SendNext(object obj)
     {
         if (!isWriting) { Debug.LogError("Error: you cannot write/send to a stream that is in read mode"); return; }
@@ -64,7 +62,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
 
     public object[] instantiationData { get; internal set; }
     public int viewID { get { return viewIdField; } set { viewIdField = value; if (value != 0) views[value] = this; } }
-    public bool isSceneView { get { return ownerId == 0; } }
     public PhotonPlayer owner { get { return PhotonPlayer.Find(ownerId); } }
     public bool isMine { get { return !remoteCopy && PhotonNetwork.inRoom && (ownerId == PhotonNetwork.player.ID || (ownerId == 0 || owner == null) && PhotonNetwork.isMasterClient); } }
 
@@ -80,12 +77,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
         if (!toMe) return;
         if (viaServer) PhotonNetwork.Later(() => { if (this != null) Execute(methodName, parameters); });
         else Execute(methodName, parameters);
-    }
-
-    public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)
-    {
-        if (!CanSend(methodName)) return;
-        if (targetPlayer != null && targetPlayer.IsLocal) Execute(methodName, parameters);
     }
 
     bool CanSend(string methodName)

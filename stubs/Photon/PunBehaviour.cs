@@ -27,7 +27,6 @@ namespace Photon
         public virtual void OnReceivedRoomListUpdate() { }
         public virtual void OnJoinedRoom() { }
         public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
-        public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
         public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }
         public virtual void OnConnectedToMaster() { }
         public virtual void OnPhotonCustomRoomPropertiesChanged(Hashtable propertiesThatChanged) { }

@@ -36,8 +36,6 @@ public class Room : RoomInfo
         if (o.CustomRoomProperties != null) PhotonNetwork.Merge(props, o.CustomRoomProperties);
     }
 
-    public string[] PropertiesListedInLobby { get { return lobbyProps; } }
-
     public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, bool webForward = false)
     {
         if (propertiesToSet == null) return;
@@ -59,8 +57,6 @@ public class RoomOptions
     public bool IsOpen = true;
     public int PlayerTtl;
     public int EmptyRoomTtl;
-    public bool CleanupCacheOnLeave = true;
-    public bool PublishUserId;
     public Hashtable CustomRoomProperties;
     public string[] CustomRoomPropertiesForLobby = new string[0];
 }
@@ -73,7 +69,6 @@ public class TypedLobby
 
     public TypedLobby() { Name = string.Empty; Type = LobbyType.Default; }
     public TypedLobby(string name, LobbyType type) { Name = name; Type = type; }
-    public bool IsDefault { get { return string.IsNullOrEmpty(Name) && Type == LobbyType.Default; } }
     internal bool Same(TypedLobby other)
     {
         other = other ?? Default;
@@ -113,8 +108,6 @@ public class FriendInfo
 {
     public string UserId { get; internal set; }
     public bool IsOnline { get; internal set; }
-    public string Room { get; internal set; }
-    public bool IsInRoom { get { return IsOnline && !string.IsNullOrEmpty(Room); } }
 }
 
 public class AuthenticationValues

@@ -64,7 +64,6 @@ namespace PathologicalGames
         }
 
         public Transform Spawn(Transform prefab) { return Spawn(prefab, null, null, null); }
-        public Transform Spawn(Transform prefab, Transform parent) { return Spawn(prefab, null, null, parent); }
         public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) { return Spawn(prefab, pos, rot, null); }
         public Transform Spawn(GameObject prefab) { return Spawn(prefab.transform, null, null, null); }
         public Transform Spawn(GameObject prefab, Transform parent) { return Spawn(prefab.transform, null, null, parent); }
@@ -86,18 +85,6 @@ namespace PathologicalGames
             if (instance == null) { Debug.LogError("SpawnPool " + poolName + ": cannot despawn a missing instance"); return; }
             foreach (PrefabPool p in all) if (p.Despawn(instance)) return;
             Debug.LogError("SpawnPool " + poolName + ": " + instance.name + " was not spawned by this pool");
-        }
-
-        public void Despawn(Transform instance, float seconds)
-        {
-            if (seconds <= 0f || !gameObject.activeInHierarchy) { Despawn(instance); return; }
-            StartCoroutine(DespawnLater(instance, seconds));
-        }
-
-        IEnumerator DespawnLater(Transform instance, float seconds)
-        {
-            yield return new WaitForSeconds(seconds);
-            if (IsSpawned(instance)) Despawn(instance);
         }
 
         public bool IsSpawned(Transform instance)

@@ -4,23 +4,15 @@ using System;
 namespace UnityEngine.Networking
 {
     [AttributeUsage(AttributeTargets.Class)]
-    public class NetworkSettingsAttribute : Attribute { public int channel = 0; public float sendInterval = 0.1f; }
+    public class NetworkSettingsAttribute : Attribute { public int channel = 0; }
     [AttributeUsage(AttributeTargets.Field)]
     public class SyncVarAttribute : Attribute { public string hook; }
     [AttributeUsage(AttributeTargets.Method)]
-    public class CommandAttribute : Attribute { public int channel = 0; }
+    public class CommandAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)]
-    public class ClientRpcAttribute : Attribute { public int channel = 0; }
-    [AttributeUsage(AttributeTargets.Method)]
-    public class TargetRpcAttribute : Attribute { public int channel = 0; }
+    public class ClientRpcAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Event)]
-    public class SyncEventAttribute : Attribute { public int channel = 0; }
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ServerAttribute : Attribute { }
+    public class SyncEventAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)]
     public class ClientAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ServerCallbackAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ClientCallbackAttribute : Attribute { }
 }

@@ -5,12 +5,11 @@ using System.Linq;
 
 namespace UnityEngine.Networking
 {
-    public static class Channels { public const int DefaultReliable = 0; public const int DefaultUnreliable = 1; }
+    public static class Channels { public const int DefaultReliable = 0; }
 
     public class NetworkBehaviour : MonoBehaviour
     {
         public delegate void CmdDelegate(NetworkBehaviour obj, NetworkReader reader);
-        public delegate void EventDelegate(List<Delegate> targets, NetworkReader reader);
 
         internal const short MsgRpc = 2, MsgCommand = 5, MsgSyncEvent = 7, MsgUpdateVars = 8;
         static readonly Dictionary<int, (short kind, Type type, CmdDelegate call)> invokers = new Dictionary<int, (short, Type, CmdDelegate)>();
@@ -22,10 +21,8 @@ namespace UnityEngine.Networking
         NetworkIdentity Identity { get { return identity != null && identity.gameObject == gameObject ? identity : (identity = GetComponent<NetworkIdentity>()); } }
 
         public bool isServer { get { return Identity != null && Identity.isServer; } }
-        public bool isClient { get { return Identity != null && Identity.isClient; } }
         public bool isLocalPlayer { get { return Identity != null && Identity.isLocalPlayer; } }
         public bool hasAuthority { get { return Identity != null && Identity.hasAuthority; } }
-        public bool localPlayerAuthority { get { return Identity != null && Identity.localPlayerAuthority; } }
         public NetworkInstanceId netId { get { return Identity != null ? Identity.netId : NetworkInstanceId.Zero; } }
         public NetworkConnection connectionToServer { get { return Identity != null ? Identity.connectionToServer : null; } }
         public NetworkConnection connectionToClient { get { return Identity != null ? Identity.connectionToClient : null; } }
@@ -60,13 +57,6 @@ namespace UnityEngine.Networking
             if (!isServer) { Debug.LogWarning("ClientRpc call on un-spawned object"); return; }
             writer.FinishMessage();
             NetworkServer.SendToReady(writer.ToArray());
-        }
-
-        protected void SendTargetRPCInternal(NetworkConnection conn, NetworkWriter writer, int channelId, string rpcName)
-        {
-            if (!isServer) { Debug.LogWarning("TargetRpc call on un-spawned object"); return; }
-            writer.FinishMessage();
-            if (conn != null) conn.Deliver(writer.ToArray());
         }
 
         protected void SendEventInternal(NetworkWriter writer, int channelId, string eventName)
@@ -109,7 +99,6 @@ namespace UnityEngine.Networking
         public virtual void OnStartClient() { }
         public virtual void OnStartLocalPlayer() { }
         public virtual void OnStartAuthority() { }
-        public virtual void OnStopAuthority() { }
         public virtual int GetNetworkChannel() { return Channels.DefaultReliable; }
         public virtual float GetNetworkSendInterval() { return 0.1f; }
     }
@@ -142,7 +131,6 @@ namespace UnityEngine.Networking
         public bool isLocalPlayer { get { return isClient && localPlayer; } }
         public bool hasAuthority { get { return Spawned && (m_LocalPlayerAuthority ? owner != null && owner.isLocal : NetworkServer.active); } }
         public bool localPlayerAuthority { get { return m_LocalPlayerAuthority; } set { m_LocalPlayerAuthority = value; } }
-        public bool serverOnly { get { return m_ServerOnly; } set { m_ServerOnly = value; } }
         public NetworkConnection connectionToClient { get { return Spawned ? owner : null; } }
         public NetworkConnection connectionToServer { get { return isClient ? ClientScene.readyConnection : null; } }
         public short playerControllerId { get { return Spawned ? controllerId : (short)-1; } }

@@ -74,12 +74,6 @@ namespace UnityEngine.Networking
             base.ServerChangeScene(sceneName);
         }
 
-        public void ServerReturnToLobby()
-        {
-            if (!NetworkServer.active) { Debug.Log("ServerReturnToLobby called on client"); return; }
-            ServerChangeScene(LobbySceneName);
-        }
-
         public override void OnServerSceneChanged(string sceneName)
         {
             foreach (NetworkLobbyPlayer p in lobbySlots.Where(p => p != null).ToArray())
@@ -142,7 +136,6 @@ namespace UnityEngine.Networking
 
     public class NetworkLobbyPlayer : NetworkBehaviour
     {
-        public bool ShowLobbyGUI = true;
         [SerializeField] byte m_Slot;
         [SerializeField] bool m_ReadyToBegin;
 

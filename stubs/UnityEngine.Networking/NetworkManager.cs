@@ -53,8 +53,6 @@ namespace UnityEngine.Networking
             return client;
         }
 
-        public bool StartServer() { return StartServerOnly(); }
-
         bool StartServerOnly()
         {
             if (singleton == null) singleton = this;

@@ -77,7 +77,6 @@ namespace UnityEngine.Networking
     {
         public static NetworkConnection readyConnection { get; internal set; }
         public static bool ready { get { return readyConnection != null && readyConnection.isReady; } }
-        public static List<PlayerController> localPlayers { get { return readyConnection != null ? readyConnection.playerControllers : new List<PlayerController>(); } }
 
         public static bool Ready(NetworkConnection conn)
         {
@@ -88,7 +87,6 @@ namespace UnityEngine.Networking
             else NetworkServer.SetClientReady(conn);
             return true;
         }
-        public static bool AddPlayer(short playerControllerId) { return AddPlayer(readyConnection, playerControllerId); }
         public static bool AddPlayer(NetworkConnection readyConn, short playerControllerId)
         {
             if (readyConn == null || !readyConn.isReady) { Debug.LogError("Must call AddPlayer() with a connection the first time to become ready."); return false; }
@@ -96,7 +94,6 @@ namespace UnityEngine.Networking
             if (NetworkManager.singleton != null) NetworkManager.singleton.OnServerAddPlayer(readyConn, playerControllerId);
             return true;
         }
-        public static GameObject FindLocalObject(NetworkInstanceId netId) { return NetworkServer.FindLocalObject(netId); }
     }
 
     public static class NetworkServer
@@ -108,7 +105,6 @@ namespace UnityEngine.Networking
 
         public static bool active { get; private set; }
         public static bool localClientActive { get; private set; }
-        public static ReadOnlyCollection<NetworkConnection> connections { get { return conns.AsReadOnly(); } }
         public static Dictionary<NetworkInstanceId, NetworkIdentity> objects { get { return spawned; } }
 
         static NetworkServer()
@@ -162,13 +158,6 @@ namespace UnityEngine.Networking
             foreach (NetworkIdentity id in Object.FindObjectsOfType<NetworkIdentity>())
                 if (!id.Spawned) { id.sceneObject = true; SpawnObject(id.gameObject, false); }
             return true;
-        }
-
-        public static void Spawn(GameObject obj)
-        {
-            NetworkIdentity id = obj != null ? obj.GetComponent<NetworkIdentity>() : null;
-            if (id != null && !id.Spawned) id.sceneObject = false;
-            SpawnObject(obj, false);
         }
 
         static void SpawnObject(GameObject obj, bool player)

@@ -26,12 +26,10 @@ namespace UnityEngine.Networking
         int position;
 
         public NetworkWriter() { }
-        public NetworkWriter(byte[] buffer) { this.buffer = (byte[])buffer.Clone(); }
 
         public short Position { get { return (short)position; } }
         public void SeekZero() { position = 0; }
         public byte[] ToArray() { byte[] copy = new byte[position]; Array.Copy(buffer, copy, position); return copy; }
-        public byte[] AsArray() { return buffer; }
 
         /// A message starts with its size (filled by FinishMessage) and its type.
         public void StartMessage(short msgType) { SeekZero(); Write((short)0); Write(msgType); }
@@ -53,7 +51,6 @@ namespace UnityEngine.Networking
         public void Write(bool value) { Write((byte)(value ? 1 : 0)); }
         public void Write(short value) { Write((ushort)value); }
         public void Write(ushort value) { Write((byte)value); Write((byte)(value >> 8)); }
-        public void Write(int value) { Write((uint)value); }
         public void Write(uint value) { for (int i = 0; i < 4; i++) Write((byte)(value >> (8 * i))); }
         public void Write(float value) { Write(BitConverter.SingleToUInt32Bits(value)); }
         public void Write(string value)
@@ -88,11 +85,8 @@ namespace UnityEngine.Networking
 
         public NetworkReader() : this(new byte[0]) { }
         public NetworkReader(byte[] buffer) { this.buffer = buffer; }
-        public NetworkReader(NetworkWriter writer) : this(writer.ToArray()) { }
 
         public uint Position { get { return (uint)position; } }
-        public int Length { get { return buffer.Length; } }
-        public void SeekZero() { position = 0; }
 
         public byte ReadByte()
         {
@@ -102,7 +96,6 @@ namespace UnityEngine.Networking
         public bool ReadBoolean() { return ReadByte() == 1; }
         public short ReadInt16() { return (short)ReadUInt16(); }
         public ushort ReadUInt16() { return (ushort)(ReadByte() | ReadByte() << 8); }
-        public int ReadInt32() { return (int)ReadUInt32(); }
         public uint ReadUInt32() { uint v = 0; for (int i = 0; i < 4; i++) v |= (uint)ReadByte() << (8 * i); return v; }
         public float ReadSingle() { return BitConverter.UInt32BitsToSingle(ReadUInt32()); }
         public string ReadString()

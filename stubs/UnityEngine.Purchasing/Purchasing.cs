@@ -73,8 +73,6 @@ namespace UnityEngine.Purchasing
 
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
 
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { return AddProduct(id, type, null); }
-
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
             string storeId = storeIDs?.For(StandardPurchasingModule.StoreName) ?? id;

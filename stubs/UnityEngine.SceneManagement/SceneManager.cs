@@ -13,10 +13,8 @@ namespace UnityEngine.SceneManagement
         internal int handle;
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public string path { get { return name; } }
         public bool isLoaded { get { int h = handle; return SceneManager.loaded.Any(s => s.handle == h); } }
         public bool IsValid() { return handle != 0; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public GameObject[] GetRootGameObjects()
         {
             int h = handle;
@@ -41,10 +39,7 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount { get { return loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return Scenes.Count; } }
         public static Scene GetActiveScene() { return active; }
-        public static Scene GetSceneAt(int index) { return loaded[index]; }
         public static Scene GetSceneByName(string name) { return loaded.FirstOrDefault(s => s.name == name); }
         public static bool SetActiveScene(Scene scene)
         {
@@ -61,7 +56,6 @@ namespace UnityEngine.SceneManagement
             return i;
         }
 
-        public static void LoadScene(int index) { LoadScene(Scenes[index].Key, LoadSceneMode.Single); }
         public static void LoadScene(string name) { LoadScene(name, LoadSceneMode.Single); }
         /// As in Unity, the load itself happens at the start of the next frame.
         public static void LoadScene(string name, LoadSceneMode mode)
@@ -69,25 +63,10 @@ namespace UnityEngine.SceneManagement
             int index = IndexOf(name);
             pending.Add((new AsyncOperation(), () => Load(index, mode)));
         }
-        public static AsyncOperation LoadSceneAsync(int index) { return LoadSceneAsync(Scenes[index].Key, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string name) { return LoadSceneAsync(name, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode)
-        {
-            int index = IndexOf(name);
-            var op = new AsyncOperation();
-            pending.Add((op, () => Load(index, mode)));
-            return op;
-        }
         public static AsyncOperation UnloadSceneAsync(string name)
         {
             var op = new AsyncOperation();
             pending.Add((op, () => Unload(GetSceneByName(name))));
-            return op;
-        }
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            var op = new AsyncOperation();
-            pending.Add((op, () => Unload(scene)));
             return op;
         }
 

@@ -27,45 +27,15 @@ namespace UnityEngine.UI
         bool m_Focused;
 
         public Text textComponent { get; set; }
-        public Graphic placeholder { get; set; }
         public InputType inputType { get; set; } = InputType.Standard;
-        public TouchScreenKeyboardType keyboardType { get; set; }
         public bool readOnly { get; set; }
-        public bool shouldHideMobileInput { get; set; }
         public char asteriskChar { get; set; } = '*';
-        public float caretBlinkRate { get; set; } = 0.85f;
         public int caretPosition { get; set; }
         public int selectionAnchorPosition { get; set; }
         public int selectionFocusPosition { get; set; }
         public bool wasCanceled { get; private set; }
-        public bool isFocused { get { return m_Focused; } }
-        public bool multiLine { get { return m_LineType != LineType.SingleLine; } }
         public OnValidateInput onValidateInput { get; set; }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public OnChangeEvent onValueChange { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); } }
-        public LineType lineType { get { return m_LineType; } set { m_LineType = value; } }
-        public CharacterValidation characterValidation { get { return m_CharacterValidation; } set { m_CharacterValidation = value; } }
-        public ContentType contentType
-        {
-            get { return m_ContentType; }
-            set
-            {
-                m_ContentType = value;
-                switch (value)
-                {
-                    case ContentType.IntegerNumber: case ContentType.Pin: m_CharacterValidation = CharacterValidation.Integer; break;
-                    case ContentType.DecimalNumber: m_CharacterValidation = CharacterValidation.Decimal; break;
-                    case ContentType.Alphanumeric: m_CharacterValidation = CharacterValidation.Alphanumeric; break;
-                    case ContentType.Name: m_CharacterValidation = CharacterValidation.Name; break;
-                    case ContentType.EmailAddress: m_CharacterValidation = CharacterValidation.EmailAddress; break;
-                    case ContentType.Custom: break;
-                    default: m_CharacterValidation = CharacterValidation.None; break;
-                }
-                if (value != ContentType.Custom && value != ContentType.Standard && value != ContentType.Autocorrected && value != ContentType.Password) m_LineType = LineType.SingleLine;
-            }
-        }
 
         // Setting the text keeps what the field would accept (line type, validation, character limit), then reports the change.
         public string text
@@ -140,11 +110,6 @@ namespace UnityEngine.UI
         }
         public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); ActivateInputField(); }
         public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
-        public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) ActivateInputField(); }
-        public virtual void OnSubmit(BaseEventData eventData) { if (IsActive() && IsInteractable() && !isFocused) ActivateInputField(); }
-        public void MoveTextEnd(bool shift) { caretPosition = selectionFocusPosition = m_Text.Length; if (!shift) selectionAnchorPosition = caretPosition; }
-        public void MoveTextStart(bool shift) { caretPosition = selectionFocusPosition = 0; if (!shift) selectionAnchorPosition = 0; }
-        public void ForceLabelUpdate() { }
     }
 
     public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
@@ -158,14 +123,6 @@ namespace UnityEngine.UI
             public Sprite image { get { return m_Image; } set { m_Image = value; } }
             public OptionData() { }
             public OptionData(string text) { m_Text = text; }
-            public OptionData(Sprite image) { m_Image = image; }
-            public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
-        }
-        [Serializable]
-        public class OptionDataList
-        {
-            [SerializeField] List<OptionData> m_Options = new List<OptionData>();
-            public List<OptionData> options { get { return m_Options; } set { m_Options = value; } }
         }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
@@ -173,14 +130,10 @@ namespace UnityEngine.UI
         [SerializeField] int m_Value;
         [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-        public RectTransform template { get; set; }
         public Text captionText { get; set; }
         public Image captionImage { get; set; }
-        public Text itemText { get; set; }
-        public Image itemImage { get; set; }
         public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
         public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public bool IsExpanded { get; private set; }
 
         // As in Unity's player: a value equal to the current one, or set while there are no options, is ignored.
         public int value
@@ -194,12 +147,6 @@ namespace UnityEngine.UI
                 m_OnValueChanged.Invoke(m_Value);
             }
         }
-        public void SetValueWithoutNotify(int input)
-        {
-            if (m_Options.Count == 0) return;
-            m_Value = Mathf.Clamp(input, 0, m_Options.Count - 1);
-            RefreshShownValue();
-        }
 
         public void RefreshShownValue()
         {
@@ -207,14 +154,5 @@ namespace UnityEngine.UI
             if (captionText != null) captionText.text = data != null && data.text != null ? data.text : "";
             if (captionImage != null) { captionImage.sprite = data?.image; captionImage.enabled = captionImage.sprite != null; }
         }
-        public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
-        public void AddOptions(List<string> options) { foreach (string s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
-        public void AddOptions(List<Sprite> options) { foreach (Sprite s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
-        public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
-        public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
-        public void Hide() { IsExpanded = false; }
-        public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
-        public virtual void OnSubmit(BaseEventData eventData) { Show(); }
-        public virtual void OnCancel(BaseEventData eventData) { Hide(); }
     }
 }

@@ -6,9 +6,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; private set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }
@@ -34,31 +31,19 @@ namespace UnityEngine
         public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; internal set; } = "";
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, ETC_RGB4 = 34 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
     public class Texture : Object
     {
         public virtual int width { get; set; } = 1;
         public virtual int height { get; set; } = 1;
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
     public class Texture2D : Texture
     {
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height) { }
-        public static Texture2D whiteTexture { get { return new Texture2D(4, 4) { name = "whiteTexture" }; } }
-        public static Texture2D blackTexture { get { return new Texture2D(4, 4) { name = "blackTexture" }; } }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-        public void SetPixel(int x, int y, Color c) { }
-        public Color GetPixel(int x, int y) { return Color.clear; }
-        public void Apply() { }
-        public byte[] EncodeToPNG() { return new byte[0]; }
         // Lays the textures side by side in one row (scaled down as a whole to fit maximumAtlasSize); this texture takes
         // the atlas size and each rect is its texture's place in 0..1 atlas coordinates.
         public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize, bool makeNoLongerReadable)
@@ -81,44 +66,25 @@ namespace UnityEngine
     }
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
     public class Sprite : Object
     {
         public Texture2D texture { get; internal set; } = new Texture2D();
-        public Rect rect { get { return new Rect(0, 0, texture.width, texture.height); } }
-        public Rect textureRect { get { return rect; } }
         public Vector2 pivot { get; internal set; }
-        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(texture.width, texture.height, 0)); } }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture ?? new Texture2D(), pivot = pivot, name = texture?.name ?? "" }; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot); }
     }
     public class Shader : Object
     {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
     public class Material : Object
     {
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { if (source != null) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; } }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
         readonly System.Collections.Generic.Dictionary<string, object> props = new System.Collections.Generic.Dictionary<string, object>();
-        public void SetColor(string n, Color c) { props[n] = c; if (n == "_Color") color = c; }
-        public Color GetColor(string n) { return props.TryGetValue(n, out var v) ? (Color)v : (n == "_Color" ? color : Color.white); }
-        public void SetFloat(string n, float v) { props[n] = v; }
-        public float GetFloat(string n) { return props.TryGetValue(n, out var v) ? (float)v : 0f; }
-        public void SetTexture(string n, Texture t) { props[n] = t; if (n == "_MainTex") mainTexture = t; }
-        public Texture GetTexture(string n) { return props.TryGetValue(n, out var v) ? (Texture)v : null; }
-        public void SetTextureOffset(string n, Vector2 o) { props[n + "_ST"] = o; }
-        public bool HasProperty(string n) { return true; }
-        public void EnableKeyword(string k) { }
-        public void DisableKeyword(string k) { }
     }
     public class Mesh : Object
     {
@@ -130,20 +96,11 @@ namespace UnityEngine
         public Vector2[] uv { get; set; } = new Vector2[0];
         public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
-        public int subMeshCount { get; set; } = 1;
-        public void RecalculateBounds() { }
-        public void RecalculateNormals() { }
-        public void CombineMeshes(CombineInstance[] combine) { }
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) { }
     }
     public struct BoneWeight { public int boneIndex0, boneIndex1, boneIndex2, boneIndex3; public float weight0, weight1, weight2, weight3; }
-    public struct CombineInstance { public Mesh mesh { get; set; } public int subMeshIndex { get; set; } public Matrix4x4 transform { get; set; } }
     public class AudioClip : Object
     {
         public float length { get; internal set; } = 1f;
     }
-    public class Font : Object { }
-    public class PhysicMaterial : Object { }
     public class RuntimeAnimatorController : Object { }
-    public class Avatar : Object { }
 }

@@ -18,26 +18,7 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-    }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -54,10 +35,6 @@ namespace UnityEngine
         internal bool awoken, started, onEnableCalled;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         readonly List<(string name, float at, float repeat)> invokes = new List<(string, float, float)>();
-
-        public bool useGUILayout { get; set; }
-
-        public static void print(object message) { Debug.Log(message); }
 
         internal void OnBecameActive()
         {
@@ -118,18 +95,6 @@ namespace UnityEngine
             EngineLoop.Step(c);
             return c;
         }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            foreach (var m in Messages.Find(GetType(), methodName))
-                if (m.GetParameters().Length == 0) return StartCoroutine((IEnumerator)m.Invoke(this, null));
-            return null;
-        }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            foreach (var m in Messages.Find(GetType(), methodName))
-                if (m.GetParameters().Length == 1) return StartCoroutine((IEnumerator)m.Invoke(this, new[] { value }));
-            return null;
-        }
         public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.done = true; coroutines.Remove(routine); } }
         public void StopCoroutine(IEnumerator routine)
         {
@@ -144,11 +109,6 @@ namespace UnityEngine
 
         // Invoke
         public void Invoke(string methodName, float time) { invokes.Add((methodName, Time.time + Math.Max(0f, time), -1f)); EngineLoop.Track(this); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add((methodName, Time.time + Math.Max(0f, time), repeatRate)); EngineLoop.Track(this); }
-        public void CancelInvoke() { invokes.Clear(); }
-        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.name == methodName); }
-        public bool IsInvoking() { return invokes.Count > 0; }
-        public bool IsInvoking(string methodName) { return invokes.Exists(i => i.name == methodName); }
 
         internal void RunInvokes()
         {
@@ -162,7 +122,5 @@ namespace UnityEngine
                 if (destroyed) return;
             }
         }
-
-        internal bool HasWork { get { return coroutines.Count > 0 || invokes.Count > 0; } }
     }
 }

@@ -7,8 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
-
     public class Object
     {
         static int nextId = 1;
@@ -17,7 +15,6 @@ namespace UnityEngine
         string objName;
 
         public virtual string name { get { return objName ?? ""; } set { objName = value; } }
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return instanceId; }
         public override int GetHashCode() { return instanceId; }
@@ -71,8 +68,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, null, null, false); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, position, rotation, true); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, position, rotation, true); }
-        public static Object Instantiate(Object original) { return Clone(original, null, null, null, false); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, position, rotation, true); }
 
         static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool world)
         {

@@ -48,12 +48,7 @@ namespace UnityEngine
             placeholder.name = Path.GetFileName(path);
             return placeholder;
         }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            return Prefabs.Keys.Where(k => k.StartsWith(path)).Select(k => Load<T>(k)).Where(o => o != null).ToArray();
-        }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             var r = new ResourceRequest();

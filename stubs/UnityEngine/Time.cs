@@ -8,12 +8,9 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get { return EngineLoop.FrameTime * timeScale; } }
         public static float unscaledDeltaTime { get { return EngineLoop.FrameTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float unscaledTime { get { return unscaled; } }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-        public static float realtimeSinceStartup { get { return unscaled; } }
-        public static int frameCount { get { return EngineLoop.Frame; } }
         internal static float levelLoadTime;
 
         internal static void Advance(float dt) { unscaled += dt; time += dt * timeScale; }

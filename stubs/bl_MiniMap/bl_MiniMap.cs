@@ -9,14 +9,6 @@ public class bl_MiniMap : MonoBehaviour
     /// Raised when the map changes between small and full screen; true when the full-screen (world) map closes.
     public Action<bool> minimapSwitched;
     public bool IsShown { get; private set; } = true;
-    public bool IsFullScreen { get; private set; }
 
     public void EnableMinimap(bool enable) { IsShown = enable; }
-
-    // The map's size button (wired in the scene): switches between the small map and the world map.
-    public void ToggleSize()
-    {
-        IsFullScreen = !IsFullScreen;
-        minimapSwitched?.Invoke(!IsFullScreen);
-    }
 }

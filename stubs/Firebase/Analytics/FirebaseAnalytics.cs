@@ -22,12 +22,6 @@ namespace Firebase.Analytics
             Value = parameterValue;
         }
 
-        public Parameter(string parameterName, double parameterValue)
-        {
-            Name = parameterName;
-            Value = parameterValue;
-        }
-
         public override string ToString()
         {
             return Name + "=" + System.Convert.ToString(Value, CultureInfo.InvariantCulture);

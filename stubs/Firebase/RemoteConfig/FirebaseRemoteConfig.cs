@@ -23,19 +23,6 @@ namespace Firebase.RemoteConfig
         /// like any text that is no number.
         public long LongValue { get { return Convert.ToInt64(StringValue.Trim(), CultureInfo.InvariantCulture); } }
         public double DoubleValue { get { return Convert.ToDouble(StringValue.Trim(), CultureInfo.InvariantCulture); } }
-        public bool BooleanValue
-        {
-            get
-            {
-                if (absent) return false;
-                switch (StringValue.Trim().ToLowerInvariant())
-                {
-                    case "1": case "true": case "t": case "yes": case "y": case "on": return true;
-                    case "0": case "false": case "f": case "no": case "n": case "off": case "": return false;
-                    default: throw new FormatException("ConfigValue '" + StringValue + "' is not a boolean value");
-                }
-            }
-        }
     }
 
     public class ConfigInfo

@@ -20,26 +20,15 @@ namespace UnityEngine
         }
         void Log(string what, string name, object[] args) { Debug.Log("Android " + className + "." + name + Args(args) + " [" + what + "]"); }
 
-        public void Call(string methodName, params object[] args) { Log("Call", methodName, args); }
-        public T Call<T>(string methodName, params object[] args) { Log("Call", methodName, args); return default(T); }
         public void CallStatic(string methodName, params object[] args) { Log("CallStatic", methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { Log("CallStatic", methodName, args); return default(T); }
         public T Get<T>(string fieldName) { Log("Get", fieldName, null); return default(T); }
-        public void Set<T>(string fieldName, T val) { Log("Set", fieldName, new object[] { val }); }
         public T GetStatic<T>(string fieldName) { Log("GetStatic", fieldName, null); return default(T); }
-        public void SetStatic<T>(string fieldName, T val) { Log("SetStatic", fieldName, new object[] { val }); }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
         public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(className) { Debug.Log("AndroidJavaClass " + className); }
-    }
-
-    public class AndroidJavaException : Exception
-    {
-        public AndroidJavaException(string message) : base(message) { }
     }
 }

@@ -8,21 +8,12 @@ namespace UnityEngine
 {
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-    public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
 
     public sealed class AnimationClip : Object
     {
         // Set by the host for a clip whose length a job needs; a clip is one second long otherwise.
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
-        public bool empty { get { return false; } }
-        public bool looping { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
-        public Bounds localBounds { get; set; }
-        public void SampleAnimation(GameObject go, float time) { }
     }
 
     public sealed class AnimationState
@@ -35,17 +26,10 @@ namespace UnityEngine
         public AnimationClip clip { get; private set; }
         public float length { get { return clip != null ? clip.length : 1f; } }
         public float speed { get; set; } = 1f;
-        public float time { get { return timeValue; } set { timeValue = value; } }
         public float normalizedTime { get { return timeValue / Math.Max(1e-6f, length); } set { timeValue = value * length; } }
-        public float normalizedSpeed { get { return speed / Math.Max(1e-6f, length); } set { speed = value * length; } }
-        public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
         public float weight { get; set; }
         public int layer { get; set; }
         public WrapMode wrapMode { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
-        public void AddMixingTransform(Transform mix) { }
-        public void AddMixingTransform(Transform mix, bool recursive) { }
-        public void RemoveMixingTransform(Transform mix) { }
     }
 
     public sealed class Animation : Behaviour, IEnumerable, IFrameTicked
@@ -65,12 +49,7 @@ namespace UnityEngine
 
         public Animation() { FrameTicker.Add(this); }
 
-        public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; if (value != null && GetState(value.name) == null) AddClip(value, value.name); } }
         public bool playAutomatically { get; set; } = true;
-        public bool animatePhysics { get; set; }
-        public AnimationCullingType cullingType { get; set; }
-        public Bounds localBounds { get; set; }
-        public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
         public bool isPlaying { get { return R.states.Values.Any(s => s.enabledValue); } }
 
         // A clip is found by its name. A name no clip was added under gets a one-second clip of that name, as the
@@ -100,12 +79,7 @@ namespace UnityEngine
             RemoveClip(newName);
             m_Clips.Add(new Entry { name = newName, clip = clip });
         }
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) { AddClip(clip, newName); }
         public void RemoveClip(string clipName) { m_Clips.RemoveAll(e => e.name == clipName); R.states.Remove(clipName); }
-        public void RemoveClip(AnimationClip clip) { foreach (Entry e in m_Clips.Where(e => e.clip == clip).ToArray()) RemoveClip(e.name); }
-        public int GetClipCount() { return m_Clips.Count; }
-        public AnimationClip GetClip(string name) { return m_Clips.FirstOrDefault(e => e.name == name)?.clip; }
 
         public bool Play() { return Play(PlayMode.StopSameLayer); }
         public bool Play(PlayMode mode) { return m_Clip != null && Play(m_Clip.name, mode); }
@@ -121,31 +95,11 @@ namespace UnityEngine
             s.weight = 1f;
             return true;
         }
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-        public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-        public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-        public void Blend(string animation, float targetWeight, float fadeLength)
-        {
-            AnimationState s = this[animation];
-            if (!s.enabledValue) { s.enabledValue = true; s.timeValue = 0f; }
-            s.weight = targetWeight;
-        }
-        public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-        public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
-        public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { Play(animation, mode); return this[animation]; }
-        public AnimationState CrossFadeQueued(string animation) { return PlayQueued(animation); }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength) { return PlayQueued(animation); }
 
         static void Stop(AnimationState s) { s.enabledValue = false; s.timeValue = 0f; s.weight = 0f; }
         public void Stop() { foreach (AnimationState s in R.states.Values) Stop(s); }
-        public void Stop(string name) { AnimationState s = GetState(name); if (s != null) Stop(s); }
-        public void Rewind() { foreach (AnimationState s in R.states.Values) s.timeValue = 0f; }
-        public void Rewind(string name) { AnimationState s = GetState(name); if (s != null) s.timeValue = 0f; }
         public void Sample() { }
         public bool IsPlaying(string name) { AnimationState s = GetState(name); return s != null && s.enabledValue; }
-        public void SyncLayer(int layer) { }
 
         public IEnumerator GetEnumerator()
         {

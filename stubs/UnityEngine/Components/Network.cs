@@ -23,7 +23,6 @@ namespace UnityEngine
         bool done;
 
         public WWW(string url) : this(url, (byte[])null) { }
-        public WWW(string url, WWWForm form) : this(url, form != null ? form.data : null) { }
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -48,12 +47,7 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
-        public float uploadProgress { get { return done ? 1f : 0f; } }
         public string error { get; private set; }
-        public byte[] bytes { get { return data; } }
-        public int bytesDownloaded { get { return data.Length; } }
-        public string text { get { return Encoding.UTF8.GetString(data); } }
         public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
         public Texture2D texture
         {
@@ -64,9 +58,6 @@ namespace UnityEngine
                 return t;
             }
         }
-        public Texture2D textureNonReadable { get { return texture; } }
-        public AudioClip GetAudioClip() { return new AudioClip { name = Path.GetFileName(url ?? "") }; }
-        public void LoadImageIntoTexture(Texture2D tex) { tex?.LoadImage(data); }
         public override bool keepWaiting { get { return !done; } }
         public void Dispose() { }
 
@@ -86,44 +77,6 @@ namespace UnityEngine
             }
             return sb.ToString();
         }
-        public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
-        public static string UnEscapeURL(string s, Encoding e)
-        {
-            if (s == null) return null;
-            if (s.IndexOf('%') < 0 && s.IndexOf('+') < 0) return s;
-            var bytes = new List<byte>();
-            for (int i = 0; i < s.Length; i++)
-            {
-                char c = s[i];
-                if (c == '+') bytes.Add(32);
-                else if (c == '%' && i + 2 < s.Length && Uri.IsHexDigit(s[i + 1]) && Uri.IsHexDigit(s[i + 2]))
-                {
-                    bytes.Add(Convert.ToByte(s.Substring(i + 1, 2), 16));
-                    i += 2;
-                }
-                else bytes.AddRange(e.GetBytes(c.ToString()));
-            }
-            return e.GetString(bytes.ToArray());
-        }
-    }
-
-    public class WWWForm
-    {
-        readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-        public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
-        public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents) { AddField(fieldName, Convert.ToBase64String(contents ?? new byte[0])); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { AddBinaryData(fieldName, contents); }
-        public byte[] data
-        {
-            get
-            {
-                var parts = new List<string>();
-                foreach (var f in fields) parts.Add(WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value));
-                return Encoding.UTF8.GetBytes(string.Join("&", parts));
-            }
-        }
     }
 
     // A ping completes on the next frame when the host says the network is reachable, and never otherwise.
@@ -137,7 +90,5 @@ namespace UnityEngine
         }
         public string ip { get; private set; }
         public bool isDone { get { return done; } }
-        public int time { get { return done ? 20 : -1; } }
-        public void DestroyPing() { }
     }
 }

@@ -4,14 +4,6 @@ using System;
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    [Flags]
-    public enum RigidbodyConstraints
-    {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
-    }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
     [Flags] public enum CollisionFlags { None = 0, Sides = 1, CollidedSides = 1, Above = 2, CollidedAbove = 2, Below = 4, CollidedBelow = 4 }
 
     public class Rigidbody : Component
@@ -21,20 +13,11 @@ namespace UnityEngine
         public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public bool freezeRotation { get; set; }
-        public bool detectCollisions { get; set; } = true;
-        public RigidbodyConstraints constraints { get; set; }
-        public RigidbodyInterpolation interpolation { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
         public Vector3 centerOfMass { get; set; }
         public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
-        public float maxAngularVelocity { get; set; } = 7f;
-        public float sleepThreshold { get; set; } = 0.005f;
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         bool sleeping;
 
         // A force changes the velocity as one physics step would; the body is never moved by it.
@@ -51,24 +34,15 @@ namespace UnityEngine
         }
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode) { if (!isKinematic) { m_Velocity += Change(force, mode, mass); sleeping = false; } }
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-        public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
         public void AddRelativeForce(Vector3 force) { AddRelativeForce(force, ForceMode.Force); }
         public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
         public void AddRelativeForce(float x, float y, float z) { AddRelativeForce(new Vector3(x, y, z)); }
         public void AddRelativeForce(float x, float y, float z, ForceMode mode) { AddRelativeForce(new Vector3(x, y, z), mode); }
-        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
         public void AddTorque(Vector3 torque, ForceMode mode) { if (!isKinematic) { m_AngularVelocity += Change(torque, mode, mass); sleeping = false; } }
-        public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z)); }
-        public void AddTorque(float x, float y, float z, ForceMode mode) { AddTorque(new Vector3(x, y, z), mode); }
         public void AddRelativeTorque(Vector3 torque) { AddRelativeTorque(torque, ForceMode.Force); }
         public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.TransformDirection(torque), mode); }
         public void AddRelativeTorque(float x, float y, float z) { AddRelativeTorque(new Vector3(x, y, z)); }
-        public void AddRelativeTorque(float x, float y, float z, ForceMode mode) { AddRelativeTorque(new Vector3(x, y, z), mode); }
         public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForce(force); }
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) { AddForce(force, mode); }
-        // Unity's explosion: a force along the line from the explosion to the body, fading linearly to zero at the radius.
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
         {
@@ -81,14 +55,7 @@ namespace UnityEngine
             Vector3 dir = dist > 1e-6f ? d / dist : Vector3.up;
             AddForce(dir * (explosionForce * scale), mode);
         }
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-        public void Sleep() { sleeping = true; m_Velocity = Vector3.zero; m_AngularVelocity = Vector3.zero; }
-        public void WakeUp() { sleeping = false; }
         public bool IsSleeping() { return sleeping; }
-        public void SetDensity(float density) { }
-        public void ResetCenterOfMass() { centerOfMass = Vector3.zero; }
-        public Vector3 GetPointVelocity(Vector3 worldPoint) { return m_Velocity; }
     }
 
     public class Collider : Component
@@ -96,9 +63,6 @@ namespace UnityEngine
         bool m_Enabled = true;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
-        public PhysicMaterial sharedMaterial { get; set; }
-        public PhysicMaterial material { get { return sharedMaterial ?? (sharedMaterial = new PhysicMaterial { name = "Default (Instance)" }); } set { sharedMaterial = value; } }
         public Rigidbody attachedRigidbody
         {
             get
@@ -110,7 +74,6 @@ namespace UnityEngine
         }
         // The world-space box around the collider, from its shape and the transform.
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
 
         internal static float MaxAbs(Vector3 v) { return Math.Max(Math.Abs(v.x), Math.Max(Math.Abs(v.y), Math.Abs(v.z))); }
     }
@@ -160,22 +123,6 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : Collider
-    {
-        public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
-        public bool inflateMesh { get; set; }
-        public float skinWidth { get; set; } = 0.01f;
-        public override Bounds bounds
-        {
-            get
-            {
-                Bounds local = Renderer.MeshBounds(sharedMesh, out bool any);
-                return any ? Renderer.WorldBounds(transform, local.center, local.size) : base.bounds;
-            }
-        }
-    }
-
     // Moves by what it is told, without collisions. It stands on a flat floor at the height it was last placed at
     // (by the scene or a script setting its position): downward motion stops there, and then it is grounded.
     public class CharacterController : Collider
@@ -186,12 +133,7 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public float slopeLimit { get; set; } = 45f;
-        public float stepOffset { get; set; } = 0.3f;
-        public float skinWidth { get; set; } = 0.08f;
-        public float minMoveDistance { get; set; } = 0.001f;
         public bool detectCollisions { get; set; } = true;
-        public bool enableOverlapRecovery { get; set; } = true;
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
@@ -210,11 +152,6 @@ namespace UnityEngine
             lastY = target.y;
             velocity = Time.deltaTime > 0f ? (target - p) / Time.deltaTime : Vector3.zero;
             return collisionFlags;
-        }
-        public bool SimpleMove(Vector3 speed)
-        {
-            Move(new Vector3(speed.x * Time.deltaTime, -9.81f * Time.deltaTime * Time.deltaTime, speed.z * Time.deltaTime));
-            return isGrounded;
         }
     }
 }

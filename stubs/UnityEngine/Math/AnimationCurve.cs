@@ -20,10 +20,6 @@ namespace UnityEngine
         List<Keyframe> m_Keys = new List<Keyframe>();
 
         public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { if (keys != null) foreach (Keyframe k in keys) AddKey(k); }
-
-        public Keyframe[] keys { get { return m_Keys.ToArray(); } set { m_Keys.Clear(); if (value != null) foreach (Keyframe k in value) AddKey(k); } }
-        public int length { get { return m_Keys.Count; } }
 
         public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
 

@@ -16,12 +16,8 @@ namespace UnityEngine
 
         int m_Mask;
 
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] : ""; }
 
         public static int NameToLayer(string layerName)
         {

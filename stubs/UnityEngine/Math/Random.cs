@@ -30,7 +30,5 @@ namespace UnityEngine
                 return v.normalized;
             }
         }
-
-        public static Vector3 insideUnitSphere { get { return onUnitSphere * (float)System.Math.Cbrt(value); } }
     }
 }
