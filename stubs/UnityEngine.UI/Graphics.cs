@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI (Unity's UI graphics: Graphic, Text, Image, RawImage, masks and effects; values only, no rendering).
+// Stand-in for UnityEngine.UI (Unity's UI graphics: Graphic, Text, Image, RawImage; values only, no rendering).
 using System;
 using UnityEngine.EventSystems;
 

@@ -1,20 +1,9 @@
 // Stand-in for UnityEngine.UI (Unity's UI layout and canvas helpers: settings kept as values; no layout is computed).
-using System;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public interface ILayoutElement { }
-    public interface ILayoutController { }
-    public interface ILayoutGroup : ILayoutController { }
-
-    public abstract class LayoutGroup : UIBehaviour, ILayoutElement, ILayoutGroup
-    {
-    }
-
-    public class GridLayoutGroup : LayoutGroup
-    {
-    }
+    public class GridLayoutGroup : UIBehaviour { }
 
     public class CanvasScaler : UIBehaviour
     {

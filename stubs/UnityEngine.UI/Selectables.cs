@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI (Unity's UI controls: Selectable, Button, Toggle, ToggleGroup, Slider, Scrollbar; values and events only).
+// Stand-in for UnityEngine.UI (Unity's UI controls: Selectable, Button, Toggle, ToggleGroup, Slider; values and events only).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Camera with a plain pinhole projection over the screen size, Light, ReflectionProbe, RenderSettings; nothing is drawn).
+// Stand-in for UnityEngine (Camera with a plain pinhole projection over the screen size, ReflectionProbe, RenderSettings; nothing is drawn).
 using System;
 using System.Linq;
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the UI module's engine side: Canvas, CanvasGroup, CanvasRenderer and text layout enums; values only).
+// Stand-in for UnityEngine (the UI module's engine side: Canvas and CanvasGroup; values only).
 using System;
 
 namespace UnityEngine

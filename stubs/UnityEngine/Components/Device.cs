@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the device: Screen, Input, Handheld, QualitySettings, SystemInfo, Cursor; a headless 1280x720 Android phone with no touches).
+// Stand-in for UnityEngine (the device: Screen, Input, Handheld, QualitySettings, SystemInfo; a headless 1280x720 Android phone with no touches).
 using System;
 using System.Collections.Generic;
 

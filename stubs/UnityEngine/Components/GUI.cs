@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (immediate-mode GUI and Gizmos: nothing is drawn, no button is ever pressed).
+// Stand-in for UnityEngine (immediate-mode GUI: nothing is drawn, no button is ever pressed).
 namespace UnityEngine
 {
     public sealed class GUILayoutOption

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (physics components: Rigidbody and colliders keep their values and bounds; nothing is simulated).
+// Stand-in for UnityEngine (physics components: Rigidbody and colliders keep their values and bounds; Physics moves the bodies).
 using System;
 
 namespace UnityEngine
