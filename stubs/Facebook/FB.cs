@@ -91,9 +91,12 @@ namespace Facebook.Unity
             });
         }
 
-        internal static (string id, string name) ParseUser()
+        internal static (string id, string name) ParseUser() { return ParseUser(LocalUser); }
+
+        /// A user given as "id:Name" (or a bare id, named by it).
+        internal static (string id, string name) ParseUser(string user)
         {
-            string s = LocalUser?.Trim();
+            string s = user?.Trim();
             if (string.IsNullOrEmpty(s)) return (null, null);
             int colon = s.IndexOf(':');
             return colon < 0 ? (s, s) : (s.Substring(0, colon), s.Substring(colon + 1));

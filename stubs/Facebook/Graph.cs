@@ -119,9 +119,9 @@ namespace Facebook.Unity
             var data = new List<object>();
             foreach (string friend in (FB.Friends ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                string[] idName = friend.Trim().Split(new[] { ':' }, 2);
-                if (scores.ContainsKey(idName[0]) != players) continue;
-                data.Add(new Dictionary<string, object> { { "id", idName[0] }, { "name", idName[idName.Length - 1] }, { "picture", Picture(50, 50) } });
+                (string id, string name) user = FB.ParseUser(friend);
+                if (scores.ContainsKey(user.id) != players) continue;
+                data.Add(new Dictionary<string, object> { { "id", user.id }, { "name", user.name }, { "picture", Picture(50, 50) } });
             }
             var list = new Dictionary<string, object> { { "data", data } };
             if (players) list["summary"] = new Dictionary<string, object> { { "total_count", (long)data.Count } };
