@@ -1,6 +1,10 @@
-// The host's `other` command: players on other devices, through the Photon stand-in's server (PhotonNetwork.TestServer).
+// The host's `other` command: players on other devices, through the Photon stand-in's server (PhotonNetwork.TestServer),
+// and another device's LAN game, through the UNET stand-in's discovery.
 using System.IO;
 using System.Linq;
+using Ixnenor.MazeMilitia.Communication;
+using UnityEngine;
+using UnityEngine.Networking;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 namespace MazeMilitia.Host
@@ -9,7 +13,7 @@ namespace MazeMilitia.Host
     {
         /// `other join <name>`: that player joins this player's room. `other say <name> <text>`: a player of this room sends
         /// the room a chat message. `other room <room> <mode> <maze> <size> [players]`: another player's room, with that many
-        /// players in it (default 1: its maker).
+        /// players in it (default 1: its maker). `other lan <maze> <mode>`: another device hosts a LAN game of that maze and mode.
         public static void Run(string rest, TextWriter output)
         {
             string[] w = rest.Split(' ');
@@ -19,6 +23,15 @@ namespace MazeMilitia.Host
                 PhotonNetwork.TestServer.AddRoom(w[1], new Hashtable { { "gm", w[2] }, { "maze", w[3] } }, byte.Parse(w[4]),
                     w.Length > 5 ? int.Parse(w[5]) : 1, TypedLobby.Default);
                 output.WriteLine("room " + w[1] + " made");
+            }
+            else if (w[0] == "lan")
+            {
+                // Its discovery keeps UNET's port, key and version, as the game's does, and broadcasts the match settings the
+                // game's own host sends (the mode is not among them) until the run ends.
+                var device = new GameObject("OtherDevice").AddComponent<NetworkDiscovery>();
+                Object.DontDestroyOnLoad(device.gameObject);
+                device.broadcastData = new GameStartData { MazeName = w[1] }.SerializeGameStartData();
+                output.WriteLine(device.Initialize() && device.StartAsOtherDevice() ? "a " + w[2] + " game on " + w[1] + " is on the LAN" : "no broadcast");
             }
             else if (room == null) output.WriteLine("not in a room");
             else if (w[0] == "join") output.WriteLine(PhotonNetwork.TestServer.AddPlayer(room.Name, w[1]).NickName + " joined " + room.Name);

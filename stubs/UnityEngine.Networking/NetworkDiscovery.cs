@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Networking (UNET: NetworkDiscovery, LAN broadcasts kept inside this process).
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Networking
 {
@@ -16,6 +17,8 @@ namespace UnityEngine.Networking
         const int MaxBroadcastMsgSize = 1024;
         internal static NetworkDiscovery broadcaster;
         static readonly List<NetworkDiscovery> listeners = new List<NetworkDiscovery>();
+        /// Other devices' broadcasts (the host's `other lan`): heard here, though not this machine's transport's own.
+        static readonly List<NetworkDiscovery> otherDevices = new List<NetworkDiscovery>();
         static int nextHostId;
 
         public int broadcastPort = 47777;
@@ -38,7 +41,7 @@ namespace UnityEngine.Networking
         static NetworkDiscovery()
         {
             EngineLoop.OnUpdate += Broadcast;
-            EngineLoop.OnReset += () => { broadcaster = null; listeners.Clear(); nextHostId = 0; };
+            EngineLoop.OnReset += () => { broadcaster = null; listeners.Clear(); otherDevices.Clear(); nextHostId = 0; };
         }
 
         public bool Initialize()
@@ -62,13 +65,18 @@ namespace UnityEngine.Networking
             return true;
         }
 
-        public bool StartAsServer()
+        public bool StartAsServer() { return StartAsServer(false); }
+
+        /// A server of another device: this machine's own broadcast can run beside it.
+        public bool StartAsOtherDevice() { return StartAsServer(true); }
+
+        bool StartAsServer(bool otherDevice)
         {
             if (hostId != -1 || running) { Debug.LogWarning("NetworkDiscovery StartAsServer already started"); return false; }
             if (!initialized) { Debug.LogError("NetworkDiscovery StartAsServer, NetworkDiscovery is not initialized"); return false; }
-            if (broadcaster != null) { Debug.LogError("NetworkDiscovery StartBroadcast failed err: a broadcast is already running"); return false; }
+            if (broadcaster != null && !otherDevice) { Debug.LogError("NetworkDiscovery StartBroadcast failed err: a broadcast is already running"); return false; }
             hostId = nextHostId++;
-            broadcaster = this;
+            if (otherDevice) otherDevices.Add(this); else broadcaster = this;
             nextSend = Time.unscaledTime;
             running = true; isServer = true;
             return true;
@@ -79,6 +87,7 @@ namespace UnityEngine.Networking
             if (hostId == -1) { Debug.LogError("NetworkDiscovery StopBroadcast not initialized"); return; }
             if (!running) { Debug.LogWarning("NetworkDiscovery StopBroadcast not started"); return; }
             if (isServer && broadcaster == this) broadcaster = null;
+            otherDevices.Remove(this);
             listeners.Remove(this);
             hostId = -1; running = false; isServer = false; isClient = false;
             broadcastsReceived = null;
@@ -88,12 +97,17 @@ namespace UnityEngine.Networking
 
         void OnDestroy() { if (running) StopBroadcast(); }
 
-        /// Every broadcastInterval ms the server's data reaches each listener of this process on the same port, key and version.
+        /// Every broadcastInterval ms each server's data reaches each listener of this process on the same port, key and version.
         static void Broadcast()
         {
-            NetworkDiscovery s = broadcaster;
-            if (s == null) return;
-            if (!s) { broadcaster = null; return; }
+            if (broadcaster is NetworkDiscovery own && !own) broadcaster = null;
+            otherDevices.RemoveAll(d => !d);
+            foreach (NetworkDiscovery s in otherDevices.Append(broadcaster).ToArray())
+                if (s != null) Broadcast(s);
+        }
+
+        static void Broadcast(NetworkDiscovery s)
+        {
             if (Time.unscaledTime + 1e-4f < s.nextSend) return;
             s.nextSend += Mathf.Max(0.001f, s.broadcastInterval / 1000f);
             foreach (NetworkDiscovery c in listeners.ToArray())

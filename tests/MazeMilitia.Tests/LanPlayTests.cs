@@ -73,24 +73,26 @@ namespace MazeMilitia.Tests
         }
 
         [Fact]
-        public void JoinPanelListsAGameAnotherDeviceBroadcasts()
+        public void JoinPanelListsAGameAnotherDeviceBroadcastsAndItsRowTakesOverTheMaze()
         {
             var game = InLanLobby();
             string found = null;
             MyNetworkDiscovery discovery = LobbyManager.s_Singleton.discovery;
             discovery.onServerDetected += (address, data) => found = address + " " + data;
-            game.Run("press LanCreateJoinPanel.OnJoinButtonClicked", "wait 2");
-            Assert.True(discovery.isAsClient);
 
-            // Another device on the network hosts a game on the same port, key and version.
-            var other = new GameObject("OtherDevice").AddComponent<NetworkDiscovery>();
-            other.broadcastData = "OneMaze|0|5|1|5|0|5|1";
-            other.Initialize();
-            Assert.True(other.StartAsServer());
+            // Another device on the network hosts a game before this player looks for one.
+            game.Run("other lan TwoMaze DeathMatch", "press LanCreateJoinPanel.OnJoinButtonClicked", "wait 2");
+            Assert.True(discovery.isAsClient);
             string screen = game.Run("wait 2", "screen");
-            Assert.Equal("127.0.0.1 OneMaze|0|5|1|5|0|5|1", found);
+            Assert.Equal("127.0.0.1 TwoMaze|0|5|1|5|0|5|1", found);
             Assert.Contains("panel LanJoinGamePanel", screen);
             Assert.Contains("gameListContent/LanGameRow(Clone)/Address: 127.0.0.1", screen);
+
+            screen = game.Run("click LanGameRow(Clone)", "wait 1", "screen");
+            Assert.Equal("TwoMaze", GameManager.Instance.Mazename);
+            Assert.Equal("TwoMaze", MatchDataManager.Instance.gameStartData.MazeName);
+            Assert.Contains("panel LanPlayerListPanel", screen);
+            Assert.Empty(EngineLoop.Exceptions);
         }
 
         [Fact]

@@ -68,12 +68,26 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public Action<bool> winMission;
 
         /// <summary>
-        /// Set by the online session that made this manager (PhotonLauncher.Connect). It lives
-        /// across the session's scene loads, its match part starts with each room's maze scene,
-        /// and it goes with the session's menu (a disconnect loads the menu again).
+        /// Set by the session that made this manager (StartSession). It lives across the session's
+        /// scene loads, its match part starts with each room's maze scene, and it goes with the
+        /// session's menu (a disconnect loads the menu again).
         /// </summary>
         [NonSerialized]
         public bool isOnlineSession;
+
+        /// <summary>
+        /// A session's manager, made in the menu (PhotonLauncher.Connect, a LAN join): the menu's
+        /// panels name the maze and the room type through it before the maze scene loads.
+        /// </summary>
+        public static void StartSession()
+        {
+            if (!Instance)
+            {
+                GameObject session = new GameObject("GameManager");
+                session.AddComponent<GameManager>().isOnlineSession = true;
+                DontDestroyOnLoad(session);
+            }
+        }
 
         private PlayerManager _localPlayer;
         private readonly GameStartData _defaultSettings = new GameStartData();

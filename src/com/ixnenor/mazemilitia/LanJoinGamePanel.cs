@@ -77,6 +77,8 @@ namespace com.ixnenor.mazemilitia
             {
                 return;
             }
+            // The match's settings go through the session's manager; the host's maze scene starts its match.
+            GameManager.StartSession();
             MatchDataManager.Instance.OnGameStartDataReceived(data);
 
             LobbyManager lobbyManager = LobbyManager.s_Singleton;

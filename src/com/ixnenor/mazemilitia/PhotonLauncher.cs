@@ -37,15 +37,9 @@ namespace com.ixnenor.mazemilitia
                 return;
             }
 
-            // The online session owns the match manager: the lobby and the online panels name the
-            // maze and the room type through it while still in the menu, and its match part starts
-            // with the room's maze scene. It goes when the session ends (a disconnect reloads the menu).
-            if (!Ixnenor.MazeMilitia.Gameplaycode.GameManager.Instance)
-            {
-                GameObject session = new GameObject("GameManager");
-                session.AddComponent<Ixnenor.MazeMilitia.Gameplaycode.GameManager>().isOnlineSession = true;
-                DontDestroyOnLoad(session);
-            }
+            // The online session owns the match manager. It goes when the session ends (a
+            // disconnect reloads the menu).
+            Ixnenor.MazeMilitia.Gameplaycode.GameManager.StartSession();
 
             if (regionCode == CloudRegionCode.none)
             {
