@@ -27,16 +27,11 @@ namespace MazeMilitia.Host
             PauseMenu(hud, hud.optionMenuPanel);
         }
 
-        /// The HUD's canvas knows the screen's shape; the medkit, explosives and pulse pistol counts sit on their
-        /// buttons (each hidden with its button); the medkit and crouch buttons run the HUD's handlers; the kill
-        /// announcements show over the HUD, their picture carrying their name.
+        /// The medkit, explosives and pulse pistol counts sit on their buttons (each hidden with its button); the
+        /// medkit and crouch buttons run the HUD's handlers; the kill announcements show over the HUD, their picture
+        /// carrying their name.
         static void Hud(InGamePlayUi hud)
         {
-            if (CanvasResolutions.Instance == null)
-            {
-                var resolutions = hud.transform.parent.gameObject.AddComponent<CanvasResolutions>();
-                resolutions.canvas = hud.transform.parent.gameObject.AddComponent<CanvasScaler>();
-            }
             foreach (var (count, weapon) in new[] { (hud.fragGranadeText, "FragGrenade"), (hud.remoterText, "RemoteC4"), (hud.pulsepistolText, "PulsePistol") })
             {
                 Button button = EditorValues.Button(hud.explosiveMenu, weapon + "Button", () => hud.NonLauncherWeaponButtonClicked(weapon));

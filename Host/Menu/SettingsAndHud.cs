@@ -1,5 +1,5 @@
-// The editor-set values of the settings window, the rate-us and exit popups, and the HUD layout editor with the match
-// HUD controls it lays out.
+// The editor-set values of the settings window, the rate-us and exit popups, the HUD layout editor with the match
+// HUD controls it lays out, and the HUD's canvas.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,6 +17,16 @@ namespace MazeMilitia.Host
             RateUs(menu.rateUsPopup);
             ExitPopup(menu.mainMenuHeading, menu.exitPanelPopup);
             HudEditor(menu.customHudPanel, menu.inGamePlayui);
+            HudCanvas(menu.inGamePlayui);
+        }
+
+        /// The HUD's canvas knows the screen's shape from the menu's start; the camera-change button has a holder of
+        /// its own in the HUD, which the HUD shows and hides.
+        static void HudCanvas(InGamePlayUi hud)
+        {
+            GameObject canvas = hud.transform.parent.gameObject;
+            canvas.AddComponent<CanvasResolutions>().canvas = canvas.AddComponent<CanvasScaler>();
+            hud.cameraChangeButton.transform.SetParent(EditorValues.Child(hud.gameObject, "CameraChange").transform, false);
         }
 
         /// Music volume 0 to 10 and sensitivity 1 to 10 on sliders that report to the panel; a button a region; the

@@ -27,8 +27,7 @@ namespace MazeMilitia.Tests
             CleanWorld();
             MazeMilitia.Host.Scenes.Register();
             SceneDefinition menu = SceneManager.Scenes.First(p => p.Key == "Mainmenu").Value;
-            // The HUD that a match shows reads the canvas's shape, which the host gives it with the match's HUD.
-            Type[] roots = menu.Roots.Concat(new[] { typeof(UIManager), typeof(MatchDataManager), typeof(GameManager), typeof(CanvasResolutions) }).ToArray();
+            Type[] roots = menu.Roots.Concat(new[] { typeof(UIManager), typeof(MatchDataManager), typeof(GameManager) }).ToArray();
             SceneManager.Scenes.Add(new KeyValuePair<string, SceneDefinition>("OnlineMenu", new SceneDefinition(roots) { Setup = menu.Setup }));
             SceneManager.Load(SceneManager.Scenes.Count - 1, LoadSceneMode.Single);
             EngineLoop.RunSeconds(3f);

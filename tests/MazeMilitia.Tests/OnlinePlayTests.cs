@@ -124,14 +124,20 @@ namespace MazeMilitia.Tests
         public void AFullRoomCannotBeJoinedAndEndsTheOnlineSession()
         {
             var game = InOnlineLobby();
+            GameObject hud = torrelio.ui.mazemilitia.MainMenuManager.Instance.inGamePlayui.gameObject;
             string screen = game.Run("other room FullRoomPr_1DeathMatch DeathMatch OneMaze 2 2", "press OnlineCreateJoinPanel.OnJoinButtonClicked", "type roomNameInputField FullRoomPr_1DeathMatch",
                 "press OnlineJoinGamePanel.OnJoinRoomButtonClicked", "wait 0.04", "screen");
             Assert.Contains("roomFull", screen);
 
-            // The join failure then ends the session: its disconnect loads the menu again, which drops that popup.
+            // The join failure then ends the session: its disconnect shows the HUD's camera-change button, not the HUD
+            // over the menu, and loads the menu again, which drops that popup.
+            game.Run("wait 0.04");
+            Assert.False(hud.activeSelf);
             game.Run("wait 4");
             Assert.False(PhotonNetwork.connected);
             Assert.Null(PhotonNetwork.room);
+            // Only the README's named throw, from the fade's callback on the replaced menu.
+            Assert.All(EngineLoop.Exceptions, e => Assert.Contains("SwitchedToDashboard", e.StackTrace));
         }
 
         [Fact]
