@@ -52,7 +52,6 @@ namespace MazeMilitia.Host
             EditorValues.Child(events.inGamePlayEventImage.gameObject, "Name", typeof(Text));
         }
 
-
         /// The kill feed: the HUD's list and the respawn screen's own, each filled with rows of the shooter, the gun
         /// and the victim, a headshot marked.
         static void KillFeeds(InGamePlayUi hud, InGameRespawn respawn)

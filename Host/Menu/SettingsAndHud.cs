@@ -46,8 +46,7 @@ namespace MazeMilitia.Host
             foreach (string region in new[] { "ASIA", "EUROPE", "USA" })
             {
                 string name = region.Substring(0, 1) + region.Substring(1).ToLower() + "Button";
-                Button button = EditorValues.Button(window, name);
-                button.onClick.AddListener(() => settings.OnRegionSelected(region));
+                EditorValues.Button(window, name, () => settings.OnRegionSelected(region));
             }
             EditorValues.Button(window, "CustomHudButton", () => hudEditor.gameObject.SetActive(true));
         }
@@ -59,8 +58,7 @@ namespace MazeMilitia.Host
             for (int i = 0; i < 5; i++)
             {
                 int star = i;
-                Button button = EditorValues.Button(popup.gameObject, "Star" + (i + 1));
-                button.onClick.AddListener(() => popup.ClickOnStart(star));
+                Button button = EditorValues.Button(popup.gameObject, "Star" + (i + 1), () => popup.ClickOnStart(star));
                 filled[i] = EditorValues.Child(button.gameObject, "FilledStar", typeof(Image)).GetComponent<Image>();
             }
             popup.starImages = filled;

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Networking (UNET: NetworkDiscovery, LAN broadcasts kept inside this process).
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.Networking
 {
@@ -100,10 +99,10 @@ namespace UnityEngine.Networking
         /// Every broadcastInterval ms each server's data reaches each listener of this process on the same port, key and version.
         static void Broadcast()
         {
-            if (broadcaster is NetworkDiscovery own && !own) broadcaster = null;
+            if (!broadcaster) broadcaster = null;
             otherDevices.RemoveAll(d => !d);
-            foreach (NetworkDiscovery s in otherDevices.Append(broadcaster).ToArray())
-                if (s != null) Broadcast(s);
+            if (broadcaster != null) Broadcast(broadcaster);
+            for (int i = 0; i < otherDevices.Count; i++) Broadcast(otherDevices[i]);
         }
 
         static void Broadcast(NetworkDiscovery s)
