@@ -82,15 +82,22 @@ public class AtlasManager : MonoBehaviour {
         }
         else
         {
-            // Two asynchronous requests for the same uncached path both start loads, and the
-            // second Add throws on the duplicate key.
+            // Two asynchronous requests for the same uncached path both start loads; the
+            // second to finish reuses the atlas already added and takes another lock.
             Timing.RunCoroutine(LoadAsyncAtlas(atlasPath,(Atlas atlas) => {
-                _atlasesInUse.Add(atlasPath, Instantiate(atlas));
-				if (dontDestroyOnLoad)
-				{
-					DontDestroyOnLoad(_atlasesInUse[atlasPath]);
-				}
-                _atlasLocks.Add(atlasPath,1);
+                if (_atlasesInUse.ContainsKey(atlasPath) && _atlasesInUse[atlasPath] != null)
+                {
+                    _atlasLocks[atlasPath]++;
+                }
+                else
+                {
+                    _atlasesInUse[atlasPath] = Instantiate(atlas);
+					if (dontDestroyOnLoad)
+					{
+						DontDestroyOnLoad(_atlasesInUse[atlasPath]);
+					}
+                    _atlasLocks[atlasPath] = 1;
+                }
 
                 if (actionOnAtlasLoad != null)
                     actionOnAtlasLoad(_atlasesInUse[atlasPath]);
