@@ -64,7 +64,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 _tempAttacker1 = attackers[i];
                 // Removes at most one expired arrow per frame, then stops; the rest update next
                 // frame.
-                if (_tempColor.a <= 0 || _tempAttacker1.origin == null)
+                if (_tempAttacker1.image.color.a <= 0 || _tempAttacker1.origin == null)
                 {
                     DespawnAttackerArrow(_tempAttacker1, i);
                     return;
