@@ -48,8 +48,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         void ClearList()
         {
-            // Despawning may reparent children and lower childCount while the loop runs.
-            for (int i = 0; i < containerTransform.childCount; i++)
+            // Despawning may reparent children and lower childCount, so the loop runs from the last.
+            for (int i = containerTransform.childCount - 1; i >= 0; i--)
             {
                 PoolManager.Pools["inGame"].Despawn(containerTransform.GetChild(i).transform);
             }
