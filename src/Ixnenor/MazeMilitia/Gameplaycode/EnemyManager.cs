@@ -75,12 +75,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// <param name="enemy"></param>
         public void DeregisterEnemyWithTargetPlayer(PlayerHealth player, EnemyAI enemy)
         {
-            // Removes the whole entry for the player, dropping every enemy registered against
-            // them, not just the one passed in.
+            // Removes only the enemy passed in; other enemies registered against the player stay.
             if (targetedPlayers.ContainsKey(player))
             {
-                // remove any state based on that key
-                targetedPlayers.Remove(player);
+                // remove this enemy from that key's list
+                targetedPlayers[player].Remove(enemy);
             }
         }
 
