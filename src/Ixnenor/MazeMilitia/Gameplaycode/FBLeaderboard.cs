@@ -22,8 +22,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public FBLeaderboardPlayer yourRank;
         public List<string> usersListed = new List<string>();
         /// <summary>
-        /// Filled in OnEnable with topPlayer entries each, so the lists grow by topPlayer sprites
-        /// on every enable.
+        /// Cleared and refilled in OnEnable with topPlayer entries each, so the lists hold only
+        /// sprites from the current atlas.
         /// </summary>
         private List<Sprite> top4BG = new List<Sprite>();
         private List<Sprite> top4Rank = new List<Sprite>();
@@ -159,6 +159,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// </summary>
         public void AddTop4SpriteInList()
         {
+            top4BG.Clear();
+            top4Rank.Clear();
             for (int i = 0; i < topPlayer; i++)
             {
                 top4BG.Add(leaderBoard.GetSpriteImageRegistrationNotRequired("Rank" + (i + 1)));
