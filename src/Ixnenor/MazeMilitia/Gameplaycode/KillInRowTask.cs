@@ -62,6 +62,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         private void OnLocalPlayerDied()
         {
             kills = 0;
+            MissionsManager.Instance.ModifyTaskValue(TaskIndex, kills, false);
         }
 
         private void OnRoundComplete()
