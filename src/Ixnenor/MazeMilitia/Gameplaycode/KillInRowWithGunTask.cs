@@ -66,6 +66,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         private void OnLocalPlayerDied()
         {
             kills = 0;
+            MissionsManager.Instance.ModifyTaskValue(TaskIndex, kills, false);
         }
 
         private void OnRoundComplete()
