@@ -21,7 +21,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public bool Equals(MissionTasksData other)
         {
             return other != null &&
-                   (!string.IsNullOrEmpty(other.missionName) && other.missionName == missionName ||
+                   (!string.IsNullOrEmpty(other.missionName) ? other.missionName == missionName :
                     other.missionId == missionId);
         }
     }
