@@ -16,6 +16,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public bool isAsServer = false;
         public bool isAsClient = false;
 
+        private int pendingStart;
+
         public System.Action<string, string> onServerDetected;
 
         private void OnServerDetected(string fromAddress, string data)
@@ -42,10 +44,17 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             if (!isAsServer)
             {
                 StopBroadcastOrReceiving();
+                isAsClient = false;
+                isAsServer = true;
+                int request = pendingStart;
                 // Restarting right away would fail while the previous discovery still holds the
                 // port, so the start waits in a coroutine.
                 Timing.RunCoroutine(CallMethodAfterSomeTime(() =>
                 {
+                    if (request != pendingStart)
+                    {
+                        return;
+                    }
                     DebugHelper.Log("Starting Server", GetType().Name);
                     isAsClient = false;
                     isAsServer = true;
@@ -64,6 +73,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 LobbyManager.s_Singleton.discovery.StopBroadcast();
                 isAsClient = false;
                 isAsServer = false;
+                pendingStart++;
             }
         }
 
@@ -72,8 +82,15 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             if (!isAsClient)
             {
                 StopBroadcastOrReceiving();
+                isAsServer = false;
+                isAsClient = true;
+                int request = pendingStart;
                 Timing.RunCoroutine(CallMethodAfterSomeTime(() =>
                 {
+                    if (request != pendingStart)
+                    {
+                        return;
+                    }
                     DebugHelper.Log("Starting Client", GetType().Name);
                     isAsServer = false;
                     isAsClient = true;
