@@ -244,7 +244,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                         KevlarHealth > 0.5f && 
                         damageParameters.detectedAccessoryNo != 3)
                     {
-                        KevlarHealth -= damageParameters.damage;
+                        KevlarHealth = _kevlarHealth - damageParameters.damage;
                         // The kevlar value is read as a percentage here, and readings at or below
                         // 0.5 are sent as 0.
                         SendPlayerKevlarHealthData(KevlarHealth <= 0.5f ? 0 : KevlarHealth);
