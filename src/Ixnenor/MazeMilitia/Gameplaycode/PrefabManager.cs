@@ -111,8 +111,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         /// <summary>
         /// Synchronous load. It is skipped when the prefab is already loaded or an async load is in
-        /// progress; _player can then still be null, and the attach and remove steps skip a null
-        /// _player.
+        /// progress; _player can then still be null, and no mode is then prepared.
         /// </summary>
         public void LoadPlayerPrefab()
         {
@@ -260,7 +259,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// </summary>
         void GetLanPlayerReady()
         {
-            if (_lanPrefabLoaded) return;
+            if (_lanPrefabLoaded || _player == null) return;
             RemoveLanScripts();
             RemoveOnlineScripts();
             RemoveOfflineScripts();
@@ -275,7 +274,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         void GetOnlinePlayerReady()
         {
-            if (_onlinePrefabLoaded) return;
+            if (_onlinePrefabLoaded || _player == null) return;
             RemoveLanScripts();
             RemoveOnlineScripts();
             RemoveOfflineScripts();
@@ -290,7 +289,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         void GetOfflinePlayerReady()
         {
-            if (_offlinePrefabLoaded) return;
+            if (_offlinePrefabLoaded && !_aiPrefabLoaded || _player == null) return;
             RemoveLanScripts();
             RemoveOnlineScripts();
             RemoveOfflineScripts();
@@ -309,7 +308,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// </summary>
         void GetAIPlayerReady()
         {
-            if (_aiPrefabLoaded) return;
+            if (_aiPrefabLoaded || _player == null) return;
             GetOfflinePlayerReady();
             SetAIVariablesInScripts(true);
             _lanPrefabLoaded = false;
