@@ -12,6 +12,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private bool _isLocalPlayer;
 
+        private bool _started;
+
 		#region ITransformSyncFramework
 
 		public TransformSyncMediator Mediator
@@ -197,6 +199,15 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private void Start()
 		{
+			EventTSync += SetTargetTransformData;
+			EventTSyncCompressed += SetTargetTransformData;
+			EventTSyncCompressed360 += SetTargetTransformData;
+			_started = true;
+		}
+
+		private void OnEnable()
+		{
+			if (!_started) return;
 			EventTSync += SetTargetTransformData;
 			EventTSyncCompressed += SetTargetTransformData;
 			EventTSyncCompressed360 += SetTargetTransformData;
