@@ -698,8 +698,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             switch (info.LastFetchStatus)
             {
                 case LastFetchStatus.Success:
-                    OnRemoteValuesFetched();
                     bool actived = FirebaseRemoteConfig.ActivateFetched();
+                    OnRemoteValuesFetched();
                     DebugHelper.Log(string.Format("Remote data loaded and ready (last fetch time {0} and Actived {1}).",
                         info.FetchTime, actived));
                     break;
@@ -734,8 +734,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public bool IsLatestVersionAvailable()
         {
             float newVersion =
-                (float) Convert.ToDouble(FirebaseRemoteConfig.GetValue("version_update").StringValue);
-            if ((float) Convert.ToDouble(Application.version) < newVersion)
+                (float) Convert.ToDouble(FirebaseRemoteConfig.GetValue("version_update").StringValue, System.Globalization.CultureInfo.InvariantCulture);
+            if ((float) Convert.ToDouble(Application.version, System.Globalization.CultureInfo.InvariantCulture) < newVersion)
             {
                 StartGameUI.Instance.noInternetPopup.SetTextMessageForUpdateAvilable(
                     I2.Loc.LocalizationManager.GetTranslation("UpdateVersion") + " " + newVersion
@@ -758,12 +758,12 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             DebugHelper.Log("Remote Version :" + FirebaseRemoteConfig.GetValue("version_update").StringValue);
 
             float newVersion =
-                (float) Convert.ToDouble(FirebaseRemoteConfig.GetValue("version_update").StringValue);
+                (float) Convert.ToDouble(FirebaseRemoteConfig.GetValue("version_update").StringValue, System.Globalization.CultureInfo.InvariantCulture);
 
             DebugHelper.Log("Remote Version converted : " + newVersion + "CurrentVersion ---- " + Application.version);
 
 
-            if ((float) Convert.ToDouble(Application.version) < newVersion)
+            if ((float) Convert.ToDouble(Application.version, System.Globalization.CultureInfo.InvariantCulture) < newVersion)
             {
                 StartGameUI.Instance.noInternetPopup.SetTextMessageForUpdateAvilable(
                     I2.Loc.LocalizationManager.GetTranslation("EnjoyVersion") + " " + newVersion
