@@ -270,7 +270,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         void onstart()
         {
-            // The firer receives the current settings only here, at start and in doNormal.
+            // The firer receives the current settings here, at start and in doNormal; inaccuracy is
+            // also passed again on each shot.
             weaponfirer.Inaccuracy = inaccuracy;
             weaponfirer.damage = damage;
             weaponfirer.Range = range;
@@ -393,6 +394,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         IEnumerator<float> setfire()
         {
             flashthemuzzleMethod();
+            weaponfirer.Inaccuracy = inaccuracy;
             weaponfirer.fire();
 
             AudioManager.Instance.PlaySFX(fireSound, myTransform, 100);
