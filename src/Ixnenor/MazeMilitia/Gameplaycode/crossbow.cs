@@ -340,6 +340,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                     fire ();
                 }
 
+                if (ReloadInput && currentammo < clipSize && ammo > 0)
+                {
+                    reload ();
+                }
+
             } else
             {
                 inventory.ShowAim (false);
