@@ -222,6 +222,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 }
             }
 
+            if (ReloadInput && currentammo < clipSize && ammo > 0)
+            {
+                reload ();
+            }
+
             if ((!isreloading) && canfire)
             {
                 if (FireInput)
