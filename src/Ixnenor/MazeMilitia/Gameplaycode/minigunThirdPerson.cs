@@ -215,6 +215,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             inaccuracy = spreadNormal;
             barrelsrotatespeed = 0;
             pitchspeed = 0.3f;
+            wantedspeed = FastImplementations.Lerp(wantedspeed, barrelsrotatespeed, Time.deltaTime * 2);
+            wantedpitch = FastImplementations.Lerp(wantedpitch, pitchspeed, Time.deltaTime * 2);
             
         }
 
@@ -305,7 +307,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     {
 
         // we should check here if trooperFire animation or trooperReload is playing
-        _currentAnimtionStateInfo = thirdPersonAnimationController.animator.GetCurrentAnimatorStateInfo(1);
+        if (thirdPersonAnimationController != null) {
+            _currentAnimtionStateInfo = thirdPersonAnimationController.animator.GetCurrentAnimatorStateInfo(1);
+        }
         // Layer 1 is checked by full path, so fire requests are dropped while the chest layer is
         // in its fire or reload state. Non-authoritative instances skip this check.
         if((_currentAnimtionStateInfo.fullPathHash == trooperFireHash || _currentAnimtionStateInfo.fullPathHash == trooperReloadHash) && HasAuthorityToUse)
@@ -346,7 +350,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
     {
         // we should check here if trooperFire animation or trooperReload is playing
-        _currentAnimtionStateInfo = thirdPersonAnimationController.animator.GetCurrentAnimatorStateInfo(1);
+        if (thirdPersonAnimationController != null) {
+            _currentAnimtionStateInfo = thirdPersonAnimationController.animator.GetCurrentAnimatorStateInfo(1);
+        }
         // This uses the same animation-state guard as fire(), so a reload requested mid-animation
         // is dropped rather than queued.
         if((_currentAnimtionStateInfo.fullPathHash == trooperFireHash || _currentAnimtionStateInfo.fullPathHash == trooperReloadHash) && HasAuthorityToUse)
