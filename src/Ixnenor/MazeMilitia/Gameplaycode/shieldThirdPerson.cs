@@ -501,7 +501,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         /// <summary>
         /// The throw hides the shield and blocks other actions for 0.5 s. _isGrenadeThrowing is
-        /// only cleared in OnEnable.
+        /// cleared when the throw ends and in OnEnable.
         /// </summary>
         IEnumerator<float> setThrowGrenade()
         {
@@ -517,7 +517,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             shieldInLeftHand.gameObject.SetActive(false);
 
             yield return Timing.WaitForSeconds(0.5f);
-            shieldInLeftHand.gameObject.SetActive(false);
+            shieldInLeftHand.gameObject.SetActive(true);
+            _isGrenadeThrowing = false;
             retract = false;
             canaim = true;
             grenadethrower.gameObject.SetActive(false);
@@ -576,6 +577,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                     
                 }
                 TriggerUnGuardAnimation();
+            }
+            else if (thirdPersonAnimationController.animator.GetNextAnimatorStateInfo(1).fullPathHash == trooperShieldGuardHash)
+            {
+                isguarding = true;
             }
         }
 
