@@ -22,6 +22,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         public string pickupId;
 
+        private int dropVersion;
+
         /// <summary>
         /// Call this with the dropping player, whose current weapon must be set. The pickup floats
         /// two units above the owner.
@@ -35,6 +37,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             upgradeLevel = ownerPlayer.weaponManager.currentWeapon.UpgradeLevel;
             // CancelWithDestroy stops the timer if this object is destroyed, so a destroyed pickup
             // never reports itself expired.
+            dropVersion++;
             Timing.RunCoroutine(MECExtensionMethods.CancelWithDestroy(Destroyer(), gameObject));
             transform.position = owner.myTransform.position + Constants.vector3Up * 2f;
             gameObject.SetLayer(UnityEngine.LayerMask.NameToLayer("WeaponDetector"), true);
@@ -49,7 +52,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// </summary>
         private IEnumerator<float> Destroyer()
         {
+            int version = dropVersion;
             yield return Timing.WaitForSeconds((float)DataManager.Instance.timeForWeaponPickup);
+            if (version != dropVersion)
+                yield break;
             GunPickupManager.Instance.GunPickedUp(pickupId);
         }
 
@@ -60,6 +66,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public void DestroyGun()
         {
             sphereCollider.enabled = false;
+            dropVersion++;
             PoolManager.Pools["Bullet"].Despawn(transform);
         }
 
