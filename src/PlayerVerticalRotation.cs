@@ -24,7 +24,7 @@ public class PlayerVerticalRotation : MonobehaviorBase
 	private void OnEnable()
 	{
 		_currentLocalRotation = Constants.quaternionIdentity;
-		_cummulativeAngle = myTransform.localEulerAngles.x;
+		_cummulativeAngle = Mathf.DeltaAngle(0f, myTransform.localEulerAngles.x);
 		_targetLocalRotation = Constants.quaternionIdentity;
 	}
 
