@@ -230,8 +230,8 @@ public class SkinnedMeshCombiner : MonoBehaviour
           // Each UV is remapped into its texture's rect inside the atlas. % 1f folds tiled
           // coordinates into one tile; a negative value stays negative. For example, a rect from x
           // 0.5 to 0.75 and u 0.4 gives 0.6 with a linear lerp.
-          uvs[tc].x = FastImplementations.Lerp(rects[ru].xMin,rects[ru].xMax, tempUv[j].x % 1f  ) ;
-          uvs[tc].y = FastImplementations.Lerp(rects[ru].yMin,rects[ru].yMax,  tempUv[j].y % 1f   );
+          uvs[tc].x = FastImplementations.Lerp(rects[ru].xMin,rects[ru].xMax, tempUv[j].x == 1f ? 1f : tempUv[j].x % 1f  ) ;
+          uvs[tc].y = FastImplementations.Lerp(rects[ru].yMin,rects[ru].yMax, tempUv[j].y == 1f ? 1f : tempUv[j].y % 1f   );
         tc += 1;
 
 
