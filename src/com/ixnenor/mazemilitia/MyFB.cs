@@ -311,7 +311,7 @@ namespace com.ixnenor.mazemilitia {
                 // value only decides whether this branch and SaveUserDisplayName run.
                 UserProfileInfo.Uid = AccessToken.CurrentAccessToken.UserId;
             }
-            // This uses the stored Uid, which keeps the first value ever saved (see
+            // This uses the stored Uid, which keeps the latest non-empty value saved (see
             // UserProfileInfo.Uid).
             string profilePictureQuery = GetPictureQuery(UserProfileInfo.Uid);
             FBGraphUtility.instance.LoadImgFromGraphURL(profilePictureQuery, (Texture pictureTexture)=>
@@ -768,10 +768,12 @@ namespace com.ixnenor.mazemilitia {
 
                 AWSManager.Instance.DeleteFcmFromDynamoDb(AccessToken.CurrentAccessToken.UserId, token, (success) =>
                 {
-                    // If the DynamoDB delete fails, logout does not run, and nothing here hides
-                    // the loading screen.
+                    // If the DynamoDB delete fails, logout does not run, and the loading screen
+                    // is hidden.
                     if(success)
                         LogoutProcess(_onSuccess);
+                    else
+                        StartScreenUIManager.Instance.EnableLoadingScreen(false);
                 });
             }
             else
@@ -868,9 +870,8 @@ namespace com.ixnenor.mazemilitia {
             set
             {
                 UID = value;
-                // Only the first non-empty value is saved to preferences. Later assignments update
-                // the field but not the stored uid.
-                if(!PlayerPrefs.HasKey("fbUid")&& !string.IsNullOrEmpty(UID))
+                // Every non-empty value is saved to preferences, replacing the stored uid.
+                if(!string.IsNullOrEmpty(UID))
                     PlayerPrefs.SetString("fbUid",UID);
             }
         }
