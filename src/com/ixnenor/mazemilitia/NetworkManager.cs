@@ -171,6 +171,12 @@ namespace com.ixnenor.mazemilitia
             if (!string.IsNullOrEmpty(codeAndMsg[1].ToString()) && codeAndMsg[1].ToString() == "Game full")
             {
                 MainMenuManager.Instance.errorPopup.OpenErrorPopup("roomFull");
+                if (actionOnRoomfull != null)
+                {
+                    Action roomFullAction = actionOnRoomfull;
+                    actionOnRoomfull = null;
+                    roomFullAction();
+                }
                 DisconnectPhoton();
             }
         }
@@ -916,17 +922,30 @@ namespace com.ixnenor.mazemilitia
 
             if(PhotonNetwork.inRoom)
             {
-                // The join below is sent right after the leave request, without waiting for
-                // OnLeftRoom.
-                LeaveRoom();
+                // The join is sent once the leave has completed and the client is back in the
+                // lobby.
+                LeaveRoom(() => Timing.RunCoroutine(JoinInvitedRoomWhenInLobby(roomName)));
             }
-
-            if(PhotonNetwork.connected)
+            else if(PhotonNetwork.connected)
             {
                 isInvited = true;
                 PhotonNetwork.JoinRoom(roomName);
             }
           
+        }
+
+        private IEnumerator<float> JoinInvitedRoomWhenInLobby(string roomName)
+        {
+            while(!PhotonNetwork.insideLobby)
+            {
+                if(!PhotonNetwork.connected)
+                {
+                    yield break;
+                }
+                yield return Timing.WaitForOneFrame;
+            }
+            isInvited = true;
+            PhotonNetwork.JoinRoom(roomName);
         }
 
         private void RejoinRoom()
