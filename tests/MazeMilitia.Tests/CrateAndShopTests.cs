@@ -37,7 +37,7 @@ namespace MazeMilitia.Tests
         {
             var game = NewPlayer();
             game.Run("press MainMenuManager.OnCrateButtonPressed", "wait 1");
-            NextRollIs(1, 8, 2);
+            NextRollIs(1, 7, 2);
             string claimed = game.Run("click FreeCrateClaim", "wait 3", "screen");
             Assert.Contains("cratePopUp/textMessage: 400 Cash", claimed);
             Assert.Equal(400, Data.Cash);
@@ -54,6 +54,10 @@ namespace MazeMilitia.Tests
                 string later = game.Restart().Run("wait 8", "press MainMenuManager.OnCrateButtonPressed", "wait 1", "screen");
                 Assert.Contains("FreeCrate/Timer: Ready!", later);
                 Assert.True(Data.playerProfile.haveFreeCrate);
+                // A seed that rolled 7 out of 1 to 7, which gave nothing, still gives a reward.
+                NextRollIs(1, 8, 7);
+                string again = game.Run("click FreeCrate", "click FreeCrateClaim", "wait 3", "screen");
+                Assert.Contains("cratePopUp/textMessage: 5 Grenade", again);
             }
             finally
             {

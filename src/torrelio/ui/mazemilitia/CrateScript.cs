@@ -94,9 +94,8 @@ namespace torrelio.ui.mazemilitia {
             if (ButtonNo == 1) {
                 cratePopUp.openCrateColor = "Green";
                 Analytics.LogEvent("FreeCrate");
-                // Random.Range with ints excludes the upper bound, so this rolls 1 to 7; 7 matches
-                // no case and still saves but gives nothing.
-                FreeCrateGift(UnityEngine.Random.Range(1, 8));
+                // Random.Range with ints excludes the upper bound, so this rolls 1 to 6.
+                FreeCrateGift(UnityEngine.Random.Range(1, 7));
                 OnFreeCrateClaimed();
             }
             else if (ButtonNo == 0) {
