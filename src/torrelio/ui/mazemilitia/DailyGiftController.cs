@@ -122,7 +122,7 @@ namespace torrelio.ui.mazemilitia {
             d = InternetTime.CurrentUtcTime;
             // An unknown network time gives MinValue, and the calendar is then shown locked and
             // nothing is granted.
-            if (d.ToLocalTime() == System.DateTime.MinValue) {
+            if (d == System.DateTime.MinValue) {
                 DaysCount = 0;
                 CanUserGetGift = false;
                 SetInfos();
@@ -186,8 +186,8 @@ namespace torrelio.ui.mazemilitia {
                         DataManager.Instance.Gamedata.DbMaxDayCount = DataManager.Instance.minDayDailyBonus;
                         DaysCount = 0;
                     }
-                    // Device time is stored here, but Start compares it against network time.
-                    LastGiftDateTime = System.DateTime.Now;
+                    // Network time is stored here, in local form, matching what Start compares against.
+                    LastGiftDateTime = InternetTime.CurrentUtcTime.ToLocalTime();
                     CanUserGetGift = false;
                 }
                 Save();
