@@ -80,7 +80,7 @@ namespace torrelio.ui.mazemilitia
                 DataManager.Instance.SaveGameData(true);
             }
 
-            for (int i = 0; i < containerTransform.childCount; i++)
+            for (int i = containerTransform.childCount - 1; i >= 0; i--)
             {
                 PoolManager.Pools["inGame"].Despawn(containerTransform.GetChild(i));
             }
