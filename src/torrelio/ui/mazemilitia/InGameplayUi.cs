@@ -1017,12 +1017,12 @@ namespace torrelio.ui.mazemilitia
         }
 
         /// <summary>
-        /// Despawns each child by index. If despawning reparents children, the count shrinks during
-        /// the loop and some entries may be skipped.
+        /// Despawns each child by index, from the last to the first, so children reparented by
+        /// despawning do not shift the entries still to be visited.
         /// </summary>
         public void DispawnTaskBox()
         {
-            for (var i = 0; i < missionScrollRect.content.childCount; i++)
+            for (var i = missionScrollRect.content.childCount - 1; i >= 0; i--)
             {
                 PoolManager.Pools["inGame"].Despawn(missionScrollRect.content.transform.GetChild(i));
             }
