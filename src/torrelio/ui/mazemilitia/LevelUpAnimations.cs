@@ -67,12 +67,15 @@ namespace torrelio.ui.mazemilitia
 		}
 
 		/// <summary>
-		/// Expects AnimationStart to have run once; the last clone reference may already be
+		/// AnimationStart need not have run before; the last clone reference may already be
 		/// destroyed by then.
 		/// </summary>
 		public void RepeatAnimation()
 		{
-			LeanTween.alpha(((Component)Duplicateimage).GetComponent<RectTransform>(), 1f, 0.01f);
+			if (Duplicateimage != null)
+			{
+				LeanTween.alpha(((Component)Duplicateimage).GetComponent<RectTransform>(), 1f, 0.01f);
+			}
 			AnimationStart();
 		}
 
