@@ -68,18 +68,22 @@ namespace MazeMilitia.Tests
             Assert.DoesNotContain("panel DailyGiftController", ToMenu(nextDay.Restart()).Run("screen"));
         }
 
-        /// XP past level 1's requirement levels up; the menu's popup shows the table's cash and gold, grants them, and
-        /// an ad doubles them.
-        [Fact]
-        public void LevelUpPopupGrantsTheLevelsRewardAndAnAdDoublesIt()
+        /// XP past level 1's requirement levels up; the next start's menu queues the level-up popup.
+        static GameRun LevelledUp()
         {
             var first = ToMenu(new GameRun());
             PlayerPrefs.SetInt("Tutorial", 1);
             Data.Experience = 500;
             first.Run("press ScoreboardPanel.CheckLevelUpgrader");
             Assert.Equal(2, Data.Level);
+            return ToMenu(first.Restart());
+        }
 
-            var game = ToMenu(first.Restart());
+        /// The menu's popup shows the table's cash and gold, grants them, and an ad doubles them.
+        [Fact]
+        public void LevelUpPopupGrantsTheLevelsRewardAndAnAdDoublesIt()
+        {
+            var game = LevelledUp();
             string popup = game.Run("press DailyGiftController.OnCloseButtonClicked", "wait 3", "screen");
             Assert.Contains("panel LevelupgradePopup", popup);
             Assert.Contains("levelUpgradePopup/CaseValueText: <size=12>x</size> 2000", popup);
@@ -91,6 +95,15 @@ namespace MazeMilitia.Tests
             string doubled = game.Run("click twoXBonusBtn", "wait 1", "screen");
             Assert.Contains("levelUpgradePopup/CaseValueText: <size=12>x</size> 4000", doubled);
             Assert.Equal(new[] { 4000, 800 }, new[] { Data.Cash, Data.Gold });
+        }
+
+        /// Closing the popup before its gun animation starts still grants the reward.
+        [Fact]
+        public void LevelUpPopupClosedAtOnceStillGrantsTheReward()
+        {
+            var game = LevelledUp();
+            game.Run("press DailyGiftController.OnCloseButtonClicked", "wait 0.5", "press LevelupgradePopup.OnCloseButtonClick", "wait 3");
+            Assert.Equal(new[] { 2000, 400 }, new[] { Data.Cash, Data.Gold });
         }
 
         /// The free crate, today's gift and the exit's reminder schedule their notifications; the crate's ends when its

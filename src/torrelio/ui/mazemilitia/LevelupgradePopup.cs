@@ -28,6 +28,7 @@ namespace torrelio.ui.mazemilitia
         public float startGunAnimation = 2.5f;
 
         private bool _firstTimeUpgrade = false;
+        private bool _baseRewardGranted = false;
         #region UI Callbacks
         public void OpenPopup()
         {
@@ -74,7 +75,8 @@ namespace torrelio.ui.mazemilitia
             // check.
             PlayerPrefs.SetInt("OldLevel", PlayerPrefs.GetInt("NewLevel"));
             // The base reward is granted when the gun animation starts, after startGunAnimation
-            // seconds.
+            // seconds, or on close if that comes first.
+            _baseRewardGranted = false;
             this.InvokeAction(GunAnimationStart, startGunAnimation);
         }
 
@@ -95,6 +97,11 @@ namespace torrelio.ui.mazemilitia
             MainMenuManager.Instance.UnloadResourceImage(MedalImage);
 
             MedalFadeOut();
+            if (!_baseRewardGranted)
+            {
+                _baseRewardGranted = true;
+                OnClickClaimButton();
+            }
             // Totals are cleared after the pending claim has recorded them. The next popup then
             // starts from zero, because CheckLevelUpgrader adds to these totals.
             totalCash = 0;
@@ -175,7 +182,11 @@ namespace torrelio.ui.mazemilitia
         private void GunAnimationStart()
         {
             gunAnimation.SetActive(true);
-            OnClickClaimButton();
+            if (!_baseRewardGranted)
+            {
+                _baseRewardGranted = true;
+                OnClickClaimButton();
+            }
         }
     }
 }
