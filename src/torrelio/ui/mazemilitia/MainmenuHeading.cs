@@ -113,7 +113,7 @@ namespace torrelio.ui.mazemilitia
             {
                 // Equal levels skip everything. If OldLevel is greater than NewLevel the loop adds
                 // nothing, but the display and popup steps below still run.
-                for (int i = PlayerPrefs.GetInt("OldLevel"), j = PlayerPrefs.GetInt("NewLevel"); i < j; i++)
+                for (int i = PlayerPrefs.GetInt("OldLevel"), j = PlayerPrefs.GetInt("NewLevel"); i < j && !MainMenuManager.Instance.popupSequencers.popups.Contains("LevelUpgradePopup"); i++)
                 {
                     MainMenuManager.Instance.levelUpgradePopup.totalCash += DataManager.Instance.levelUpCashReward[i];
                     MainMenuManager.Instance.levelUpgradePopup.totalGold += DataManager.Instance.levelUpGoldReward[i];
