@@ -156,7 +156,7 @@ namespace torrelio.ui.mazemilitia
 			
 		public void DispawnTaskBox()
 		{
-			for(int i = 0; i < scrollRect.content.childCount; i++)
+			for(int i = scrollRect.content.childCount - 1; i >= 0; i--)
 			{
 				// Rows go back to the "inGame" pool they were spawned from.
 				PoolManager.Pools["inGame"].Despawn(scrollRect.content.GetChild(i));
