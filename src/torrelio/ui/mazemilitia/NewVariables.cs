@@ -163,7 +163,7 @@ namespace torrelio.ui.mazemilitia
 		/// </summary>
 		public void SaveData()
 		{
-			DataManager.Instance.SaveData(_diamond, "dia");
+			DataManager.Instance.SaveData(Diamond, "dia");
 			DataManager.Instance.SaveData(_purchased == 1, "XpBoosterPurchased", false);
 			DataManager.Instance.SaveData(_adFree == 1, "adFree");
 			DataManager.Instance.SaveData(_fbLikeReward == 1, "fbLiR");
@@ -199,6 +199,10 @@ namespace torrelio.ui.mazemilitia
 			DataManager.Instance.DeleteData("dfoltDia");
 			DataManager.Instance.DeleteData("missions");
 			DataManager.Instance.DeleteData("2XClaim");
+			_diamond = -1;
+			_defualtDiamond = -1;
+			_completedMissionData = null;
+			_pending2XClaimData = null;
 		}
 	}
 }
