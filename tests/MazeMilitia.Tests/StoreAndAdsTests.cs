@@ -158,7 +158,7 @@ namespace MazeMilitia.Tests
             Assert.Equal(grenades + 5, MainMenuManager.Instance.weaponUpgraderDictionary["FragGrenade"].ammo);
             int medkits = Data.MedKit;
             Card(game, "Not13");
-            Assert.Equal(940, Data.Cash);
+            Assert.Equal(900, Data.Cash);
             Assert.Equal(medkits + 5, Data.MedKit);
             Card(game, "Not3");
             Assert.True(Data.playerProfile.hasProPackActivated);

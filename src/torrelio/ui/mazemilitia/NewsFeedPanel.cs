@@ -349,11 +349,11 @@ namespace torrelio.ui.mazemilitia
                 }
                 break;
             case 7:
-                // The check requires 50 cash, but the click below takes only 10 for 5 medkits.
+                // Requires 50 cash, which matches the amount charged for 5 medkits below.
                 if (DataManager.Instance.Gamedata.MedKit < 5 && DataManager.Instance.Gamedata.Cash >= 50) {
                     NotificationInstantiat (LocalizationManager.GetTranslation ("Not13"), LocalizationManager.GetTranslation ("Not14"), (() => {
                         Analytics.LogFeedItemClick ("MedkitBuy");
-                        DataManager.Instance.Gamedata.Cash -= 10;
+                        DataManager.Instance.Gamedata.Cash -= 50;
                         DataManager.Instance.Gamedata.MedKit += 5;
                         DataManager.Instance.SaveGameData ();
                         onRefreshConditions ();
