@@ -85,7 +85,7 @@ namespace torrelio.ui.mazemilitia
 
         public void DispawnTaskBox()
         {
-            for (int i = 0; i < missionScrollRect.content.childCount; i++)
+            for (int i = missionScrollRect.content.childCount - 1; i >= 0; i--)
             {
                 PathologicalGames.PoolManager.Pools["inGame"].Despawn(missionScrollRect.content.transform.GetChild(i));
             }
