@@ -328,6 +328,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         }
 
         flashthemuzzleMethod();
+        weaponfirer.Inaccuracy = inaccuracy;
         weaponfirer.fire();
 
         //Play fire audio
