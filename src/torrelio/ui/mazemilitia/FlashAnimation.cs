@@ -53,7 +53,7 @@ namespace torrelio.ui.mazemilitia
 		{
 			if (obj != null)
 			{
-				((Component)obj).transform.localScale = Constants.vector3Zero;
+				obj.transform.localScale = Constants.vector3Zero;
 			}
 			// Frames f0 to f5 come from the first atlas and f6 to f11 from the second, twelve
 			// frames in all; loading happens only when the atlas reference is null.
@@ -116,7 +116,7 @@ namespace torrelio.ui.mazemilitia
 		private IEnumerator<float> StartFlashAnimation()
 		{
 			yield return Timing.WaitForSeconds(animationStartTime);
-			((Component)flashImage).gameObject.SetActive(true);
+			flashImage.gameObject.SetActive(true);
 			if (obj != null)
 			{
 				ObjectScaliingAnimation();
@@ -137,7 +137,7 @@ namespace torrelio.ui.mazemilitia
 			}
 			if (flashImage != null)
 			{
-				((Component)flashImage).gameObject.SetActive(false);
+				flashImage.gameObject.SetActive(false);
 			}
 		}
 

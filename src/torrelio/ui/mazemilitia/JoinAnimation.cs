@@ -39,7 +39,7 @@ namespace torrelio.ui.mazemilitia
 		{
 			Glowimage = GetComponent<Image>();
 			MainMenuManager.Instance.LoadSprite(Glowimage, string.Empty + spritePath);
-			((Image)Glowimage).rectTransform.pivot = new Vector2(0.5f, 0.5f);
+			Glowimage.rectTransform.pivot = new Vector2(0.5f, 0.5f);
 			glowMovementStart = true;
 			MoveGlowDestination();
 		}
@@ -50,7 +50,7 @@ namespace torrelio.ui.mazemilitia
 		/// </summary>
 		private void OnDisable()
 		{
-			((Component)Glowimage).transform.localPosition = new Vector3(destinationValue, -28.5f, 0f);
+			Glowimage.transform.localPosition = new Vector3(destinationValue, -28.5f, 0f);
 			glowMovementStart = false;
 			if (_moveglowdestinationLTDescr != null)
 			{
@@ -67,9 +67,9 @@ namespace torrelio.ui.mazemilitia
 		{
 			if (glowMovementStart)
 			{
-				_moveglowdestinationLTDescr = LeanTween.moveLocalX(((Component)Glowimage).gameObject, destinationValue, glowMovementTime).setEase(LeanTweenType.linear).setOnComplete((Action)delegate
+				_moveglowdestinationLTDescr = LeanTween.moveLocalX(Glowimage.gameObject, destinationValue, glowMovementTime).setEase(LeanTweenType.linear).setOnComplete((Action)delegate
 				{
-					((Component)Glowimage).transform.localScale = new Vector3(-1f, 1f, 1f);
+					Glowimage.transform.localScale = new Vector3(-1f, 1f, 1f);
 					this.InvokeAction(MoveGlowStartPoint, glowMovementDelay);
 					_moveglowdestinationLTDescr = null;
 				});
@@ -80,13 +80,13 @@ namespace torrelio.ui.mazemilitia
 		{
 			if (glowMovementStart)
 			{
-				_moveglowstartpointLTDescr = LeanTween.moveLocalX(((Component)Glowimage).gameObject, startValue, glowMovementTime).setEase(LeanTweenType.linear).setOnComplete((Action)delegate
+				_moveglowstartpointLTDescr = LeanTween.moveLocalX(Glowimage.gameObject, startValue, glowMovementTime).setEase(LeanTweenType.linear).setOnComplete((Action)delegate
 				{
 					// When looping is off the handle is not cleared, and the sweep stops at
 					// startValue.
 					if (looping)
 					{
-						((Component)Glowimage).transform.localScale = new Vector3(1f, 1f, 1f);
+						Glowimage.transform.localScale = new Vector3(1f, 1f, 1f);
 						this.InvokeAction(MoveGlowDestination, glowMovementDelay);
 						_moveglowstartpointLTDescr = null;
 					}

@@ -45,18 +45,18 @@ namespace torrelio.ui.mazemilitia
 
 		private void OnDisable()
 		{
-			((Component)image).gameObject.SetActive(false);
+			image.gameObject.SetActive(false);
 		}
 
 		private void StartAnimations()
 		{
-			((Component)image).transform.localScale = Vector3.one * imageLargeSize;
-			((Component)image).gameObject.SetActive(true);
+			image.transform.localScale = Vector3.one * imageLargeSize;
+			image.gameObject.SetActive(true);
 			// The scale tween starts from the alpha tween's start callback, so both run at the
 			// same time.
 			LeanTween.alpha(image, 1f, alphaZeroToOne).setOnStart((System.Action)delegate
 			{
-				LeanTween.scale(((Component)image).gameObject, Vector3.one, imageScaleTime).setEase(tweenType).setOnComplete((System.Action)delegate
+				LeanTween.scale(image.gameObject, Vector3.one, imageScaleTime).setEase(tweenType).setOnComplete((System.Action)delegate
 				{
 					if (glowAnimationEnable)
 					{
@@ -74,7 +74,7 @@ namespace torrelio.ui.mazemilitia
 		{
 			if (Duplicateimage != null)
 			{
-				LeanTween.alpha(((Component)Duplicateimage).GetComponent<RectTransform>(), 1f, 0.01f);
+				LeanTween.alpha(Duplicateimage.GetComponent<RectTransform>(), 1f, 0.01f);
 			}
 			AnimationStart();
 		}
@@ -83,18 +83,18 @@ namespace torrelio.ui.mazemilitia
 		{
 			// The clone goes first among the siblings so it draws behind the original image.
 			Duplicateimage = Object.Instantiate<RectTransform>(image, this.gameObject.transform);
-			((Component)Duplicateimage).transform.SetAsFirstSibling();
+			Duplicateimage.transform.SetAsFirstSibling();
 			LeanTween.alpha(Duplicateimage, cloneDefualtAlpha, 0.01f);
-			((Component)Duplicateimage).gameObject.SetActive(false);
-			((Component)Duplicateimage).transform.localScale = Vector3.one;
-			((Component)Duplicateimage).gameObject.SetActive(true);
-			LeanTween.scale(((Component)Duplicateimage).gameObject, Vector3.one * cloneMaxScale, cloneScallingTime).setEase(tweenType).setOnStart((System.Action)delegate
+			Duplicateimage.gameObject.SetActive(false);
+			Duplicateimage.transform.localScale = Vector3.one;
+			Duplicateimage.gameObject.SetActive(true);
+			LeanTween.scale(Duplicateimage.gameObject, Vector3.one * cloneMaxScale, cloneScallingTime).setEase(tweenType).setOnStart((System.Action)delegate
 			{
 				LeanTween.alpha(Duplicateimage, 0f, cloneScallingTime);
 			})
 				.setOnComplete((System.Action)delegate
 			{
-				Object.Destroy(((Component)Duplicateimage).gameObject);
+				Object.Destroy(Duplicateimage.gameObject);
 			});
 		}
 	}

@@ -33,7 +33,7 @@ namespace torrelio.ui.mazemilitia
 				LeanTween.cancel(shakRLTDescr.uniqueId);
 				shakRLTDescr = null;
 			}
-			((Component)shakeObject).transform.localRotation = Quaternion.Euler(startValue);
+			shakeObject.transform.localRotation = Quaternion.Euler(startValue);
 		}
 
 		/// <summary>
@@ -44,9 +44,9 @@ namespace torrelio.ui.mazemilitia
 		{
 			// The delay parameter is an int, so delays are whole seconds only; the first run
 			// starts with no delay.
-			shakSLTDescr = LeanTween.rotateLocal(((Component)shakeObject).gameObject, destinationValue, shakingSpeed).setDelay(delay).setOnStart((System.Action)delegate
+			shakSLTDescr = LeanTween.rotateLocal(shakeObject.gameObject, destinationValue, shakingSpeed).setDelay(delay).setOnStart((System.Action)delegate
 			{
-				((Component)shakeObject).transform.localRotation = Quaternion.Euler(startValue);
+				shakeObject.transform.localRotation = Quaternion.Euler(startValue);
 			})
 				.setEase(LeanTweenType.easeInElastic)
 				.setLoopPingPong(shakCount)
@@ -55,7 +55,7 @@ namespace torrelio.ui.mazemilitia
 				// The rotation is reset to zero before the next shake, and each shake schedules
 				// the next one until OnDisable cancels it.
 				shakSLTDescr = null;
-				((Component)shakeObject).transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
+				shakeObject.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
 				StartShaking(shakingDelay);
 			});
 		}

@@ -71,7 +71,7 @@ namespace torrelio.ui.mazemilitia
 			// far end.
 			if (GlowMoving)
 			{
-				((Component)Glowimage).transform.localPosition = new Vector3(startValue, 0f, 0f);
+				Glowimage.transform.localPosition = new Vector3(startValue, 0f, 0f);
 				glowMovementStart = false;
 				if (_moveglowdestinationLTDescr != null)
 				{
@@ -83,15 +83,15 @@ namespace torrelio.ui.mazemilitia
 					LeanTween.cancel(_moveglowstartpointLTDescr.uniqueId);
 					_moveglowstartpointLTDescr = null;
 				}
-				Color color = ((Graphic)Glowimage).color;
+				Color color = Glowimage.color;
 				color.a = 1f;
-				((Graphic)Glowimage).color = color;
+				Glowimage.color = color;
 			}
 			if (Glowing)
 			{
-				Color color2 = ((Graphic)Glowimage).color;
+				Color color2 = Glowimage.color;
 				color2.a = minAlpha;
-				((Graphic)Glowimage).color = color2;
+				Glowimage.color = color2;
 				glowingStart = false;
 				if (_fadeInLtDescr != null)
 				{
@@ -110,12 +110,12 @@ namespace torrelio.ui.mazemilitia
 		{
 			if (glowMovementStart && GlowMoving)
 			{
-				_moveglowdestinationLTDescr = LeanTween.moveLocalX(((Component)Glowimage).gameObject, destinationValue, glowMovementSpeed).setEase(LeanTweenType.easeInOutCubic).setOnComplete((System.Action)delegate
+				_moveglowdestinationLTDescr = LeanTween.moveLocalX(Glowimage.gameObject, destinationValue, glowMovementSpeed).setEase(LeanTweenType.easeInOutCubic).setOnComplete((System.Action)delegate
 				{
 					_moveglowdestinationLTDescr = null;
-					Color color = ((Graphic)Glowimage).color;
+					Color color = Glowimage.color;
 					color.a = 0f;
-					((Graphic)Glowimage).color = color;
+					Glowimage.color = color;
 					this.InvokeAction(MoveGlowStartPoint, glowMovementDelay);
 				});
 			}
@@ -125,19 +125,19 @@ namespace torrelio.ui.mazemilitia
 		{
 			if (glowMovementStart && GlowMoving)
 			{
-				_moveglowstartpointLTDescr = LeanTween.moveLocalX(((Component)Glowimage).gameObject, startValue, 0.1f).setEase(LeanTweenType.easeInOutCubic).setOnComplete((System.Action)delegate
+				_moveglowstartpointLTDescr = LeanTween.moveLocalX(Glowimage.gameObject, startValue, 0.1f).setEase(LeanTweenType.easeInOutCubic).setOnComplete((System.Action)delegate
 				{
 					if (looping)
 					{
 						_moveglowstartpointLTDescr = null;
-						Color color = ((Graphic)Glowimage).color;
+						Color color = Glowimage.color;
 						color.a = 1f;
-						((Graphic)Glowimage).color = color;
+						Glowimage.color = color;
 						this.InvokeAction(MoveGlowDestination, glowMovementDelay);
 					}
 					else
 					{
-						((Component)this).gameObject.SetActive(false);
+						gameObject.SetActive(false);
 					}
 				});
 			}
@@ -150,7 +150,7 @@ namespace torrelio.ui.mazemilitia
 		{
 			if (glowingStart && Glowing)
 			{
-				_fadeInLtDescr = LeanTween.alpha(((Graphic)Glowimage).rectTransform, maxAlpha, glowingSpeed).setOnComplete((System.Action)delegate
+				_fadeInLtDescr = LeanTween.alpha(Glowimage.rectTransform, maxAlpha, glowingSpeed).setOnComplete((System.Action)delegate
 				{
 					_fadeInLtDescr = null;
 					GlowUp();
@@ -162,7 +162,7 @@ namespace torrelio.ui.mazemilitia
 		{
 			if (glowingStart && Glowing)
 			{
-				_fadeOutLtDescr = LeanTween.alpha(((Graphic)Glowimage).rectTransform, minAlpha, glowingSpeed).setOnComplete((System.Action)delegate
+				_fadeOutLtDescr = LeanTween.alpha(Glowimage.rectTransform, minAlpha, glowingSpeed).setOnComplete((System.Action)delegate
 				{
 					_fadeOutLtDescr = null;
 					// glowingcount counts fade-out steps; only when it equals glowCount does the
