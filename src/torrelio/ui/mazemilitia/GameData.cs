@@ -511,18 +511,18 @@ namespace torrelio.ui.mazemilitia
 
 		public void SavePlayerItemsToServer()
 		{
-			List<string> list = new List<string>();
-			List<string> list2 = new List<string>();
+			List<string> entries = new List<string>();
+			List<string> entryFields = new List<string>();
 			for (int i = 0; i < UnlockedPlayerItems.Count; i++)
 			{
-				list2.Clear();
-				list2.Add(UnlockedPlayerItems[i].itemId.ToString());
-				list2.Add(UnlockedPlayerItems[i].isEquipped ? 1.ToString() : 0.ToString());
-				list.Add(Utility.ToColonSeparateList(list2));
+				entryFields.Clear();
+				entryFields.Add(UnlockedPlayerItems[i].itemId.ToString());
+				entryFields.Add(UnlockedPlayerItems[i].isEquipped ? 1.ToString() : 0.ToString());
+				entries.Add(Utility.ToColonSeparateList(entryFields));
 			}
 			// Format is "id:equipped,id:equipped;tex-tex;equippedTexture", where equipped is 1 or
 			// 0. For example, "3:1,7:0;1-2;1".
-			OnDataChanged("pItems", Utility.ToCommaSeparateList(list) + ";" + Utility.ToDashSeparateList(UnlockedTextures) + ";" + EquippedTexture);
+			OnDataChanged("pItems", Utility.ToCommaSeparateList(entries) + ";" + Utility.ToDashSeparateList(UnlockedTextures) + ";" + EquippedTexture);
 		}
 
 		public string GetEquipedPlayerItemsString()
