@@ -156,6 +156,8 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
             Resources.Reset();
             PlayerPrefs.Forget();
+            // The network is back, as at a launch; an earlier world may have turned it off.
+            Application.NetworkReachable = true;
             lock (Debug.Lines) Debug.Lines.Clear();
             OnReset?.Invoke();
         }
