@@ -12,8 +12,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private bool _isLocalPlayer;
 
-        private bool _started;
-
 		#region ITransformSyncFramework
 
 		public TransformSyncMediator Mediator
@@ -197,17 +195,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             myTransform = this.transform;
         }
 
-        private void Start()
+        private void OnEnable()
 		{
-			EventTSync += SetTargetTransformData;
-			EventTSyncCompressed += SetTargetTransformData;
-			EventTSyncCompressed360 += SetTargetTransformData;
-			_started = true;
-		}
-
-		private void OnEnable()
-		{
-			if (!_started) return;
 			EventTSync += SetTargetTransformData;
 			EventTSyncCompressed += SetTargetTransformData;
 			EventTSyncCompressed360 += SetTargetTransformData;

@@ -97,11 +97,7 @@ namespace torrelio.ui.mazemilitia
             MainMenuManager.Instance.UnloadResourceImage(MedalImage);
 
             MedalFadeOut();
-            if (!_baseRewardGranted)
-            {
-                _baseRewardGranted = true;
-                OnClickClaimButton();
-            }
+            GrantBaseRewardOnce();
             // Totals are cleared after the pending claim has recorded them. The next popup then
             // starts from zero, because CheckLevelUpgrader adds to these totals.
             totalCash = 0;
@@ -182,6 +178,11 @@ namespace torrelio.ui.mazemilitia
         private void GunAnimationStart()
         {
             gunAnimation.SetActive(true);
+            GrantBaseRewardOnce();
+        }
+
+        private void GrantBaseRewardOnce()
+        {
             if (!_baseRewardGranted)
             {
                 _baseRewardGranted = true;
