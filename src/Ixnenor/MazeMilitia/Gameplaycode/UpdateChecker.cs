@@ -655,8 +655,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             defaults.Add("globalRank", 0);
             FirebaseRemoteConfig.SetDefaults(defaults);
             FetchData();
-
-            remoteValueInitiliazed = true;
         }
 
         private void GetFirebaseRemoteValues()
@@ -719,6 +717,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                     DebugHelper.Log("Latest Fetch call still pending.");
                     break;
             }
+
+            remoteValueInitiliazed = true;
         }
 
         public void GetRemoteData()
