@@ -205,11 +205,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 				canfire = true;
 				if(AimInput && canaim)
 				{
-					inaccuracy = spreadNormal;
+					inaccuracy = spreadAim;
 				}
 				else
 				{
-					inaccuracy = spreadAim;
+					inaccuracy = spreadNormal;
 				}
 			}
 
