@@ -13,10 +13,10 @@ public class UIAtlasLoaderLoopExtended : UIAtlasLoaderLoop
 		{
 			if( UiAtlasLoaderLoop.gameObject.activeInHierarchy && UiAtlasLoaderLoop.atlases.Count > 0)
 			{
-				// The container list is shared, so unloading here releases the other loader's
-				// atlas locks and sets its panelAtlas fields to null.
-				atlases = UiAtlasLoaderLoop.atlases;
-				AssignImages();
+				// Copies of the other loader's containers: the atlases are already loaded, so this
+				// only takes locks of its own, which its unload releases, leaving the other's alone.
+				atlases = UiAtlasLoaderLoop.atlases.ConvertAll(a => new AtlasContainer { atlasPath = a.atlasPath, minIndex = a.minIndex, maxIndex = a.maxIndex });
+				base.LoadAtlas ();
 			}
 			else
 			{
