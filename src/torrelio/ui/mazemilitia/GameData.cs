@@ -483,14 +483,14 @@ namespace torrelio.ui.mazemilitia
 
 		public void LoadPlayerItemData()
 		{
-			// The loaded container replaces the current one. If it is null, the getter creates an
-			// empty one, so the list used below is never null.
-			PlayerItemDataContainer = DataManager.Instance.LoadData<PlayerItemDataContainer>("playerItemData", false);
+			// The loaded container replaces the current one, and the items held before are merged
+			// into it. If it is null, the getter creates a fresh one.
 			List<PlayerItemData> list = null;
-			if (PlayerItemDataContainer != null)
+			if (_playerItemDataContainer != null)
 			{
-				list = PlayerItemDataContainer.unlockedPlayerItems;
+				list = _playerItemDataContainer.unlockedPlayerItems;
 			}
+			PlayerItemDataContainer = DataManager.Instance.LoadData<PlayerItemDataContainer>("playerItemData", false);
 			if (list != null)
 			{
 				// A single probe object is reused to search by itemId. This relies on
@@ -499,8 +499,7 @@ namespace torrelio.ui.mazemilitia
 				for (int i = 0; i < list.Count; i++)
 				{
 					playerItemData.itemId = list[i].itemId;
-					// Because the container was just replaced by the loaded one, this list is
-					// usually the same list being read, so duplicates are skipped.
+					// An item the loaded container already holds keeps its loaded state.
 					if (!UnlockedPlayerItems.Contains(playerItemData))
 					{
 						UnlockedPlayerItems.Add(list[i]);
