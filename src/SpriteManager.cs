@@ -56,8 +56,8 @@ public class SpriteManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// An image holds one tracked path at a time. Reassigning releases the old path's lock, unless
-    /// another image shares that path, and then loads the new path.
+    /// An image holds one tracked path at a time. Reassigning releases the old path's lock and then
+    /// loads the new path.
     /// </summary>
     public void AssignSpriteFromPath(Image img, string path)
     {
@@ -70,21 +70,9 @@ public class SpriteManager : MonoBehaviour {
 			data.spritePath = path;
 			spriteDatas.Add (data);
 		} else {
-			bool stillUsed = false;
-			for (int i = 0; i < spriteDatas.Count; i++) {
-				if (index != i) {
-					var spriteData = spriteDatas [i];
-					if (spriteData.spritePath == spriteDatas [index].spritePath) {
-						stillUsed = true;
-						break;
-					}
-				}
-			}
-			// When another image shares the old path, the old lock is kept, so each reassignment
-			// leaves that path's count one higher.
-			if (!stillUsed) {
-				RemoveSprite (spriteDatas [index].spritePath);
-			}
+			// Each image holds a lock of its own, so the old path's lock is released even while
+			// another image shares that path.
+			RemoveSprite (spriteDatas [index].spritePath);
 			img.sprite = LoadSpriteAtPath (path);
 			data.spritePath = path;
 			spriteDatas [index] = data;
