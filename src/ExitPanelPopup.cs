@@ -63,8 +63,8 @@ public class ExitPanelPopup : MonoBehaviour
 
     public void OnClickHourDropDown()
     {
-        // Choosing an hour already past today resets to the default slot.
-        if (hourDropDown.value < currenTime.Hour)
+        // Choosing an hour already past today, for today, resets to the default slot.
+        if (dayDropDown.value == 0 && hourDropDown.value < currenTime.Hour)
         {
             CheckTimer();
         }

@@ -77,6 +77,9 @@ namespace MazeMilitia.Tests
 
             game.Run("click Exitbuttons", "wait 1");
             ExitPanelPopup exit = MainMenuManager.Instance.exitPanelPopup;
+            // An hour already past today is kept for tomorrow.
+            game.Run("select dayDropDown 1", "select hourDropDown 0");
+            Assert.Equal(0, exit.hourDropDown.value);
             int day = exit.dayDropDown.value, hour = exit.hourDropDown.value + 1;
             var stdout = Console.Out;
             var log = new StringWriter();
