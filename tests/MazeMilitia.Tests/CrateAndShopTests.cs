@@ -58,6 +58,16 @@ namespace MazeMilitia.Tests
                 NextRollIs(1, 8, 7);
                 string again = game.Run("click FreeCrate", "click FreeCrateClaim", "wait 3", "screen");
                 Assert.Contains("cratePopUp/textMessage: 5 Grenade", again);
+
+                // A gun roll for a player who owns every special and crate gun rents none, and the claim ends.
+                NetworkTime.TimeServer.Offset = TimeSpan.FromHours(24);
+                game.Restart().Run("wait 8", "press MainMenuManager.OnCrateButtonPressed", "wait 1");
+                foreach (string gun in DataManager.Instance.specialGunName.Concat(DataManager.Instance.rentableGunsFromCrate))
+                    Data.Unlockgun.Add(gun);
+                NextRollIs(1, 7, 6);
+                game.Run("click FreeCrate", "click FreeCrateClaim", "wait 3");
+                Assert.Empty(Data.RentgunsList.customList);
+                Assert.False(Data.playerProfile.haveFreeCrate);
             }
             finally
             {

@@ -1730,7 +1730,7 @@ namespace torrelio.ui.mazemilitia
 
 		/// <summary>
 		/// Grants a timed rental. If the gun is already owned it picks a random gun from the crate
-		/// list or the special list and tries again.
+		/// list or the special list and tries again, while that list holds a gun not yet owned.
 		/// </summary>
 		public void GiftGuns(string gunName, float time, bool crateGiftGun = false)
 		{
@@ -1749,12 +1749,12 @@ namespace torrelio.ui.mazemilitia
 				// The rental expiry is set in UTC minutes from now; 1440 gives a 24-hour rental.
 				TimerConnection.Instance.UnlockItem(gunName, DateTime.UtcNow.AddMinutes(time));
 			}
-			else
+			else if ((crateGiftGun ? DataManager.Instance.rentableGunsFromCrate : DataManager.Instance.specialGunName)
+				.Exists(gun => !DataManager.Instance.Gamedata.Unlockgun.Contains(gun)))
 			{
 				if (crateGiftGun)
 				{
-					// The retry picks again at random, so it ends only when an unowned gun is
-					// drawn; if every candidate is already owned it recurses with no end.
+					// The retry picks again at random, so it ends when an unowned gun is drawn.
 					GiftGuns(DataManager.Instance.rentableGunsFromCrate[
 						UnityEngine.Random.Range(0, DataManager.Instance.rentableGunsFromCrate.Count)], time, true);
 				}
