@@ -172,6 +172,9 @@ namespace MazeMilitia.Tests
             game.Restart().Run("wait 8");
             Assert.Equal(0, Data.upgradeLevel["MK18"]);
             Assert.Equal(200, Data.Gold);
+            // With no upgrade left to undo, a further start refunds nothing.
+            game.Restart().Run("wait 8");
+            Assert.Equal(200, Data.Gold);
         }
     }
 }

@@ -1852,9 +1852,8 @@ namespace torrelio.ui.mazemilitia
 			if (PlayerPrefs.GetInt("NewTutorial") == 1 && PlayerPrefs.GetInt("Tutorial") == 0)
 			{
 				string localKey = LocalizationKey.MK18.ToString();
-				// upgradeLevel + 1 >= 1 holds for any level of 0 or more, so the tutorial undoes
-				// one MK18 upgrade and refunds 200 gold.
-				if (gunSelectScript.gunWeaponUpgraders[localKey].upgradeLevel + 1 >= 1)
+				// A start after the tutorial's MK18 upgrade undoes it and refunds its 200 gold.
+				if (gunSelectScript.gunWeaponUpgraders[localKey].upgradeLevel >= 1)
 				{
 					gunSelectScript.gunWeaponUpgraders[localKey].ReverseGunUpgrade();
 					DataManager.Instance.Gamedata.Gold += 200;
